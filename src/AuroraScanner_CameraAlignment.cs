@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using BufferAcquisition;
 using System.Threading;
-using ManagedBufferInterface;
 
 using System.Runtime.InteropServices;
 using System.Drawing.Imaging;

@@ -5,7 +5,6 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using ManagedBufferInterface;
 using Microsoft.Win32;
 
 namespace FentaRen

@@ -1016,7 +1016,7 @@ namespace FentaRen
                             _IncomingScannerData[iOursDef].Allocate(bImgNumber, bPhxScanId1, bPhxScanId2, bPhxScanId3, bBitDepth, iImageHeight, iChannelCount);
                             _IncomingScannerData[iOursDef].StreamName = "Top head image";
                             _IncomingScannerData[iOursDef].HeadNum = 0;
-                            _IncomingScannerData[iOursDef].scanDPI = (double)_LastDPISetIntoMode;
+                            _IncomingScannerData[iOursDef].scanDPI = _LastDPISetIntoMode;
 
                             // The received data is stored line by line, with each channel's full
                             // row one after another within a line. Sixteen-bit samples are low
@@ -1057,7 +1057,7 @@ namespace FentaRen
                             _IncomingScannerData[iOursDef].Allocate(bImgNumber, bPhxScanId1, bPhxScanId2, bPhxScanId3, bBitDepth, iImageHeight, iChannelCount);
                             _IncomingScannerData[iOursDef].StreamName = "Bottom head image";
                             _IncomingScannerData[iOursDef].HeadNum = 1;
-                            _IncomingScannerData[iOursDef].scanDPI = (double)_LastDPISetIntoMode;
+                            _IncomingScannerData[iOursDef].scanDPI = _LastDPISetIntoMode;
 
                             int pos = 0;
                             for (int y = 0; y < iImageHeight; y++)
@@ -1093,7 +1093,7 @@ namespace FentaRen
                             _IncomingScannerData[iOursDef].Allocate(bOMRDefinitions, 0, 0, 0, 8, iOMRImageHeight, iOMRWidth);
                             _IncomingScannerData[iOursDef].StreamName = "Top head OMR";
                             _IncomingScannerData[iOursDef].HeadNum = 2;
-                            _IncomingScannerData[iOursDef].scanDPI = (double)1;
+                            _IncomingScannerData[iOursDef].scanDPI = 1;
                             int pos = 0;
                             for (int y = 0; y < iOMRImageHeight; y++)
                             {
@@ -1115,7 +1115,7 @@ namespace FentaRen
                             _IncomingScannerData[iOursDef].Allocate(bOMRDefinitions, 0, 0, 0, 8, iOMRImageHeight, iOMRWidth);
                             _IncomingScannerData[iOursDef].StreamName = "Bottom head OMR";
                             _IncomingScannerData[iOursDef].HeadNum = 3;
-                            _IncomingScannerData[iOursDef].scanDPI = (double)1;
+                            _IncomingScannerData[iOursDef].scanDPI = 1;
                             int pos = 0;
                             for (int y = 0; y < iOMRImageHeight; y++)
                             {

@@ -8,7 +8,6 @@ using System.Security;
 using System.Security.Cryptography;
 using System.Windows.Forms;
 using CyUSB;
-using ManagedScanner;
 
 namespace FentaRen
 {

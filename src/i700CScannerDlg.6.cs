@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using Microsoft.Win32;
 using BufferAcquisition;
-using ManagedBufferInterface;
 
 namespace FentaRen
 {

@@ -7,7 +7,6 @@ using System.Linq;
 
 using CyUSB;
 
-using ManagedBufferInterface;
 
 namespace FentaRen
 {

@@ -1,0 +1,9 @@
+namespace FentaRen
+{
+    partial class i700CScannerDlg
+    {
+        private void InitializeComponent()
+        {
+        }
+    }
+}
