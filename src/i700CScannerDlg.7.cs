@@ -960,7 +960,7 @@ namespace FentaRen
 						// Divides by 255, not 65535, because iSum is on the 8-bit histogram scale.
 						double dSetGain5 = (((((double)iSum/255)*1.2)/1.8)*1000);
 						double dSetPower5 = (1.2/dSetGain5);
-						_frm.AddItemToStatus ( string.Format ("Head {2} Channel {3} top {5} avg was {0}. GAiVO = {1}.", iSum, dSetGain5, iH, _IncomingScannerData[iStreamMap[iH]].ChanName ( iChan ), PAPER_SAMPLES_FOR_SPOT_CHECK ));
+						_frm.AddItemToStatus ( string.Format ("Head {2} Channel {3} top {4} avg was {0}. GAiVO = {1}.", iSum, dSetGain5, iH, _IncomingScannerData[iStreamMap[iH]].ChanName ( iChan ), PAPER_SAMPLES_FOR_SPOT_CHECK ));
 					}
 				}
 

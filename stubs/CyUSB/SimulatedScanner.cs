@@ -33,6 +33,7 @@ namespace CyUSB
         public int OMRMode = 1, ImgMode = 0, ResMode = 2, SheetLength = 5000, SheetCounter = 0, FirmwareLines = 0;
         public bool RawMode, Ready, DiagnosticMode, InterlocksOverridden, Bootloader;
         public uint CommandStatus, Thickness;
+        public DateTime PoweredOn = DateTime.Now.AddMilliseconds(-(Environment.TickCount & int.MaxValue));   // with the computer
         public readonly int[] Vref = { 17, 17 };
         public readonly int[] LedCurrent = { 25, 50 };                 // mA: RGB, IR
         public readonly int[,] TapOffset = new int[2, 6];
@@ -186,7 +187,7 @@ namespace CyUSB
                 case 'A':
                     string[] info = { "700c", "7012345", "3", "05012101",
                         ((Bootloader ? 0x80000000 : 0) | (DiagnosticMode ? Abnormal : 0)).ToString(),
-                        SheetCounter.ToString(), (Environment.TickCount & int.MaxValue).ToString(), "1" };
+                        SheetCounter.ToString(), ((long)(DateTime.Now - PoweredOn).TotalMilliseconds).ToString(), "1" };
                     Answer(info[p[0]]);
                     return;
                 case 'S':
@@ -453,7 +454,7 @@ namespace CyUSB
                 BitConverter.GetBytes((short)width).CopyTo(hdr, 14);
             yield return hdr;
 
-            Scan scan = new Scan { Sheet = sheet, Raw = raw, Native = native, Sensor = sensor, Width = width, YDpi = ydpi };
+            Scan scan = new Scan(this, sheet, raw, native, sensor, width, ydpi);
             for (int s = chans.Count > 0 ? 0 : 2; s < (raw ? 2 : 4); s++)
             {
                 byte[] sc = s < 2 ? chans.ToArray() : new[] { omr };
@@ -462,11 +463,44 @@ namespace CyUSB
             }
         }
 
+        // What one scan needs per sensor column, taken from the scanner state when it starts.
         private class Scan
         {
-            public Sheet Sheet;
-            public bool Raw;
-            public int Native, Sensor, Width, YDpi;
+            public readonly Sheet Sheet;
+            public readonly bool Raw;
+            public readonly int Width, YDpi;
+            public readonly int[] Column;                            // output column -> sensor column
+            public readonly int[][] SheetColumn = new int[2][];     // [head][sensor column] -> image column or -1
+            public readonly double[][] Gain = new double[2][], Base = new double[2][];
+
+            // The analogue front end per column: (light + dark level) times the tap gain
+            // (0.6 + 0.3 x code, 1.8 at code 4), plus the tap offset (code 127.5 adds nothing,
+            // one step is ~1.96 mV = 192.7 counts).
+            public Scan(SimulatedScanner s, Sheet sheet, bool raw, int native, int sensor, int width, int ydpi)
+            {
+                Sheet = sheet;
+                Raw = raw;
+                Width = width;
+                YDpi = ydpi;
+                Column = new int[width];
+                for (int x = 0; x < width; x++)
+                    Column[x] = (int)((long)x * sensor / width);
+                for (int h = 0; h < 2; h++)
+                {
+                    SheetColumn[h] = new int[sensor];
+                    Gain[h] = new double[sensor];
+                    Base[h] = new double[sensor];
+                    for (int x = 0; x < sensor; x++)
+                    {
+                        double inch = (h == 0 ? x : sensor - 1 - x) / (double)native - Rail;
+                        int col = sheet == null ? -1 : (int)Math.Floor(inch / SheetWidth * sheet.W);
+                        SheetColumn[h][x] = col >= 0 && col < sheet.W ? col : -1;
+                        int tap = x * 6 / sensor;
+                        Gain[h][x] = (0.6 + 0.3 * s.TapGain[h, tap]) / 1.8;
+                        Base[h][x] = Gain[h][x] * (250 + x * 7919 % 101) + (s.TapOffset[h, tap] - 127.5) * 192.7;
+                    }
+                }
+            }
         }
 
         private IEnumerable<byte[]> Packets(Scan scan, int head, bool image, byte[] chans, int lines)
@@ -512,80 +546,75 @@ namespace CyUSB
                 if (row >= sheet.H)
                     row = -1;
             }
+            int[] sheetColumn = scan.SheetColumn[head];
+            double[] gain = scan.Gain[head], bas = scan.Base[head];
             int pos = 0;
             for (int c = 0; c < chans.Length; c++)
             {
+                double[] w = Weights(head, chans[c]);
+                // One LED colour reads one byte array; white reads three.
+                byte[] single = sheet == null ? null : w[1] + w[2] + w[3] == 0 ? sheet.R : w[0] + w[2] + w[3] == 0 ? sheet.G
+                    : w[0] + w[1] + w[3] == 0 ? sheet.B : w[0] + w[1] + w[2] == 0 ? sheet.IR : null;
+                double ws = w[0] + w[1] + w[2] + w[3];
+                int table = image ? c : 3;
+                short[] columnOffset = ColumnOffset[head, table];
+                double[] columnGain = ColumnGain[head, table];
                 for (int x = 0; x < scan.Width; x++)
                 {
-                    int xn = (int)((long)x * scan.Sensor / scan.Width);
-                    int pix = -1;
-                    if (row >= 0)
+                    int xn = scan.Column[x];
+                    int v;
+                    if (TestPattern[head])
+                        v = ((xn + y) & 255) << 8;
+                    else
                     {
-                        double inch = (head == 0 ? xn : scan.Sensor - 1 - xn) / (double)scan.Native - Rail;
-                        int col = (int)Math.Floor(inch / SheetWidth * sheet.W);
-                        if (col >= 0 && col < sheet.W)
-                            pix = row * sheet.W + col;
+                        double light = 0;
+                        int col = row < 0 ? -1 : sheetColumn[xn];
+                        if (col >= 0)
+                        {
+                            int p = row * sheet.W + col;
+                            light = single != null ? ws * single[p] : w[0] * sheet.R[p] + w[1] * sheet.G[p] + w[2] * sheet.B[p];
+                        }
+                        _Noise ^= _Noise << 13;
+                        _Noise ^= _Noise >> 17;
+                        _Noise ^= _Noise << 5;
+                        double d = gain[xn] * (light * (1 + (short)_Noise * (0.005 / 32768)) + (short)(_Noise >> 16) * (40.0 / 32768)) + bas[xn];
+                        v = d <= 0 ? 0 : d >= 65535 ? 65535 : (int)d;
                     }
-                    int v = TestPattern[head] ? ((xn + y) & 255) << 8 : Sample(head, xn, scan.Sensor, Light(head, chans[c], sheet, pix));
                     if (scan.Raw)
                     {
                         line[pos++] = (byte)v;
                         line[pos++] = (byte)(v >> 8);
                         continue;
                     }
-                    int table = image ? c : 3;
-                    short[] off = ColumnOffset[head, table];
-                    double[] gain = ColumnGain[head, table];
-                    if (off != null && xn < off.Length)
-                        v += off[xn];
-                    if (gain != null && xn < gain.Length)
-                        v = (int)(v * gain[xn]);
+                    if (columnOffset != null && xn < columnOffset.Length)
+                        v += columnOffset[xn];
+                    if (columnGain != null && xn < columnGain.Length)
+                        v = (int)(v * columnGain[xn]);
                     line[pos++] = (byte)(Math.Max(0, Math.Min(65535, v)) >> 8);
                 }
             }
         }
 
-        // Reflected light for a stream channel code (1 R, 2 G, 3 B, 4 IR, 5 white), 1 = white
-        // paper under full LED power and current; 0 where there is no paper.
-        private double Light(int head, byte chan, Sheet sheet, int pix)
+        // Counts at AFE gain 4 per R, G, B and IR byte of the sheet for a stream channel code
+        // (1 R, 2 G, 3 B, 4 IR, 5 white), from the LED on-times and currents. IR sees
+        // max(R,G,B); white is the R, G and B LEDs at their fractions (85 = full).
+        private double[] Weights(int head, byte chan)
         {
-            if (pix < 0)
-                return 0;
-            double r = sheet.R[pix] / 255.0, g = sheet.G[pix] / 255.0, b = sheet.B[pix] / 255.0;
-            double rgb = LedCurrent[0] / 25.0;
+            double rgb = WhiteAtGain4 / 255 * LedCurrent[0] / 25 / 255;
             switch (chan)
             {
-                case 1: return r * LedOnTime[head, 2] / 255 * rgb;
-                case 2: return g * LedOnTime[head, 3] / 255 * rgb;
-                case 3: return b * LedOnTime[head, 4] / 255 * rgb;
-                case 4: return Math.Max(r, Math.Max(g, b)) * LedOnTime[head, 1] / 255 * LedCurrent[1] / 50.0;
-                default: return (r * LedOnTime[head, 5] + g * LedOnTime[head, 6] + b * LedOnTime[head, 7]) / 255 * rgb;
+                case 1: return new[] { LedOnTime[head, 2] * rgb, 0, 0, 0 };
+                case 2: return new[] { 0, LedOnTime[head, 3] * rgb, 0, 0 };
+                case 3: return new[] { 0, 0, LedOnTime[head, 4] * rgb, 0 };
+                case 4: return new[] { 0, 0, 0, WhiteAtGain4 / 255 * LedCurrent[1] / 50 * LedOnTime[head, 1] / 255 };
+                default: return new[] { LedOnTime[head, 5] * rgb, LedOnTime[head, 6] * rgb, LedOnTime[head, 7] * rgb, 0 };
             }
-        }
-
-        // The analogue front end: dark level plus light, times the tap gain (0.6 + 0.3 x code,
-        // 1.8 at code 4), plus the tap offset (code 127.5 adds nothing, one step is ~1.96 mV).
-        private int Sample(int head, int x, int sensor, double light)
-        {
-            int tap = x * 6 / sensor;
-            double gain = (0.6 + 0.3 * TapGain[head, tap]) / 1.8;
-            double dark = 300 + (x * 7919 % 101) - 50 + Noise(40);
-            double v = gain * (light * WhiteAtGain4 * (1 + Noise(0.005)) + dark) + (TapOffset[head, tap] - 127.5) * 192.7;
-            return (int)Math.Max(0, Math.Min(65535, v));
-        }
-
-        private double Noise(double amplitude)
-        {
-            _Noise ^= _Noise << 13;
-            _Noise ^= _Noise >> 17;
-            _Noise ^= _Noise << 5;
-            return amplitude * (_Noise / 2147483647.5 - 1);
         }
 
         private class Sheet
         {
             public readonly int W, H;
-            public readonly byte[] R, G, B;
+            public readonly byte[] R, G, B, IR;
             public readonly double Inches;
 
             public Sheet(string file)
@@ -602,6 +631,7 @@ namespace CyUSB
                     R = new byte[W * H];
                     G = new byte[W * H];
                     B = new byte[W * H];
+                    IR = new byte[W * H];
                     for (int y = 0; y < H; y++)
                     {
                         for (int x = 0; x < W; x++)
@@ -610,6 +640,7 @@ namespace CyUSB
                             B[y * W + x] = bgr[i];
                             G[y * W + x] = bgr[i + 1];
                             R[y * W + x] = bgr[i + 2];
+                            IR[y * W + x] = Math.Max(bgr[i], Math.Max(bgr[i + 1], bgr[i + 2]));
                         }
                     }
                 }

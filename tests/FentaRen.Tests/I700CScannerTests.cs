@@ -1,0 +1,293 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using CyUSB;
+using Xunit;
+
+namespace FentaRen.Tests
+{
+    /// <summary>
+    /// Jobs S1-S6 of the i700C dialog, run through the dialog's own handlers against the
+    /// simulated scanner behind the CyUSB stand-in.
+    /// </summary>
+    public class I700CScannerTests
+    {
+        static readonly string Sheets = Path.Combine(Path.GetTempPath(), "fentaren-i700c-sheets");
+        static readonly SimulatedScanner Scanner = SimulatedScanner.Instance;
+        MainForm _Main;
+        i700CScannerDlg _Dlg;
+        string _Answer = "OK", _File;
+
+        static I700CScannerTests()
+        {
+            I700CSheets.WriteAll(Sheets);
+            // The file dialog refuses a typed path while its starting folder is missing.
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
+        }
+
+        /// <summary>
+        /// Runs a test on a thread of its own that opens the main window and the connected dialog
+        /// and answers every message box with _Answer.
+        /// </summary>
+        void Run(Action test)
+        {
+            Exception failure = null;
+            Thread t = new Thread(() =>
+            {
+                System.Windows.Forms.Timer answerer = new System.Windows.Forms.Timer { Interval = 200 };
+                answerer.Tick += (o, e) =>
+                {
+                    foreach (Form f in new List<Form>(Application.OpenForms.Cast<Form>()))
+                        if (f.Modal)
+                            Answer(f);
+                };
+                answerer.Start();
+                try
+                {
+                    Scanner.Hopper.Clear();
+                    _Main = new MainForm();
+                    _Dlg = new i700CScannerDlg { _MainFormRef = _Main };
+                    _Dlg.Show();
+                    Pump(() => Static<bool>("_bScannerPresent") && !Static<bool>("_bUIBusy"));
+                    test();
+                }
+                catch (Exception ex)
+                {
+                    failure = ex;
+                }
+                finally
+                {
+                    _Answer = "OK";
+                    if (_Dlg != null)
+                        _Dlg.Close();
+                    if (_Main != null)
+                        _Main.Dispose();
+                    answerer.Dispose();
+                }
+            });
+            t.SetApartmentState(ApartmentState.STA);
+            t.Start();
+            t.Join();
+            if (failure != null)
+                throw new Exception(failure.Message, failure);
+        }
+
+        /// <summary>
+        /// A file dialog gets _File; any other modal window has its number boxes set to their
+        /// minimum and its _Answer button clicked.
+        /// </summary>
+        void Answer(Form f)
+        {
+            List<Control> all = new List<Control>();
+            for (int i = -1; i < all.Count; i++)
+                all.AddRange((i < 0 ? f : all[i]).Controls.Cast<Control>());
+            string button = _Answer;
+            if (f.GetType().Name == "DialogForm")
+            {
+                all.First(c => c.GetType() == typeof(ComboBox) && c.Text == "").Text = _File;
+                button = "Open";
+            }
+            foreach (NumericUpDown n in all.OfType<NumericUpDown>())
+                n.Value = n.Minimum;
+            Button b = all.OfType<Button>().FirstOrDefault(c => c.Text.Replace("&", "") == button);
+            if (b != null)
+                b.PerformClick();
+        }
+
+        static void Pump(Func<bool> done, int ms = 10000)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(ms);
+            while (!done() && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            Assert.True(done());
+        }
+
+        static T Static<T>(string name)
+        {
+            return (T)typeof(i700CScannerDlg).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        }
+
+        T Field<T>(string name)
+        {
+            return (T)typeof(i700CScannerDlg).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_Dlg);
+        }
+
+        object Call(string method, params object[] args)
+        {
+            try
+            {
+                return typeof(i700CScannerDlg).GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).Invoke(_Dlg, args);
+            }
+            catch (TargetInvocationException ex)
+            {
+                throw ex.InnerException;
+            }
+        }
+
+        void Click(string handler)
+        {
+            Call(handler, _Dlg, EventArgs.Empty);
+        }
+
+        bool Logged(string text)
+        {
+            foreach (object o in Field<ListBox>("lboxStatus").Items)
+                if (o.ToString().Contains(text))
+                    return true;
+            return false;
+        }
+
+        void Feed(params string[] files)
+        {
+            foreach (string f in files)
+                Scanner.Hopper.Enqueue(Path.Combine(Sheets, f));
+        }
+
+        [Fact]
+        public void S1_ConnectShowsStatusAndSerial()
+        {
+            Run(() =>
+            {
+                Assert.Contains("USB 2.0", Field<Label>("txtUSBStatus").Text);
+                Assert.Equal("07012345", i700CScannerDlg.SerialNumber);
+                Pump(() => Logged("iNSIGHT 700c serial #07012345 connected"));
+                Assert.Equal(5000, Scanner.SheetLength);
+            });
+        }
+    
+        void SetMode(int omr, int img, int res, bool raw, bool download)
+        {
+            Field<ComboBox>("comboOMRMode").SelectedIndex = omr;
+            Field<ComboBox>("comboImgMode").SelectedIndex = img;
+            Field<ComboBox>("comboResMode").SelectedIndex = res;
+            Field<CheckBox>("checkCalScan").Checked = raw;
+            Field<CheckBox>("chkDownloadCal").Checked = download;
+            Click("cmdSetMode_Click");
+        }
+
+        [Fact]
+        public void S2_ScanHandsEachSheetToTheMainWindow()
+        {
+            Run(() =>
+            {
+                SetMode(0, 6, 0, false, false);
+                Field<CheckBox>("checkStaticScan").Checked = false;
+                Field<CheckBox>("chkReceiveImage").Checked = true;
+                Feed("sheet1.png", "sheet2.png");
+                MainForm.StreamData[] shown = (MainForm.StreamData[])typeof(MainForm).GetField("_ScannerStreamData", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                foreach (int band in new[] { 0, 1 })
+                {
+                    Click("btnInitiate_Click");
+                    MainForm.StreamData top = shown[0];
+                    Assert.Equal("Top head image", top.StreamName);
+                    Assert.Equal(1728, top.Width);
+                    Assert.Equal(2300, top.Height);
+                    // The coloured band 3 inches down: red on the first sheet, green on the second.
+                    int x = 600, y = 650;
+                    Assert.True(top.RawHeadData[x, y, band] > top.RawHeadData[x, y, 1 - band] + 50);
+                    Assert.Equal("Bottom head OMR", shown[3].StreamName);
+                }
+            });
+        }
+
+        [Fact]
+        public void S3_SetModeDownloadsTheNormalisationTables()
+        {
+            Run(() =>
+            {
+                int mode = MainForm._PhxNormData.MapModeSettingsToModeNumber(2, 5, 2);
+                MainForm._PhxNormData.iHeadGain[mode, 1, 4] = 9;
+                MainForm._PhxNormData.ColumnOffset[mode, 1, 7, 0] = -20;
+                MainForm._PhxNormData.ColumnGain[mode, 1, 7, 1] = 1500;
+                SetMode(1, 5, 2, false, true);
+                Assert.Equal(new[] { 2, 5, 2 }, new[] { Scanner.OMRMode, Scanner.ImgMode, Scanner.ResMode });
+                Assert.False(Scanner.RawMode);
+                Assert.Equal(9, Scanner.TapGain[1, 4]);
+                Assert.Equal(2592, Scanner.ColumnOffset[1, 3].Length);
+                Assert.Equal(-20, Scanner.ColumnOffset[1, 3][7]);
+                Assert.Equal(1.5, Scanner.ColumnGain[1, 0][7], 3);
+                MainForm._PhxNormData.Reset();
+            });
+        }
+    
+        [Fact]
+        public void S4_CalibrationPhaseBuildsAndSavesTheCalibration()
+        {
+            Run(() =>
+            {
+                for (int i = 0; i < 6; i++)
+                    Feed("calibration.png");
+                DateTime start = DateTime.Now.AddSeconds(-1);
+                Assert.True((bool)Call("BuildCalibration", _Dlg, false, 0, 1));
+                Assert.Equal(1100u, MainForm._CalibrationData.SheetThickness);
+                Pump(() => Logged("Head 1 average paper value of 220 and average gray area value of 66"));
+                string root = (string)Microsoft.Win32.Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Wow6432Node\Renvivik", "RootDirectory", "");
+                string saved = Directory.GetFiles(Path.Combine(root, "iNSIGHT 700c"), "iNSIGHT 700c 07012345 Calibration*").Single();
+                Assert.True(File.GetLastWriteTime(saved) > start);
+            });
+        }
+
+        [Fact]
+        public void S5_DiagnosticsRunToTheirEnd()
+        {
+            Run(() =>
+            {
+                Feed("sheet1.png", "alignment.png");
+                Click("btnGetInfo_Click");
+                Pump(() => Logged("Firmware Rev:\t05012101"));
+                Click("cmdReady_Click");
+                Click("cmdFeed_Click");
+                Assert.Equal(1100u, Static<uint>("_LastScannerThickness"));
+                Click("ResetThicknessGate_Click");
+                Assert.Equal(0u, Scanner.Thickness);
+                Click("cmdFlush_Click");
+
+                Click("cmdHeadDiags_Click");
+                Pump(() => Logged("Diagnostics complete"));
+                Click("cmdHeadAlignment_Click");
+                Pump(() => Logged("Scanner Alignment Tests have completed"));
+                Pump(() => Logged("Top Head position within specifications"));
+
+                Field<CheckBox>("chkDiagnosticMode").Checked = true;
+                Assert.True(Scanner.DiagnosticMode);
+                Pump(() => ((Label)typeof(SensorStatusDisplay).GetField("Thickness", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .GetValue(Static<SensorStatusDisplay>("_SensorDisplay"))).Text == "Raw Thickness: 1100");
+                Click("Motor5_Click");
+                Assert.True(Scanner.Motors[5]);
+                Click("btnClean_Click");
+                Assert.True(Scanner.Motors[1] && Scanner.Motors[4] && Scanner.DiagnosticMode);
+                Click("btnCleanStop_Click");
+                Assert.False(Scanner.Motors[1] || Scanner.Motors[5]);
+                _Answer = "Yes";
+                Click("btnPatternGenOn_Click");
+                Assert.True(Scanner.TestPattern[0] && Scanner.TestPattern[1]);
+                Click("btnPatternGenOff_Click");
+                Assert.False(Scanner.TestPattern[1]);
+                Field<CheckBox>("chkDiagnosticMode").Checked = false;
+                Assert.False(Scanner.DiagnosticMode);
+            });
+        }
+
+        [Fact]
+        public void S6_FirmwareUpdateDownloadsTheFileAndRestarts()
+        {
+            Run(() =>
+            {
+                _Answer = "Yes";
+                _File = Path.Combine(Sheets, "firmware.app");
+                Click("btnUpdateFW_Click");
+                Assert.Equal(66, Scanner.FirmwareLines);
+                Assert.False(Scanner.Bootloader);
+                Assert.False(Static<bool>("_bScannerInBootloaderMode"));
+                Pump(() => Logged("Firmware Rev:\t05012101"));
+            });
+        }
+    }
+}
