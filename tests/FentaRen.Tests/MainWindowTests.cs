@@ -55,7 +55,7 @@ namespace FentaRen.Tests
         [Fact]
         public void SecondCopyIsRefusedWhileTheFirstRuns()
         {
-            var firstCopy = System.Diagnostics.Process.Start("mono", "\"" + typeof(MainForm).Assembly.Location + "\"");
+            var firstCopy = System.Diagnostics.Process.Start("mono", "\"" + Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "FentaRen.exe") + "\"");
             var form = new MainForm();
             try
             {
