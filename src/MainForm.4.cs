@@ -9,7 +9,7 @@ namespace FentaRen
         /// Builds the calibration one stream at a time and restores the cached norm data on every
         /// failure path, so a false return leaves the previous calibration in place.
         /// </summary>
-        private bool BuildCalibration()
+        internal bool BuildCalibration()
         {
             //
             //If scanner's already never seen a calibration sheet, output columns and gains

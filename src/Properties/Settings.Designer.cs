@@ -439,5 +439,13 @@ namespace FentaRen.Properties
             get { return ((global::System.Boolean)(this["PrePick"])); }
             set { this["PrePick"] = value; }
         }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("/tmp/fentaren-cciq")]
+        public global::System.String CCIQPortName
+        {
+            get { return ((global::System.String)(this["CCIQPortName"])); }
+            set { this["CCIQPortName"] = value; }
+        }
     }
 }
