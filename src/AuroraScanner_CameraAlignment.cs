@@ -217,7 +217,7 @@ namespace FentaRen
 
             // 900 * 3 = 2700 bytes is a multiple of 4, so the stride equals the row length and one
             // copy per row fills it exactly.
-            rect = new Rectangle(0, 0, TargetsBMP.Width, 1);
+            rect = new Rectangle(0, 0, TargetsBMP.Width, TargetsBMP.Height);
             bmpData = TargetsBMP.LockBits(rect, ImageLockMode.ReadWrite, TargetsBMP.PixelFormat);
             ptr = bmpData.Scan0;
             nStrideSize = Math.Abs(bmpData.Stride);
@@ -236,7 +236,7 @@ namespace FentaRen
 
             int iMidPt = 4;
 
-            rect = new Rectangle(0, 0, LeftZoomedBMP.Width, 1);
+            rect = new Rectangle(0, 0, LeftZoomedBMP.Width, LeftZoomedBMP.Height);
             bmpData = LeftZoomedBMP.LockBits(rect, ImageLockMode.ReadWrite, LeftZoomedBMP.PixelFormat);
             // The left zoom takes data[0] to data[19]. Only the first 600 bytes of the reused row
             // buffer are copied.
@@ -271,7 +271,7 @@ namespace FentaRen
             }
 
             LeftZoomedBMP.UnlockBits(bmpData);
-            rect = new Rectangle(0, 0, RightZoomedBMP.Width, 1);
+            rect = new Rectangle(0, 0, RightZoomedBMP.Width, RightZoomedBMP.Height);
             bmpData = RightZoomedBMP.LockBits(rect, ImageLockMode.ReadWrite, RightZoomedBMP.PixelFormat);
             // The right zoom reads data[2047] down to data[2028], so the outermost pixel appears
             // at the left.

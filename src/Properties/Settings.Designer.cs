@@ -216,7 +216,7 @@ namespace FentaRen.Properties
             set { this["NormCalBaseFilename700c"] = value; }
         }
 
-        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute(" Normalization")]
         public global::System.String NormCalBaseFilename1500c
         {
@@ -440,7 +440,7 @@ namespace FentaRen.Properties
             set { this["PrePick"] = value; }
         }
 
-        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("/tmp/fentaren-cciq")]
         public global::System.String CCIQPortName
         {

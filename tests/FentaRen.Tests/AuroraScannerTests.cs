@@ -1,0 +1,256 @@
+using System;
+using System.Configuration;
+using System.Diagnostics;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using Xunit;
+
+namespace FentaRen.Tests
+{
+    /// <summary>
+    /// Starts the CCIQ responder on a private pty link and points the CCIQPortName setting at it.
+    /// </summary>
+    public class CciqResponderFixture : IDisposable
+    {
+        public readonly string Dir = Path.Combine(Path.GetTempPath(), "aurora-tests-" + Process.GetCurrentProcess().Id);
+        readonly Process _Responder;
+
+        public CciqResponderFixture()
+        {
+            Directory.CreateDirectory(Dir);
+            string link = Path.Combine(Dir, "cciq");
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "stubs", "cciq-responder.py"))) dir = Path.GetDirectoryName(dir);
+            _Responder = Process.Start(new ProcessStartInfo("python3", "\"" + Path.Combine(dir, "stubs", "cciq-responder.py") + "\" \"" + link + "\"")
+                { UseShellExecute = false, RedirectStandardOutput = true });
+            _Responder.StandardOutput.ReadLine();   // printed once the link exists
+            ApplicationSettingsBase settings = (ApplicationSettingsBase)typeof(MainForm).Assembly
+                .GetType("FentaRen.Properties.Settings").GetProperty("Default").GetValue(null);
+            settings["CCIQPortName"] = link;
+            // Settings files left on this machine by earlier builds may hold these empty (Mono saves
+            // unchanged user settings as empty values); the norm and cal file names need them.
+            foreach (string name in new[] { "NormCalBaseFilename1500c", "NormalizationFileExtension", "CalibrationFileExtension" })
+                settings[name] = settings.Properties[name].DefaultValue;
+        }
+
+        public void Dispose()
+        {
+            _Responder.Kill();
+        }
+    }
+
+    public class AuroraScannerTests : IClassFixture<CciqResponderFixture>
+    {
+        readonly CciqResponderFixture _Fx;
+
+        public AuroraScannerTests(CciqResponderFixture fx)
+        {
+            _Fx = fx;
+        }
+
+        /// <summary>Writes a 2048-wide sheet image whose pixel (col, line) is pix(col, line) = R,G,B.</summary>
+        string Sheet(string name, int lines, Func<int, int, Color> pix)
+        {
+            string path = Path.Combine(_Fx.Dir, name + ".png");
+            using (Bitmap bmp = new Bitmap(2048, lines, PixelFormat.Format24bppRgb))
+            {
+                BitmapData data = bmp.LockBits(new Rectangle(0, 0, 2048, lines), ImageLockMode.WriteOnly, bmp.PixelFormat);
+                byte[] row = new byte[2048 * 3];
+                for (int y = 0; y < lines; y++)
+                {
+                    for (int x = 0; x < 2048; x++)
+                    {
+                        Color c = pix(x, y);
+                        row[x * 3] = c.B; row[x * 3 + 1] = c.G; row[x * 3 + 2] = c.R;
+                    }
+                    Marshal.Copy(row, 0, data.Scan0 + y * data.Stride, row.Length);
+                }
+                bmp.UnlockBits(data);
+                bmp.Save(path, ImageFormat.Png);
+            }
+            return path;
+        }
+
+        // 40 dark lines then 200 paper lines; both levels vary by column.
+        static Color CalSheet(int col, int line)
+        {
+            int v = line < 40 ? 10 + col % 7 : 180 + col % 50;
+            return Color.FromArgb(v, v, v);
+        }
+
+        static T Field<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
+        }
+
+        static void Click(object o, string handler)
+        {
+            o.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, new object[] { o, EventArgs.Empty });
+        }
+
+        static string Status(AuroraScannerDlg dlg)
+        {
+            return string.Join("\n", Field<ListBox>(dlg, "lboxStatus").Items.Cast<string>());
+        }
+
+        /// <summary>Runs the dialog as the main window's i1500C button does, on the given sheets.</summary>
+        static void WithDialog(string topSheets, string bottomSheets, Action<AuroraScannerDlg, MainForm> body, bool simpleUI = false)
+        {
+            Environment.SetEnvironmentVariable("FENTAREN_AURORA_SHEETS", topSheets);
+            Environment.SetEnvironmentVariable("FENTAREN_AURORA_SHEETS_BOTTOM", bottomSheets);
+            using (MainForm main = new MainForm())
+            {
+                main.Show();
+                AuroraScannerDlg dlg = new AuroraScannerDlg();
+                try
+                {
+                    dlg.Owner = main;
+                    dlg._MainFormRef = main;
+                    dlg._bSimpleUIMode = simpleUI;
+                    dlg.Show();
+                    body(dlg, main);
+                }
+                finally
+                {
+                    dlg.Close();
+                }
+            }
+        }
+
+        [Fact]
+        public void A1_ConnectFindsCamerasGrabbersAndCCIQ()
+        {
+            WithDialog(null, null, (dlg, main) =>
+            {
+                Click(dlg, "btnConnect_Click");
+                string status = Status(dlg);
+                Assert.Contains("Top and bottom frame grabbers ready.", status);
+                Assert.Contains("Camera ports connected.", status);
+                Assert.Contains("CCIQ board ready.", status);
+                Assert.True(Field<GroupBox>(dlg, "grpGains").Enabled);
+            });
+        }
+
+        [Fact]
+        public void A2_GainsWrittenAndSavedReadBackAfterReconnect()
+        {
+            WithDialog(null, null, (dlg, main) =>
+            {
+                Click(dlg, "btnConnect_Click");
+                Field<NumericUpDown>(dlg, "numTopGreen").Value = 1.25m;
+                Field<NumericUpDown>(dlg, "numBottomIR").Value = 2.5m;
+                Click(dlg, "btnWriteGains_Click");
+                Click(dlg, "btnSaveUserSet_Click");
+                Assert.Contains("Camera gains saved to user set 1.", Status(dlg));
+            });
+            WithDialog(null, null, (dlg, main) =>
+            {
+                Click(dlg, "btnConnect_Click");
+                Assert.Equal(1.25m, Field<NumericUpDown>(dlg, "numTopGreen").Value);
+                Assert.Equal(2.5m, Field<NumericUpDown>(dlg, "numBottomIR").Value);
+            });
+        }
+
+        [Fact]
+        public void A3_CCIQTimingWrittenAndReadBack()
+        {
+            WithDialog(null, null, (dlg, main) =>
+            {
+                Click(dlg, "btnConnect_Click");
+                AuroraCCIQProgramming cciq = Field<AuroraCCIQProgramming>(dlg, "_CCIQ");
+                string msg = "";
+                Assert.True(cciq.IsCCIQReadyToCapture(ref msg), msg);
+                Assert.True(cciq.SetCCIQTimingValues(11, 22, 33, 44));
+                cciq.ResetTimingValuesToDefaults();
+                Assert.True(cciq.ReadTimingInfoFromBoard());
+                int tl = 0, tt = 0, bl = 0, bt = 0;
+                cciq.GetCCIQTimingValues(ref tl, ref tt, ref bl, ref bt);
+                Assert.Equal(new[] { 11, 22, 33, 44 }, new[] { tl, tt, bl, bt });
+                Assert.True(cciq.ReadLEDInfoFromBoard());
+            });
+        }
+
+        [Fact]
+        public void A4_AlignmentViewShowsFedLinesOfBothHeads()
+        {
+            string sheet = Sheet("halves", 60, (c, l) => c < 1024 ? Color.FromArgb(40, 40, 40) : Color.FromArgb(200, 200, 200));
+            Color topLeft = Color.Empty, topRight = Color.Empty, bottomLeft = Color.Empty;
+            WithDialog(sheet, null, (dlg, main) =>
+            {
+                Timer closer = new Timer { Interval = 500 };
+                closer.Tick += (s, e) =>
+                {
+                    AuroraScanner_CameraAlignment align = Application.OpenForms.OfType<AuroraScanner_CameraAlignment>().FirstOrDefault();
+                    if (align == null) return;
+                    closer.Stop();
+                    Bitmap top = Field<Bitmap>(align, "m_BmpTopCameraTargeting");
+                    Bitmap bottom = Field<Bitmap>(align, "m_BmpBottomCameraTargeting");
+                    topLeft = top.GetPixel(100, 75);
+                    topRight = top.GetPixel(800, 75);
+                    bottomLeft = bottom.GetPixel(100, 75);
+                    align.Close();
+                };
+                closer.Start();
+                Click(dlg, "btnAlign_Click");
+                closer.Dispose();
+                Assert.True(Field<Button>(dlg, "btnScan").Enabled);   // grabbers recreated
+            });
+            Assert.Equal(Color.FromArgb(0, 0, 0).ToArgb(), topLeft.ToArgb());
+            Assert.Equal(Color.FromArgb(255, 255, 255).ToArgb(), topRight.ToArgb());
+            Assert.Equal(Color.FromArgb(255, 255, 255).ToArgb(), bottomLeft.ToArgb());   // bottom view is mirrored
+        }
+
+        [Fact]
+        public void A5_ScanHandsBothHeadsToMainWindow()
+        {
+            string top = Sheet("top", 300, (c, l) => Color.FromArgb(c & 0xFF, l & 0xFF, 100));
+            string bottom = Sheet("bottom", 300, (c, l) => Color.FromArgb(255 - (c & 0xFF), 50, l & 0xFF));
+            WithDialog(top, bottom, (dlg, main) =>
+            {
+                Click(dlg, "btnScan_Click");
+                Stopwatch sw = Stopwatch.StartNew();
+                while (!Status(dlg).Contains("Sheet scanned") && sw.ElapsedMilliseconds < 10000) Application.DoEvents();
+                Click(dlg, "btnScan_Click");
+
+                Assert.Contains("Sheet scanned: 300 lines top, 300 lines bottom.", Status(dlg));
+                Assert.Equal(2, Field<ComboBox>(main, "comboStreamList").Items.Count);
+                MainForm.StreamData[] streams = (MainForm.StreamData[])typeof(MainForm).GetField("_ScannerStreamData", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                MainForm.StreamData t = streams[0];
+                Assert.Equal("Identity RGBI - Top", t.StreamName);
+                Assert.Equal(1, t.HeadNum);
+                Assert.Equal(2048, t.Width);
+                Assert.Equal(300, t.Height);
+                Assert.Equal(new ushort[] { 0x34, 299 & 0xFF, 100, (0x34 * 299 + 43 * 587 + 100 * 114) / 1000 },
+                             Enumerable.Range(0, 4).Select(ch => t.RawHeadData[0x234, 299, ch]));
+                Assert.Equal("Identity RGBI - Bottom", streams[1].StreamName);
+                Assert.Equal(2, streams[1].HeadNum);
+                Assert.Equal(255 - 0x34, streams[1].RawHeadData[0x234, 7, 0]);
+                Assert.NotNull(Field<PictureBox>(main, "picImage").Image);
+            });
+        }
+
+        [Fact]
+        public void A6_NormAndCalSavesTablesThatReload()
+        {
+            string cal = Sheet("cal", 240, CalSheet);
+            WithDialog(cal, null, (dlg, main) =>
+            {
+                dlg.DoNormAndCal();
+                Assert.Contains("Normalization and calibration saved to", Status(dlg));
+
+                MainForm._AuroraNormData.Reset();
+                Assert.True(main.LoadCalAndNormTables());
+                for (int head = 0; head < 2; head++)
+                {
+                    Assert.Equal(10 + 123 % 7, MainForm._AuroraNormData.ColumnOffset[head, 123, 0]);
+                    Assert.Equal((int)(1000 * (255 * 0.863) / (180 + 123 % 50 - (10 + 123 % 7))), MainForm._AuroraNormData.ColumnGainOMR[head, 123, 3]);
+                }
+            }, true);
+        }
+    }
+}
