@@ -304,7 +304,9 @@ namespace FentaRen
             AddItemToStatus(Result);
             if (Progress != null)
             {
+                // Unattended: the dialog's work is done, so it frees the hardware and goes.
                 Progress.Close();
+                Close();
             }
         }
 

@@ -542,7 +542,8 @@ namespace FentaRen
                 _AuroraScannerDlg.Show();
                 _AuroraScannerDlg.WindowState = FormWindowState.Minimized;
                 _AuroraScannerDlg.DoNormAndCal();
-                Close();
+                // Mono disposes a minimized form closed in Load before it is shown; close once the loop runs.
+                BeginInvoke(new MethodInvoker(Close));
             }
             else
             {
