@@ -93,6 +93,11 @@ namespace FentaRen.Tests
             o.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, new object[] { o, EventArgs.Empty });
         }
 
+        static MainForm.StreamData[] Streams()
+        {
+            return (MainForm.StreamData[])typeof(MainForm).GetField("_ScannerStreamData", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        }
+
         static string Status(AuroraScannerDlg dlg)
         {
             return string.Join("\n", Field<ListBox>(dlg, "lboxStatus").Items.Cast<string>());
@@ -212,14 +217,11 @@ namespace FentaRen.Tests
             string bottom = Sheet("bottom", 300, (c, l) => Color.FromArgb(255 - (c & 0xFF), 50, l & 0xFF));
             WithDialog(top, bottom, (dlg, main) =>
             {
-                Click(dlg, "btnScan_Click");
-                Stopwatch sw = Stopwatch.StartNew();
-                while (!Status(dlg).Contains("Sheet scanned") && sw.ElapsedMilliseconds < 10000) Application.DoEvents();
-                Click(dlg, "btnScan_Click");
+                ScanUntil(dlg, 1);
 
                 Assert.Contains("Sheet scanned: 300 lines top, 300 lines bottom.", Status(dlg));
                 Assert.Equal(2, Field<ComboBox>(main, "comboStreamList").Items.Count);
-                MainForm.StreamData[] streams = (MainForm.StreamData[])typeof(MainForm).GetField("_ScannerStreamData", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                MainForm.StreamData[] streams = Streams();
                 MainForm.StreamData t = streams[0];
                 Assert.Equal("Identity RGBI - Top", t.StreamName);
                 Assert.Equal(1, t.HeadNum);
@@ -231,6 +233,32 @@ namespace FentaRen.Tests
                 Assert.Equal(2, streams[1].HeadNum);
                 Assert.Equal(255 - 0x34, streams[1].RawHeadData[0x234, 7, 0]);
                 Assert.NotNull(Field<PictureBox>(main, "picImage").Image);
+            });
+        }
+
+        static void ScanUntil(AuroraScannerDlg dlg, int sheets)
+        {
+            Click(dlg, "btnScan_Click");
+            Stopwatch sw = Stopwatch.StartNew();
+            while (Status(dlg).Split('\n').Count(s => s.Contains("Sheet scanned")) < sheets && sw.ElapsedMilliseconds < 10000) Application.DoEvents();
+            Click(dlg, "btnScan_Click");
+        }
+
+        [Fact]
+        public void NormalizedScanAfterBuildCalFlattensColumns()
+        {
+            string cal = Sheet("cal", 240, CalSheet);
+            WithDialog(cal + Path.PathSeparator + cal + Path.PathSeparator + cal, null, (dlg, main) =>
+            {
+                ScanUntil(dlg, 1);
+                Click(main, "BtnbuildCal_Click");
+                Field<CheckBox>(dlg, "chkApplyNorm").Checked = true;
+                ScanUntil(dlg, 2);
+
+                MainForm.StreamData top = Streams()[0];
+                int[] paper = Enumerable.Range(0, 2048).Select(c => (int)top.RawHeadData[c, 100, 0]).Distinct().ToArray();
+                Assert.True(paper.Min() >= 250 && paper.Max() - paper.Min() <= 1, string.Join(",", paper));   // raw paper runs 180..229
+                Assert.Equal(0, top.RawHeadData[77, 10, 0]);
             });
         }
 
