@@ -67,6 +67,15 @@ namespace FentaRen
 
             AddItemToStatus(AreGrabbersReady() ? "Top and bottom frame grabbers ready." : "The frame grabbers could not be configured.");
             RefreshUIStates();
+
+            // Mono does not close owned forms with their owner, and the grabbers' threads would
+            // keep the process alive.
+            _MainFormRef.FormClosed += MainForm_FormClosed;
+        }
+
+        private void MainForm_FormClosed(object sender, FormClosedEventArgs e)
+        {
+            Close();
         }
 
         private void RefreshUIStates()
@@ -377,6 +386,7 @@ namespace FentaRen
         private void AuroraScannerDlg_FormClosing(object sender, FormClosingEventArgs e)
         {
             // The grabbers' worker threads keep the process alive until they are freed.
+            _MainFormRef.FormClosed -= MainForm_FormClosed;
             StopScan();
             FreeGrabbers();
 
