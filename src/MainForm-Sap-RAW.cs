@@ -287,10 +287,6 @@ partial class MainForm
                                         // The bits are read as Int16 and reinterpreted as UInt16,
                                         // so stored values up to 65535 come back unchanged.
                                         _ScannerStreamData[0].RawHeadData[iW, idHeight, idChan] = (UInt16)sw.ReadInt16();
-                                        if (iW == _ScannerStreamData[0].Width - 1)
-                                        {
-                                            _ScannerStreamData[0].RawHeadData[iW, idHeight, idChan] = (UInt16)((idHeight * 5) % _ScannerStreamData[0].bitsMaxVal);
-                                        }
                                     }
                                 }
                             }
@@ -307,10 +303,6 @@ partial class MainForm
                                     for (int iW = 0; iW < _ScannerStreamData[0].Width; iW++)
                                     {
                                         _ScannerStreamData[0].RawHeadData[iW, idHeight, idChan] = (UInt16)sw.ReadByte();
-                                        if (iW == _ScannerStreamData[0].Width-1)
-                                        {
-                                            _ScannerStreamData[0].RawHeadData[iW, idHeight, idChan] = (UInt16)((idHeight * 5) % _ScannerStreamData[0].bitsMaxVal);
-                                        }
                                     }
                                 }
                             }
