@@ -680,7 +680,7 @@ namespace FentaRen
                     // who cares really.
                     double X, Y, Z, L, A, B;
 
-                    rgb2xyz(r, g, b, _CurrentStreamData.bitsSig, out X, out Y, out Z);
+                    rgb2xyz(r, b, g, _CurrentStreamData.bitsSig, out X, out Y, out Z);
                     xyz2lab(X, Y, Z, out L, out A, out B);
 
                     Point p = picImage.PointToClient(Control.MousePosition);
