@@ -823,10 +823,10 @@ partial class MainForm
                     numChansToShow++;
                 }
 
-                // Simplify down to 8BPP if possible...
+                // Simplify down to 8BPP if possible... (not under Mono: libgdiplus cannot write an 8bpp TIFF)
                 if (Channel1Pick.SelectedIndex == Channel2Pick.SelectedIndex &&
                     Channel1Pick.SelectedIndex == Channel3Pick.SelectedIndex &&
-                    Channel1Pick.SelectedIndex < 5)
+                    Channel1Pick.SelectedIndex < 5 && Type.GetType("Mono.Runtime") == null)
                 {
                     numChansToShow = 1;
                 }
