@@ -1042,7 +1042,7 @@ partial class MainForm
             SolidBrush br = new SolidBrush(Color.AliceBlue);
             g.FillRectangle(br, _LastTextArea);
             // Only the area the text covered is invalidated and repainted.
-            this.Invalidate(_LastTextArea);
+            this.picImage.Invalidate(_LastTextArea);
             _LastTextArea.Width = 0;
             _LastTextArea.Height = 0;
             this.Update();
