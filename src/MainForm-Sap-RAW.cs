@@ -287,10 +287,6 @@ partial class MainForm
                                         // The bits are read as Int16 and reinterpreted as UInt16,
                                         // so stored values up to 65535 come back unchanged.
                                         _ScannerStreamData[0].RawHeadData[iW, idHeight, idChan] = (UInt16)sw.ReadInt16();
-                                        if (iW == _ScannerStreamData[0].Width - 1)
-                                        {
-                                            _ScannerStreamData[0].RawHeadData[iW, idHeight, idChan] = (UInt16)((idHeight * 5) % _ScannerStreamData[0].bitsMaxVal);
-                                        }
                                     }
                                 }
                             }
@@ -307,10 +303,6 @@ partial class MainForm
                                     for (int iW = 0; iW < _ScannerStreamData[0].Width; iW++)
                                     {
                                         _ScannerStreamData[0].RawHeadData[iW, idHeight, idChan] = (UInt16)sw.ReadByte();
-                                        if (iW == _ScannerStreamData[0].Width-1)
-                                        {
-                                            _ScannerStreamData[0].RawHeadData[iW, idHeight, idChan] = (UInt16)((idHeight * 5) % _ScannerStreamData[0].bitsMaxVal);
-                                        }
                                     }
                                 }
                             }
@@ -831,10 +823,10 @@ partial class MainForm
                     numChansToShow++;
                 }
 
-                // Simplify down to 8BPP if possible...
+                // Simplify down to 8BPP if possible... (not under Mono: libgdiplus cannot write an 8bpp TIFF)
                 if (Channel1Pick.SelectedIndex == Channel2Pick.SelectedIndex &&
                     Channel1Pick.SelectedIndex == Channel3Pick.SelectedIndex &&
-                    Channel1Pick.SelectedIndex < 5)
+                    Channel1Pick.SelectedIndex < 5 && Type.GetType("Mono.Runtime") == null)
                 {
                     numChansToShow = 1;
                 }
@@ -1050,7 +1042,7 @@ partial class MainForm
             SolidBrush br = new SolidBrush(Color.AliceBlue);
             g.FillRectangle(br, _LastTextArea);
             // Only the area the text covered is invalidated and repainted.
-            this.Invalidate(_LastTextArea);
+            this.picImage.Invalidate(_LastTextArea);
             _LastTextArea.Width = 0;
             _LastTextArea.Height = 0;
             this.Update();
