@@ -216,7 +216,7 @@ namespace FentaRen.Properties
             set { this["NormCalBaseFilename700c"] = value; }
         }
 
-        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute(" Normalization")]
         public global::System.String NormCalBaseFilename1500c
         {
@@ -224,7 +224,7 @@ namespace FentaRen.Properties
             set { this["NormCalBaseFilename1500c"] = value; }
         }
 
-        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute(".norm")]
         public global::System.String NormalizationFileExtension
         {
@@ -232,7 +232,7 @@ namespace FentaRen.Properties
             set { this["NormalizationFileExtension"] = value; }
         }
 
-        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute(".lut")]
         public global::System.String CalibrationFileExtension
         {
@@ -438,6 +438,14 @@ namespace FentaRen.Properties
         {
             get { return ((global::System.Boolean)(this["PrePick"])); }
             set { this["PrePick"] = value; }
+        }
+
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("/tmp/fentaren-cciq")]
+        public global::System.String CCIQPortName
+        {
+            get { return ((global::System.String)(this["CCIQPortName"])); }
+            set { this["CCIQPortName"] = value; }
         }
     }
 }
