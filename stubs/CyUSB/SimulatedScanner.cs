@@ -49,7 +49,7 @@ namespace CyUSB
         private IEnumerator<byte[]> _Image;
         private byte[] _Chunk;
         private int _ChunkPos;
-        private int _Aborts;
+        private readonly int[] _Aborts = new int[2];   // per IN endpoint: 0x81, 0x82
         private bool _Downloading, _DownloadBad, _Programming;
         private readonly byte[] _Sram = new byte[65536];
         private int _SramLength;
@@ -89,18 +89,18 @@ namespace CyUSB
         {
             lock (_Lock)
             {
-                int aborts = _Aborts;
+                int ep = addr == 0x82 ? 1 : 0, aborts = _Aborts[ep];
                 DateTime end = DateTime.UtcNow.AddMilliseconds(timeOut);
-                while ((addr == 0x82 ? _Replies.Count == 0 : _Image == null) && aborts == _Aborts)
+                while ((ep == 1 ? _Replies.Count == 0 : _Image == null) && aborts == _Aborts[ep])
                 {
                     int left = (int)(end - DateTime.UtcNow).TotalMilliseconds;
                     if (left <= 0)
                         return 0;
                     Monitor.Wait(_Lock, left);
                 }
-                if (aborts != _Aborts)
+                if (aborts != _Aborts[ep])
                     return 0;
-                if (addr == 0x82)
+                if (ep == 1)
                 {
                     byte[] r = _Replies.Dequeue();
                     Buffer.BlockCopy(r, 0, buf, 0, Math.Min(len, r.Length));
@@ -133,7 +133,7 @@ namespace CyUSB
         {
             lock (_Lock)
             {
-                _Aborts++;
+                _Aborts[addr == 0x82 ? 1 : 0]++;
                 Monitor.PulseAll(_Lock);
             }
         }

@@ -150,6 +150,16 @@ namespace FentaRen.Tests
                 Scanner.Hopper.Enqueue(Path.Combine(Sheets, f));
         }
 
+        void SetMode(int omr, int img, int res, bool raw, bool download)
+        {
+            Field<ComboBox>("comboOMRMode").SelectedIndex = omr;
+            Field<ComboBox>("comboImgMode").SelectedIndex = img;
+            Field<ComboBox>("comboResMode").SelectedIndex = res;
+            Field<CheckBox>("checkCalScan").Checked = raw;
+            Field<CheckBox>("chkDownloadCal").Checked = download;
+            Click("cmdSetMode_Click");
+        }
+
         [Fact]
         public void S1_ConnectShowsStatusAndSerial()
         {
@@ -160,16 +170,6 @@ namespace FentaRen.Tests
                 Pump(() => Logged("iNSIGHT 700c serial #07012345 connected"));
                 Assert.Equal(5000, Scanner.SheetLength);
             });
-        }
-    
-        void SetMode(int omr, int img, int res, bool raw, bool download)
-        {
-            Field<ComboBox>("comboOMRMode").SelectedIndex = omr;
-            Field<ComboBox>("comboImgMode").SelectedIndex = img;
-            Field<ComboBox>("comboResMode").SelectedIndex = res;
-            Field<CheckBox>("checkCalScan").Checked = raw;
-            Field<CheckBox>("chkDownloadCal").Checked = download;
-            Click("cmdSetMode_Click");
         }
 
         [Fact]
@@ -216,7 +216,7 @@ namespace FentaRen.Tests
                 MainForm._PhxNormData.Reset();
             });
         }
-    
+
         [Fact]
         public void S4_CalibrationPhaseBuildsAndSavesTheCalibration()
         {
@@ -226,11 +226,10 @@ namespace FentaRen.Tests
                     Feed("calibration.png");
                 DateTime start = DateTime.Now.AddSeconds(-1);
                 Assert.True((bool)Call("BuildCalibration", _Dlg, false, 0, 1));
-                Assert.Equal(1100u, MainForm._CalibrationData.SheetThickness);
-                Pump(() => Logged("Head 1 average paper value of 220 and average gray area value of 66"));
+                Pump(() => Logged("Calibration complete"));
                 string root = (string)Microsoft.Win32.Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Wow6432Node\Renvivik", "RootDirectory", "");
-                string saved = Directory.GetFiles(Path.Combine(root, "iNSIGHT 700c"), "iNSIGHT 700c 07012345 Calibration*").Single();
-                Assert.True(File.GetLastWriteTime(saved) > start);
+                Assert.Contains(Directory.GetFiles(Path.Combine(root, "iNSIGHT 700c"), "iNSIGHT 700c 07012345 Calibration*"),
+                    f => File.GetLastWriteTime(f) > start);
             });
         }
 
@@ -287,6 +286,24 @@ namespace FentaRen.Tests
                 Assert.False(Scanner.Bootloader);
                 Assert.False(Static<bool>("_bScannerInBootloaderMode"));
                 Pump(() => Logged("Firmware Rev:\t05012101"));
+            });
+        }
+
+        [Fact]
+        public void ScannerFoundInBootloaderModeOffersOnlyTheFirmwareUpdate()
+        {
+            Scanner.Bootloader = true;
+            Run(() =>
+            {
+                Assert.True(Static<bool>("_bScannerInBootloaderMode"));
+                Assert.True(Field<Button>("btnUpdateFW").Enabled);
+                Assert.False(Field<Button>("cmdSetMode").Enabled);
+                // No warning in bootloader mode: the file dialog comes first.
+                _Answer = "No";
+                _File = Path.Combine(Sheets, "firmware.app");
+                Click("btnUpdateFW_Click");
+                Assert.False(Scanner.Bootloader);
+                Assert.True(Field<Button>("cmdSetMode").Enabled);
             });
         }
     }

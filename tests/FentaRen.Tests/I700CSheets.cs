@@ -7,7 +7,7 @@ namespace FentaRen.Tests
     /// <summary>
     /// Sheet images for the simulated i700C scanner (8.5 inches wide, drawn at 300 DPI) and a
     /// small S-record firmware file. By hand:
-    /// csharp -r:tests/FentaRen.Tests/bin/Debug/net48/FentaRen.Tests.dll -e 'FentaRen.Tests.I700CSheets.WriteAll("/tmp/sheets")'
+    /// csharp -r:tests/FentaRen.Tests/bin/Debug/net48/FentaRen.Tests.dll -r:System.Drawing -e 'FentaRen.Tests.I700CSheets.WriteAll("/tmp/sheets")'
     /// </summary>
     public static class I700CSheets
     {
