@@ -358,8 +358,10 @@ namespace FentaRen
 
                             mn = (uint)_ScannerData.bitsMaxVal;
                             mx = 0;
-                            Cnt2 = 1;
+                            Cnt2 = 0;
                             RangeSum = 0;
+                            tVSum = 0;
+                            Cnt3 = 0;
                         }
                     }
                 }
@@ -481,7 +483,7 @@ namespace FentaRen
                     // Search for 1/2 way between
                     for (int PixelY = ScanBoundIdx; PixelY < ScanBoundStop; PixelY++)
                     {
-                        if (PixelY > img.Height) break;
+                        if (PixelY >= img.Height - 1) break;
 
                         iPxlyCur = img.RawHeadData[iXOffset, PixelY, Channel];
                         iPxlyNext = img.RawHeadData[iXOffset, (PixelY + 1), Channel];
