@@ -120,6 +120,7 @@ namespace FentaRen
             txtIRCurrent.Text = NewCal.iLEDCurrent[iModeIdx, 1].ToString();
 
             // Buffer boundary-based column values
+            _iOldColumnValue = iColIndex;
             ColumnValuesToForm(iModeIdx, iHeadIndex, iColIndex);
         }
 
@@ -244,7 +245,7 @@ namespace FentaRen
             _iLastHeadSelected = iHeadSelected;
 
             // Set number of buffer boundaries
-            numColumn.Maximum = NewCal.TableSize[iModeSelected];
+            numColumn.Maximum = NewCal.TableSize[iModeSelected] - 1;
             CalDataToForm(_iLastModeSelected, _iLastHeadSelected, (int)numColumn.Value);
 
             // Populate image labels
