@@ -246,7 +246,6 @@ namespace FentaRen
                             //and used for columns where calibration failed for some reason.
                             //
                             IMGsum += (_AuroraNormData.ColumnGainIMG[HeadIdx, col, chan]);
-                            OMRcnt += 1;
                             //
                             //Set Max Gain if its greater;
                             //
@@ -265,8 +264,8 @@ namespace FentaRen
                         _AuroraNormData.ColumnOffset[HeadIdx, col, chan] = 0;
                     }
                 }
-                // The head fails when OMRcnt is below 80% of this.Width.
-                if (OMRcnt < (this.Width * 0.8))
+                // The head fails when OMRcnt is below 80% of Strm.Width.
+                if (OMRcnt < (Strm.Width * 0.8))
                 {
                     MessageBox.Show("There are too few columns with valid paper and black levels to complete calibration.");
                     return false;
