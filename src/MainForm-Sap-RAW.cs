@@ -950,7 +950,7 @@ partial class MainForm
                         img.SetPixel(idxCol, adj - 2, c);
                         img.SetPixel(idxCol, adj - 1, c);
 
-                        adj = (int)((_CurrentStreamData.Height - 1) * ((double)_AuroraNormData.ColumnOffset[idxHead, idxCol, chan] / (double)_AuroraNormData.OffsetMax) / 2);
+                        adj = (int)((_CurrentStreamData.Height - 4) * ((double)_AuroraNormData.ColumnOffset[idxHead, idxCol, chan] / Math.Max(1, _AuroraNormData.OffsetMax)) / 2);
                         adj = _CurrentStreamData.Height / 2 - adj;
                         img.SetPixel(idxCol, adj - 2, c);
                         img.SetPixel(idxCol, adj - 1, c);
