@@ -224,7 +224,7 @@ namespace FentaRen.Properties
             set { this["NormCalBaseFilename1500c"] = value; }
         }
 
-        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute(".norm")]
         public global::System.String NormalizationFileExtension
         {
@@ -232,7 +232,7 @@ namespace FentaRen.Properties
             set { this["NormalizationFileExtension"] = value; }
         }
 
-        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute(".lut")]
         public global::System.String CalibrationFileExtension
         {
