@@ -469,7 +469,6 @@ namespace FentaRen
 
             // Update srcRect here to account for scroll bars.
             Rectangle srcRect;
-            Image pimg = _MainProcessedImage;
             // srcRect is the part of the image that fits in picImage, in image pixels: an 800 x
             // 600 box at scale 2 shows 400 x 300 image pixels. Its size sets the scroll ranges
             // below.
@@ -516,7 +515,6 @@ namespace FentaRen
 
             // This will be the new image
             Bitmap im2 = new Bitmap(picImage.Width, picImage.Height, PixelFormat.Format24bppRgb);
-            im2.SetResolution(pimg.HorizontalResolution, pimg.VerticalResolution);
 
             Graphics g = Graphics.FromImage(im2);
             g.Clear(_BackColor);
