@@ -139,7 +139,7 @@ namespace FentaRen
             for (i = 0; i < Strm.numChansAllocated; i++)
             {
                 // ChanDef values are 1-based, so one is subtracted to index the channel.
-                chan = _CurrentStreamData.ChanDef[i] - 1;
+                chan = Strm.ChanDef[i] - 1;
                 minOMR = 100000.0;
                 maxTop = 0.0;
                 maxOMR = 0.0;

@@ -224,20 +224,20 @@ namespace FentaRen.Properties
             set { this["NormCalBaseFilename1500c"] = value; }
         }
 
+        // The two extensions read their declared value: Mono writes unchanged user settings
+        // back empty, and reads any stored entry even for application settings.
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute(".norm")]
         public global::System.String NormalizationFileExtension
         {
-            get { return ((global::System.String)(this["NormalizationFileExtension"])); }
-            set { this["NormalizationFileExtension"] = value; }
+            get { return ((global::System.String)(this.Properties["NormalizationFileExtension"].DefaultValue)); }
         }
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute(".lut")]
         public global::System.String CalibrationFileExtension
         {
-            get { return ((global::System.String)(this["CalibrationFileExtension"])); }
-            set { this["CalibrationFileExtension"] = value; }
+            get { return ((global::System.String)(this.Properties["CalibrationFileExtension"].DefaultValue)); }
         }
 
         [global::System.Configuration.UserScopedSettingAttribute()]
