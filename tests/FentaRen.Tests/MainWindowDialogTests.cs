@@ -11,9 +11,27 @@ namespace FentaRen.Tests
 {
     // Jobs M9-M14: the dialogs and tables reached from the main window, run through its handlers.
     [Collection("MainForm")]
-    public class MainWindowDialogTests
+    public class MainWindowDialogTests : IDisposable
     {
         const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+
+        // Message boxes and exception dialogs are closed and their captions kept, so a fault
+        // fails the test instead of waiting for a click.
+        readonly List<string> boxes = new List<string>();
+        readonly Timer boxCloser;
+
+        public MainWindowDialogTests()
+        {
+            MainForm._PhxNormData.Reset();
+            MainForm._AuroraNormData.Reset();
+            MainForm._CalibrationData.ResetToIdentity();
+            boxCloser = Answer(f => f.GetType().Name == "MessageBoxForm" || f is ThreadExceptionDialog, f => { boxes.Add(f.Text); f.Close(); });
+        }
+
+        public void Dispose()
+        {
+            boxCloser.Dispose();
+        }
 
         static T Get<T>(object o, string name)
         {
@@ -71,11 +89,6 @@ namespace FentaRen.Tests
                 All(f).OfType<ComboBox>().ElementAt(1).Text = path;
                 All(f).OfType<Button>().First(b => b.Text == "Open" || b.Text == "Save").PerformClick();
             });
-        }
-
-        static Timer CloseMessageBoxes(List<string> captions)
-        {
-            return Answer(f => f.GetType().Name == "MessageBoxForm", f => { captions.Add(f.Text); f.Close(); });
         }
 
         // The main window as the program starts it; Load ends by listing the (no) streams.
@@ -252,7 +265,6 @@ namespace FentaRen.Tests
                 // Offsets were divided by the largest offset, 0 here.
                 Get<CheckBox>(mf, "chkCalOverlay").Checked = true;
                 Get<CheckBox>(mf, "chkCalOverlay").Checked = false;
-                MainForm._AuroraNormData.Reset();
             }
         }
 
@@ -261,7 +273,6 @@ namespace FentaRen.Tests
         {
             using (var mf = Start())
             {
-                MainForm._PhxNormData.Reset();
                 MainForm._AuroraNormData = AuroraTable(10);
                 Action<Edit_AuroraNormDlg, string> edit = (f, button) =>
                 {
@@ -278,7 +289,6 @@ namespace FentaRen.Tests
                 Click(mf, "btnEditCal_Click");
                 Assert.Equal(-7, MainForm._AuroraNormData.ColumnOffset[0, 5, 0]);
                 Assert.Equal(10, MainForm._AuroraNormData.ColumnOffset[0, 6, 0]);
-                MainForm._AuroraNormData.Reset();
             }
         }
 
@@ -287,8 +297,6 @@ namespace FentaRen.Tests
         {
             using (var mf = Start())
             {
-                MainForm._AuroraNormData.Reset();
-                MainForm._PhxNormData.Reset();
                 MainForm._PhxNormData.bPerPixelCalIsIdentity = false;
                 decimal last600 = 0;
                 AnswerOnce<Edit_PhxNormDataDlg>(f =>
@@ -304,7 +312,6 @@ namespace FentaRen.Tests
                 Click(mf, "btnEditCal_Click");
                 Assert.Equal(77, MainForm._PhxNormData.ColumnOffset[28, 0, 0, 0]);
                 Assert.Equal(MainForm._PhxNormData.TableSize[31] - 1, last600);
-                MainForm._PhxNormData.Reset();
             }
         }
 
@@ -313,7 +320,6 @@ namespace FentaRen.Tests
         {
             using (var mf = Start())
             {
-                MainForm._AuroraNormData.Reset();
                 Show(mf, AuroraHead(1, x => 200), AuroraHead(2, x => 200));
                 Click(mf, "BtnbuildCal_Click");
 
@@ -322,7 +328,6 @@ namespace FentaRen.Tests
                 Assert.Equal(10, n.ColumnOffset[1, 2047, 3]);
                 Assert.Equal((int)(1000 * 255 * 0.863 / 190), n.ColumnGainOMR[1, 2047, 3]);
                 Assert.Equal((int)(1000 * 255 * 0.98 / 190), n.ColumnGainIMG[0, 0, 0]);
-                n.Reset();
             }
         }
 
@@ -334,20 +339,16 @@ namespace FentaRen.Tests
             using (var mf = new MainForm())
             {
                 // A smudge over columns 500-509: they used to get half the average gain.
-                MainForm._AuroraNormData.Reset();
                 Show(mf, AuroraHead(1, x => x >= 500 && x < 510 ? 60 : 200), AuroraHead(2, x => 200));
                 Click(mf, "BtnbuildCal_Click");
                 Assert.Equal((int)(1000 * 255 * 0.863 / 190), MainForm._AuroraNormData.ColumnGainOMR[0, 505, 2]);
 
                 // Paper under only 1100 of 2048 columns: it used to pass, checked against 80% of
                 // the window's width with every column counted twice.
-                MainForm._AuroraNormData.Reset();
                 Show(mf, AuroraHead(1, x => x < 1100 ? 200 : 30), AuroraHead(2, x => 200));
-                var captions = new List<string>();
-                using (CloseMessageBoxes(captions))
-                    Click(mf, "BtnbuildCal_Click");
-                Assert.Equal(2, captions.Count);
-                Assert.True(MainForm._AuroraNormData.IsCalIdentity());
+                Click(mf, "BtnbuildCal_Click");
+                Assert.Equal(new[] { "", "Unable to build calibration" }, boxes);
+                Assert.Equal((int)(1000 * 255 * 0.98 / 190), MainForm._AuroraNormData.ColumnGainIMG[0, 1500, 0]);
             }
         }
 
