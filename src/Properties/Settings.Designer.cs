@@ -208,12 +208,11 @@ namespace FentaRen.Properties
             set { this["LastScannerModelAttached"] = value; }
         }
 
-        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute(" Normalization")]
         public global::System.String NormCalBaseFilename700c
         {
             get { return ((global::System.String)(this["NormCalBaseFilename700c"])); }
-            set { this["NormCalBaseFilename700c"] = value; }
         }
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
@@ -221,7 +220,6 @@ namespace FentaRen.Properties
         public global::System.String NormCalBaseFilename1500c
         {
             get { return ((global::System.String)(this["NormCalBaseFilename1500c"])); }
-            set { this["NormCalBaseFilename1500c"] = value; }
         }
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
@@ -229,7 +227,6 @@ namespace FentaRen.Properties
         public global::System.String NormalizationFileExtension
         {
             get { return ((global::System.String)(this["NormalizationFileExtension"])); }
-            set { this["NormalizationFileExtension"] = value; }
         }
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
@@ -237,7 +234,6 @@ namespace FentaRen.Properties
         public global::System.String CalibrationFileExtension
         {
             get { return ((global::System.String)(this["CalibrationFileExtension"])); }
-            set { this["CalibrationFileExtension"] = value; }
         }
 
         [global::System.Configuration.UserScopedSettingAttribute()]
@@ -445,7 +441,6 @@ namespace FentaRen.Properties
         public global::System.String CCIQPortName
         {
             get { return ((global::System.String)(this["CCIQPortName"])); }
-            set { this["CCIQPortName"] = value; }
         }
     }
 }

@@ -32,10 +32,6 @@ namespace FentaRen.Tests
             ApplicationSettingsBase settings = (ApplicationSettingsBase)typeof(MainForm).Assembly
                 .GetType("FentaRen.Properties.Settings").GetProperty("Default").GetValue(null);
             settings["CCIQPortName"] = link;
-            // Settings files left on this machine by earlier builds may hold these empty (Mono saves
-            // unchanged user settings as empty values); the norm and cal file names need them.
-            foreach (string name in new[] { "NormCalBaseFilename1500c", "NormalizationFileExtension", "CalibrationFileExtension" })
-                settings[name] = settings.Properties[name].DefaultValue;
         }
 
         public void Dispose()
