@@ -523,7 +523,8 @@ namespace FentaRen
                 _i700CScannerdlg.Show();
                 _i700CScannerdlg.WindowState = FormWindowState.Minimized;
                 _i700CScannerdlg.DoNormAndCal(true);
-                Close();
+                // Mono disposes a minimized form closed in Load before it is shown; close once the loop runs.
+                BeginInvoke(new MethodInvoker(Close));
             }
             else if (bCalibratei1500c == true)
             {
