@@ -37,7 +37,7 @@ namespace BufferAcquisition
         OK = 0, WAITFRAMEDONE_SUCCESS = 0, Timeout = 1, STOP_EVENT_DETECTED = 0x10009, ACQ_STATUS_16 = 16
     }
 
-    public enum BufferStatus { Empty = 0, BUFFER_EMPTY = 0, Full = 1 }
+    public enum BufferStatus { Empty = 0, BUFFER_EMPTY = 0 }
 
     public enum InquireParams { FrameWidth, FrameHeight }
 
