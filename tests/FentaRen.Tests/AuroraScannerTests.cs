@@ -9,6 +9,7 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Xunit;
+using static FentaRen.Tests.Reflect;
 
 namespace FentaRen.Tests
 {
@@ -77,16 +78,6 @@ namespace FentaRen.Tests
         {
             int v = line < 40 ? 10 + col % 7 : 180 + col % 50;
             return Color.FromArgb(v, v, v);
-        }
-
-        static T Field<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
-        }
-
-        static void Click(object o, string handler)
-        {
-            o.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, new object[] { o, EventArgs.Empty });
         }
 
         static MainForm.StreamData[] Streams()

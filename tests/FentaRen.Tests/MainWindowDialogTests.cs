@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
+using static FentaRen.Tests.Reflect;
 
 namespace FentaRen.Tests
 {
@@ -33,19 +34,9 @@ namespace FentaRen.Tests
             boxCloser.Dispose();
         }
 
-        static T Get<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, Any).GetValue(o);
-        }
-
         static object Call(object o, string name, params object[] args)
         {
             return o.GetType().GetMethods(Any).First(m => m.Name == name && m.GetParameters().Length == args.Length).Invoke(o, args);
-        }
-
-        static void Click(object o, string handler)
-        {
-            Call(o, handler, null, EventArgs.Empty);
         }
 
         static IEnumerable<Control> All(Control c)
@@ -153,7 +144,7 @@ namespace FentaRen.Tests
 
         static Color Shown(MainForm mf)
         {
-            var pic = Get<PictureBox>(mf, "picImage");
+            var pic = Field<PictureBox>(mf, "picImage");
             return ((Bitmap)pic.Image).GetPixel(pic.Width / 2, pic.Height / 2);
         }
 
@@ -165,20 +156,20 @@ namespace FentaRen.Tests
                 Show(mf, Plain(64, 64, (x, y, c) => new[] { 200, 100, 50 }[c]));
                 Color standard = Shown(mf);
                 Click(mf, "btnSelectColor_Click");
-                var dcm = Get<Display_Color_Manager>(mf, "_DisplayControlsForm");
+                var dcm = Field<Display_Color_Manager>(mf, "_DisplayControlsForm");
                 Assert.True(dcm.Visible);
 
-                Get<TrackBar>(dcm, "trackRed").Value = -100;
+                Field<TrackBar>(dcm, "trackRed").Value = -100;
                 Assert.Equal(0, Shown(mf).R);
                 Assert.Equal(100, Shown(mf).G);
-                Assert.Equal("WARNING: Display Modified", Get<Label>(mf, "txtColorWarn").Text);
+                Assert.Equal("WARNING: Display Modified", Field<Label>(mf, "txtColorWarn").Text);
 
-                Get<CheckBox>(dcm, "checkGrayscale").Checked = true;
+                Field<CheckBox>(dcm, "checkGrayscale").Checked = true;
                 Assert.Equal(Shown(mf).R, Shown(mf).B);
 
-                Get<Button>(dcm, "btnReset").PerformClick();
+                Field<Button>(dcm, "btnReset").PerformClick();
                 Assert.Equal(standard, Shown(mf));
-                Assert.Equal("Standard Display Settings", Get<Label>(mf, "txtColorWarn").Text);
+                Assert.Equal("Standard Display Settings", Field<Label>(mf, "txtColorWarn").Text);
                 Assert.Equal(200, MainForm._CurrentStreamData.RawHeadData[0, 0, 0]);
                 dcm.Hide();
             }
@@ -192,14 +183,14 @@ namespace FentaRen.Tests
                 Show(mf, Plain(100, 40, (x, y, c) => x));
                 AnswerOnce<AlterSize_Form>(f =>
                 {
-                    Get<TextBox>(f, "textWidth").Text = "50";
-                    Get<TextBox>(f, "textHeight").Text = "100";
-                    Get<TextBox>(f, "textOffset").Text = "0";
-                    Get<TextBox>(f, "textSkew").Text = "0";
-                    Get<TextBox>(f, "txtPerChanShift").Text = "0";
-                    Get<CheckBox>(f, "checkFlip").Checked = false;
-                    Get<CheckBox>(f, "checkMirror").Checked = true;
-                    Get<Button>(f, "IDOK").PerformClick();
+                    Field<TextBox>(f, "textWidth").Text = "50";
+                    Field<TextBox>(f, "textHeight").Text = "100";
+                    Field<TextBox>(f, "textOffset").Text = "0";
+                    Field<TextBox>(f, "textSkew").Text = "0";
+                    Field<TextBox>(f, "txtPerChanShift").Text = "0";
+                    Field<CheckBox>(f, "checkFlip").Checked = false;
+                    Field<CheckBox>(f, "checkMirror").Checked = true;
+                    Field<Button>(f, "IDOK").PerformClick();
                 });
                 Click(mf, "btnGeometry_Click");
 
@@ -230,14 +221,14 @@ namespace FentaRen.Tests
                 Click(mf, "btnLoadCal_Click");
                 Assert.False(MainForm._AuroraNormData.IsCalIdentity());
 
-                Get<CheckBox>(mf, "chkDynamicCal").Checked = true;
-                ushort[,,] processed = Get<ushort[,,]>(mf, "ProcessedHeadData");
+                Field<CheckBox>(mf, "chkDynamicCal").Checked = true;
+                ushort[,,] processed = Field<ushort[,,]>(mf, "ProcessedHeadData");
                 Assert.Equal(0, processed[7, 0, 3]);
                 Assert.Equal(255, processed[7, 100, 0]);
 
                 // Every column holds the largest offset, whose curve used to start above the image.
-                Get<CheckBox>(mf, "chkCalOverlay").Checked = true;
-                Get<CheckBox>(mf, "chkCalOverlay").Checked = false;
+                Field<CheckBox>(mf, "chkCalOverlay").Checked = true;
+                Field<CheckBox>(mf, "chkCalOverlay").Checked = false;
 
                 string saved = Path.Combine(dir, "out.norm");
                 File.Delete(saved);
@@ -250,8 +241,8 @@ namespace FentaRen.Tests
 
                 Click(mf, "btnClearCal_Click");
                 Assert.True(MainForm._AuroraNormData.IsCalIdentity());
-                Assert.Equal(200, Get<ushort[,,]>(mf, "ProcessedHeadData")[7, 100, 0]);
-                Get<CheckBox>(mf, "chkDynamicCal").Checked = false;
+                Assert.Equal(200, Field<ushort[,,]>(mf, "ProcessedHeadData")[7, 100, 0]);
+                Field<CheckBox>(mf, "chkDynamicCal").Checked = false;
             }
         }
 
@@ -263,8 +254,8 @@ namespace FentaRen.Tests
                 Show(mf, AuroraHead(2, x => 200));
                 MainForm._AuroraNormData = AuroraTable(0);
                 // Offsets were divided by the largest offset, 0 here.
-                Get<CheckBox>(mf, "chkCalOverlay").Checked = true;
-                Get<CheckBox>(mf, "chkCalOverlay").Checked = false;
+                Field<CheckBox>(mf, "chkCalOverlay").Checked = true;
+                Field<CheckBox>(mf, "chkCalOverlay").Checked = false;
             }
         }
 
@@ -276,9 +267,9 @@ namespace FentaRen.Tests
                 MainForm._AuroraNormData = AuroraTable(10);
                 Action<Edit_AuroraNormDlg, string> edit = (f, button) =>
                 {
-                    Get<NumericUpDown>(f, "numColumn").Value = 5;
-                    Get<NumericUpDown>(f, "numColOffset1").Value = 7;
-                    Get<Button>(f, button).PerformClick();
+                    Field<NumericUpDown>(f, "numColumn").Value = 5;
+                    Field<NumericUpDown>(f, "numColOffset1").Value = 7;
+                    Field<Button>(f, button).PerformClick();
                 };
 
                 AnswerOnce<Edit_AuroraNormDlg>(f => edit(f, "btnCancel"));
@@ -302,12 +293,12 @@ namespace FentaRen.Tests
                 AnswerOnce<Edit_PhxNormDataDlg>(f =>
                 {
                     // Edits to the column shown first were dropped on the first column change.
-                    Get<NumericUpDown>(f, "numColOffset1").Value = 77;
-                    Get<NumericUpDown>(f, "numColumn").Value = 1;
+                    Field<NumericUpDown>(f, "numColOffset1").Value = 77;
+                    Field<NumericUpDown>(f, "numColumn").Value = 1;
                     // At 600 DPI the last column offered was one past the table.
-                    Get<ComboBox>(f, "comboResMode").SelectedIndex = 3;
-                    last600 = Get<NumericUpDown>(f, "numColumn").Maximum;
-                    Get<Button>(f, "btnOK").PerformClick();
+                    Field<ComboBox>(f, "comboResMode").SelectedIndex = 3;
+                    last600 = Field<NumericUpDown>(f, "numColumn").Maximum;
+                    Field<Button>(f, "btnOK").PerformClick();
                 });
                 Click(mf, "btnEditCal_Click");
                 Assert.Equal(77, MainForm._PhxNormData.ColumnOffset[28, 0, 0, 0]);
@@ -362,10 +353,10 @@ namespace FentaRen.Tests
                 string[] lines = null;
                 AnswerOnce<Measurements>(f =>
                 {
-                    Get<Button>(f, "MeasureHead").PerformClick();
-                    lines = Get<ListBox>(f, "MeasurementsText").Items.Cast<object>().Select(o => o.ToString()).ToArray();
-                    Get<Button>(f, "Copy").PerformClick();
-                    Get<Button>(f, "CloseButton").PerformClick();
+                    Field<Button>(f, "MeasureHead").PerformClick();
+                    lines = Field<ListBox>(f, "MeasurementsText").Items.Cast<object>().Select(o => o.ToString()).ToArray();
+                    Field<Button>(f, "Copy").PerformClick();
+                    Field<Button>(f, "CloseButton").PerformClick();
                 });
                 Click(mf, "Measure_Click");
 
@@ -387,7 +378,7 @@ namespace FentaRen.Tests
             using (var m = new Measurements(ref s))
             {
                 Click(m, "Linearity_Click");
-                Assert.Equal("Line 38:\t988px\tDelta 24\tDelta-T 0", Get<ListBox>(m, "MeasurementsText").Items.Cast<object>().Last());
+                Assert.Equal("Line 38:\t988px\tDelta 24\tDelta-T 0", Field<ListBox>(m, "MeasurementsText").Items.Cast<object>().Last());
             }
         }
     }

@@ -3,6 +3,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using FentaRen.Properties;
 using Xunit;
+using static FentaRen.Tests.Reflect;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -10,11 +11,6 @@ namespace FentaRen.Tests
 {
     public class MainWindowTests
     {
-        static T Field<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
-        }
-
         [Fact]
         public void StartLoadsTablesAndRestoresWhatCloseSaved()
         {
