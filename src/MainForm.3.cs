@@ -1063,6 +1063,11 @@ namespace FentaRen
                         return;
                     }
 
+                    for (int flushStreams = 0; flushStreams < _ScannerStreamData.Length; flushStreams++)
+                    {
+                        _ScannerStreamData[flushStreams].Clear();
+                    }
+
                     for (int i = 0; i < _ScannerStreamData.Length; i++)
                     {
                         bool Valid = (bool)formatter.Deserialize(LoadFile);

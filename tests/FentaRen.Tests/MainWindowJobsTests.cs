@@ -192,10 +192,11 @@ namespace FentaRen.Tests
             Transfer(Stream("A", 1, 2, 3, 0, 8, 3, 2, (x, y, c) => 100), Stream("B", 4, 0, 0, 0, 16, 5, 4, (x, y, c) => 9000 * x));
             string set = Path.Combine(dir, "s.PHXStream");
             Click("btnSaveStreams_Click", set);
-            Transfer(Stream("X", 1, 0, 0, 0, 8, 1, 1, (x, y, c) => 1), Stream("Y", 1, 0, 0, 0, 8, 1, 1, (x, y, c) => 1));
+            Transfer(Stream("X", 1, 0, 0, 0, 8, 1, 1, (x, y, c) => 1), Stream("Y", 1, 0, 0, 0, 8, 1, 1, (x, y, c) => 1), Stream("Z", 1, 0, 0, 0, 8, 1, 1, (x, y, c) => 1));
+            var list = Get<ComboBox>("comboStreamList");
+            Assert.Equal(3, list.Items.Count);
 
             Click("btnLoadStreams_Click", set);
-            var list = Get<ComboBox>("comboStreamList");
             Assert.Equal(new[] { "A", "B" }, list.Items.Cast<string>());
             list.SelectedIndex = 1;
             Assert.Equal("B", MainForm._CurrentStreamData.StreamName);
