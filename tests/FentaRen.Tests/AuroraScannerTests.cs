@@ -1,11 +1,9 @@
 using System;
-using System.Configuration;
 using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Xunit;
@@ -30,9 +28,7 @@ namespace FentaRen.Tests
             _Responder = Process.Start(new ProcessStartInfo("python3", "\"" + Path.Combine(dir, "stubs", "cciq-responder.py") + "\" \"" + link + "\"")
                 { UseShellExecute = false, RedirectStandardOutput = true });
             _Responder.StandardOutput.ReadLine();   // printed once the link exists
-            ApplicationSettingsBase settings = (ApplicationSettingsBase)typeof(MainForm).Assembly
-                .GetType("FentaRen.Properties.Settings").GetProperty("Default").GetValue(null);
-            settings["CCIQPortName"] = link;
+            Properties.Settings.Default["CCIQPortName"] = link;
         }
 
         public void Dispose()
@@ -78,11 +74,6 @@ namespace FentaRen.Tests
         {
             int v = line < 40 ? 10 + col % 7 : 180 + col % 50;
             return Color.FromArgb(v, v, v);
-        }
-
-        static MainForm.StreamData[] Streams()
-        {
-            return (MainForm.StreamData[])typeof(MainForm).GetField("_ScannerStreamData", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
         }
 
         static string Status(AuroraScannerDlg dlg)
@@ -208,7 +199,7 @@ namespace FentaRen.Tests
 
                 Assert.Contains("Sheet scanned: 300 lines top, 300 lines bottom.", Status(dlg));
                 Assert.Equal(2, Field<ComboBox>(main, "comboStreamList").Items.Count);
-                MainForm.StreamData[] streams = Streams();
+                MainForm.StreamData[] streams = Field<MainForm.StreamData[]>(main, "_ScannerStreamData");
                 MainForm.StreamData t = streams[0];
                 Assert.Equal("Identity RGBI - Top", t.StreamName);
                 Assert.Equal(1, t.HeadNum);
@@ -242,7 +233,7 @@ namespace FentaRen.Tests
                 Field<CheckBox>(dlg, "chkApplyNorm").Checked = true;
                 ScanUntil(dlg, 2);
 
-                MainForm.StreamData top = Streams()[0];
+                MainForm.StreamData top = Field<MainForm.StreamData[]>(main, "_ScannerStreamData")[0];
                 int[] paper = Enumerable.Range(0, 2048).Select(c => (int)top.RawHeadData[c, 100, 0]).Distinct().ToArray();
                 Assert.True(paper.Min() >= 250 && paper.Max() - paper.Min() <= 1, string.Join(",", paper));   // raw paper runs 180..229
                 Assert.Equal(0, top.RawHeadData[77, 10, 0]);

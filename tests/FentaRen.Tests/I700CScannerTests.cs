@@ -52,7 +52,7 @@ namespace FentaRen.Tests
                     _Main = new MainForm();
                     _Dlg = new i700CScannerDlg { _MainFormRef = _Main };
                     _Dlg.Show();
-                    Pump(() => Static<bool>("_bScannerPresent") && !Static<bool>("_bUIBusy"));
+                    Pump(() => Field<bool>("_bScannerPresent") && !Field<bool>("_bUIBusy"));
                     test();
                 }
                 catch (Exception ex)
@@ -82,9 +82,7 @@ namespace FentaRen.Tests
         /// </summary>
         void Answer(Form f)
         {
-            List<Control> all = new List<Control>();
-            for (int i = -1; i < all.Count; i++)
-                all.AddRange((i < 0 ? f : all[i]).Controls.Cast<Control>());
+            List<Control> all = Reflect.All(f).ToList();
             string button = _Answer;
             if (f.GetType().Name == "DialogForm")
             {
@@ -109,21 +107,16 @@ namespace FentaRen.Tests
             Assert.True(done());
         }
 
-        static T Static<T>(string name)
-        {
-            return (T)typeof(i700CScannerDlg).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-        }
-
         T Field<T>(string name)
         {
-            return (T)typeof(i700CScannerDlg).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_Dlg);
+            return Reflect.Field<T>(_Dlg, name);
         }
 
         object Call(string method, params object[] args)
         {
             try
             {
-                return typeof(i700CScannerDlg).GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).Invoke(_Dlg, args);
+                return Reflect.Call(_Dlg, method, args);
             }
             catch (TargetInvocationException ex)
             {
@@ -181,7 +174,7 @@ namespace FentaRen.Tests
                 Field<CheckBox>("checkStaticScan").Checked = false;
                 Field<CheckBox>("chkReceiveImage").Checked = true;
                 Feed("sheet1.png", "sheet2.png");
-                MainForm.StreamData[] shown = (MainForm.StreamData[])typeof(MainForm).GetField("_ScannerStreamData", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                MainForm.StreamData[] shown = Reflect.Field<MainForm.StreamData[]>(_Main, "_ScannerStreamData");
                 foreach (int band in new[] { 0, 1 })
                 {
                     Click("btnInitiate_Click");
@@ -243,7 +236,7 @@ namespace FentaRen.Tests
                 Pump(() => Logged("Firmware Rev:\t05012101"));
                 Click("cmdReady_Click");
                 Click("cmdFeed_Click");
-                Assert.Equal(1100u, Static<uint>("_LastScannerThickness"));
+                Assert.Equal(1100u, Field<uint>("_LastScannerThickness"));
                 Click("ResetThicknessGate_Click");
                 Assert.Equal(0u, Scanner.Thickness);
                 Click("cmdFlush_Click");
@@ -256,8 +249,7 @@ namespace FentaRen.Tests
 
                 Field<CheckBox>("chkDiagnosticMode").Checked = true;
                 Assert.True(Scanner.DiagnosticMode);
-                Pump(() => ((Label)typeof(SensorStatusDisplay).GetField("Thickness", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .GetValue(Static<SensorStatusDisplay>("_SensorDisplay"))).Text == "Raw Thickness: 1100");
+                Pump(() => Reflect.Field<Label>(Field<SensorStatusDisplay>("_SensorDisplay"), "Thickness").Text == "Raw Thickness: 1100");
                 Click("Motor5_Click");
                 Assert.True(Scanner.Motors[5]);
                 Click("btnClean_Click");
@@ -284,7 +276,7 @@ namespace FentaRen.Tests
                 Click("btnUpdateFW_Click");
                 Assert.Equal(66, Scanner.FirmwareLines);
                 Assert.False(Scanner.Bootloader);
-                Assert.False(Static<bool>("_bScannerInBootloaderMode"));
+                Assert.False(Field<bool>("_bScannerInBootloaderMode"));
                 Pump(() => Logged("Firmware Rev:\t05012101"));
             });
         }
@@ -295,7 +287,7 @@ namespace FentaRen.Tests
             Scanner.Bootloader = true;
             Run(() =>
             {
-                Assert.True(Static<bool>("_bScannerInBootloaderMode"));
+                Assert.True(Field<bool>("_bScannerInBootloaderMode"));
                 Assert.True(Field<Button>("btnUpdateFW").Enabled);
                 Assert.False(Field<Button>("cmdSetMode").Enabled);
                 // No warning in bootloader mode: the file dialog comes first.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 using static FentaRen.Tests.Reflect;
@@ -14,8 +13,6 @@ namespace FentaRen.Tests
     [Collection("MainForm")]
     public class MainWindowDialogTests : IDisposable
     {
-        const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
-
         // Message boxes and exception dialogs are closed and their captions kept, so a fault
         // fails the test instead of waiting for a click.
         readonly List<string> boxes = new List<string>();
@@ -32,21 +29,6 @@ namespace FentaRen.Tests
         public void Dispose()
         {
             boxCloser.Dispose();
-        }
-
-        static object Call(object o, string name, params object[] args)
-        {
-            return o.GetType().GetMethods(Any).First(m => m.Name == name && m.GetParameters().Length == args.Length).Invoke(o, args);
-        }
-
-        static IEnumerable<Control> All(Control c)
-        {
-            foreach (Control k in c.Controls)
-            {
-                yield return k;
-                foreach (Control g in All(k))
-                    yield return g;
-            }
         }
 
         // Answers modal windows from a WinForms timer, which ticks inside their message loop:

@@ -3,9 +3,9 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
+using static FentaRen.Tests.Reflect;
 
 namespace FentaRen.Tests
 {
@@ -15,12 +15,10 @@ namespace FentaRen.Tests
     [Collection("MainForm")]
     public class MainWindowJobsTests : IDisposable
     {
-        const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
         readonly string dir = Path.Combine(Path.GetTempPath(), "mwj" + Guid.NewGuid().ToString("N"));
         readonly MainForm f;
         static readonly string[] folders = { "SettingsPath", "RAWPath", "ImagePath" };
-        readonly System.Configuration.ApplicationSettingsBase settings = (System.Configuration.ApplicationSettingsBase)
-            typeof(MainForm).Assembly.GetType("FentaRen.Properties.Settings").GetProperty("Default").GetValue(null);
+        readonly Properties.Settings settings = Properties.Settings.Default;
         string unexpected;
 
         public MainWindowJobsTests()
@@ -36,9 +34,9 @@ namespace FentaRen.Tests
             Directory.Delete(dir, true);
         }
 
-        T Get<T>(string name) { return (T)typeof(MainForm).GetField(name, Any).GetValue(f); }
+        T Get<T>(string name) { return Field<T>(f, name); }
 
-        void Run(string name, params object[] args) { typeof(MainForm).GetMethod(name, Any).Invoke(f, args); }
+        void Run(string name, params object[] args) { Call(f, name, args); }
 
         // Clicks a button's handler; with a path, the file dialog it opens gets that name and filter.
         void Click(string handler, string path = null, int filter = 1)
@@ -80,18 +78,13 @@ namespace FentaRen.Tests
                     return;
                 }
                 answered = true;
-                var boxes = Controls(d).OfType<ComboBox>().Where(c => c.GetType() == typeof(ComboBox)).ToList();
+                var boxes = All(d).OfType<ComboBox>().Where(c => c.GetType() == typeof(ComboBox)).ToList();
                 boxes.First(c => c.DropDownStyle == ComboBoxStyle.DropDownList).SelectedIndex = filter - 1;
                 boxes.First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
                 ((Button)d.AcceptButton).PerformClick();
             };
             t.Start();
             return t;
-        }
-
-        static Control[] Controls(Control c)
-        {
-            return c.Controls.Cast<Control>().SelectMany(k => new[] { k }.Concat(Controls(k))).ToArray();
         }
 
         static MainForm.StreamData Stream(string name, byte c1, byte c2, byte c3, byte c4, byte bits, short w, short h, Func<int, int, int, int> px)

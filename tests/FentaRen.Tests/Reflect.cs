@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
 
 namespace FentaRen.Tests
 {
@@ -16,9 +18,25 @@ namespace FentaRen.Tests
             return (T)o.GetType().GetField(name, Any).GetValue(o);
         }
 
+        public static object Call(object o, string name, params object[] args)
+        {
+            return o.GetType().GetMethods(Any).First(m => m.Name == name && m.GetParameters().Length == args.Length).Invoke(o, args);
+        }
+
         public static void Click(object o, string handler)
         {
-            o.GetType().GetMethods(Any).First(m => m.Name == handler && m.GetParameters().Length == 2).Invoke(o, new object[] { o, EventArgs.Empty });
+            Call(o, handler, o, EventArgs.Empty);
+        }
+
+        // Every control inside c, each before the controls it holds.
+        public static IEnumerable<Control> All(Control c)
+        {
+            foreach (Control k in c.Controls)
+            {
+                yield return k;
+                foreach (Control g in All(k))
+                    yield return g;
+            }
         }
     }
 }
