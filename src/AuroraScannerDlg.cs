@@ -210,14 +210,18 @@ namespace FentaRen
 
         private void StartScan()
         {
-            MainForm.AuroraNormData NormData = chkApplyNorm.Checked ? MainForm._AuroraNormData : null;
+            ArmGrabbers(chkApplyNorm.Checked ? MainForm._AuroraNormData : null);
+            _bScanning = true;
+            tmrPoll.Start();
+        }
 
+        // Starts both heads' acquisition through NormData's LUTs (raw if null) and arms them for a sheet.
+        private void ArmGrabbers(MainForm.AuroraNormData NormData)
+        {
             _TopImaging.StartAcquire(NormData);
             _BottomImaging.StartAcquire(NormData);
             _TopImaging.ArmFrameGrabber();
             _BottomImaging.ArmFrameGrabber();
-            _bScanning = true;
-            tmrPoll.Start();
         }
 
         private void StopScan()
@@ -330,10 +334,7 @@ namespace FentaRen
             StopScan();
 
             // Raw scan: no normalization LUTs.
-            _TopImaging.StartAcquire(null);
-            _BottomImaging.StartAcquire(null);
-            _TopImaging.ArmFrameGrabber();
-            _BottomImaging.ArmFrameGrabber();
+            ArmGrabbers(null);
 
             CBitFlowImaging.ImagingStatus TopStatus, BottomStatus;
             Stopwatch Waited = Stopwatch.StartNew();
