@@ -993,7 +993,7 @@ namespace FentaRen
 
                 }
 
-                if (!bSaveScans && !bSaveStreams)
+                if (!bSaveScans && !bSaveStreams && !bScanDetectedBeforHeaderSent)
                 {
                     _bScanWasGood = true;
                 }

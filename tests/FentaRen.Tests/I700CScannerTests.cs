@@ -191,6 +191,26 @@ namespace FentaRen.Tests
         }
 
         [Fact]
+        public void S2_ScanWithAPacketErrorFails()
+        {
+            string legal = Path.Combine(Sheets, "legal.png");
+            using (System.Drawing.Bitmap b = new System.Drawing.Bitmap(85, 140))
+                b.Save(legal);
+            Run(() =>
+            {
+                // A legal sheet at 600 DPI overruns the 8400-line OMR buffer.
+                SetMode(0, 0, 3, false, false);
+                Field<CheckBox>("checkStaticScan").Checked = false;
+                Field<CheckBox>("chkReceiveImage").Checked = false;
+                Feed("legal.png");
+                Click("btnInitiate_Click");
+                Pump(() => Logged("Session Complete"));
+                Assert.True(Logged("OMR buffer length exceeded"));
+                Assert.False(Logged("Scan Completed"));
+            });
+        }
+
+        [Fact]
         public void S3_SetModeDownloadsTheNormalisationTables()
         {
             Run(() =>
