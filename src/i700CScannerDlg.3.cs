@@ -770,8 +770,7 @@ namespace FentaRen
                         }
                     }
                 }
-
-                if (!bStaticScan && !_bDiskDataSource)
+                else if (!bStaticScan && !_bDiskDataSource)
                 {
                     if (!CheckScannerCommandStatus(true))
                     {

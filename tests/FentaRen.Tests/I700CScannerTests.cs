@@ -191,6 +191,23 @@ namespace FentaRen.Tests
         }
 
         [Fact]
+        public void S2_FeedScanStacksTheSheetOnce()
+        {
+            Run(() =>
+            {
+                SetMode(0, 0, 0, false, false);
+                Field<CheckBox>("checkStaticScan").Checked = false;
+                Field<CheckBox>("chkReceiveImage").Checked = true;
+                Field<CheckBox>("chkDetailedOutput").Checked = true;
+                Feed("sheet1.png");
+                Click("btnInitiate_Click");
+                Field<CheckBox>("chkDetailedOutput").Checked = false;
+                Pump(() => Field<System.Collections.Queue>("_SentAddItems").Count == 0);
+                Assert.Single(Field<ListBox>("lboxSent").Items.Cast<string>(), i => i == "S<- [ESC]0K");
+            });
+        }
+
+        [Fact]
         public void S2_ScanWithAPacketErrorFails()
         {
             string legal = Path.Combine(Sheets, "legal.png");
