@@ -1225,7 +1225,7 @@ namespace FentaRen
 
         public static string DecodeLastBedStatus()
         {
-            return DecodeStatusNormalMode(_LastScannerCMDStatus);
+            return DecodeStatusNormalMode(_LastScannerBEDStatus);
         }
 
 

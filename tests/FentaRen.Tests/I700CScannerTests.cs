@@ -166,6 +166,18 @@ namespace FentaRen.Tests
         }
 
         [Fact]
+        public void S1_BedStatusIsDecodedFromTheBedStatus()
+        {
+            Run(() =>
+            {
+                Scanner.CommandStatus = 0;
+                Click("cmdNReady_Click");
+                Call("GetScannerStatus");
+                Assert.Contains("Input Hopper Empty", (string)Call("DecodeLastBedStatus"));
+            });
+        }
+
+        [Fact]
         public void S2_ScanHandsEachSheetToTheMainWindow()
         {
             Run(() =>
