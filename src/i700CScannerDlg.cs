@@ -71,17 +71,19 @@ namespace FentaRen
                         _frm.AddItemToStatus("Scanner did not properly respond to serial number request.");
                         _SerialNumber = "";
                     }
-
-                    try
+                    else
                     {
-                        // D8 pads to at least eight digits, so a payload of 1234 reads as
-                        // "00001234". Any failure to convert leaves the cache empty, and the next
-                        // read retries.
-                        _SerialNumber = LastPayloadToUInt64().ToString("D8");
-                    }
-                    catch (Exception)
-                    {
-                        _SerialNumber = "";
+                        try
+                        {
+                            // D8 pads to at least eight digits, so a payload of 1234 reads as
+                            // "00001234". Any failure to convert leaves the cache empty, and the
+                            // next read retries.
+                            _SerialNumber = LastPayloadToUInt64().ToString("D8");
+                        }
+                        catch (Exception)
+                        {
+                            _SerialNumber = "";
+                        }
                     }
                 }
 

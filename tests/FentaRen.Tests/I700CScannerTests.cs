@@ -166,6 +166,21 @@ namespace FentaRen.Tests
         }
 
         [Fact]
+        public void S1_UnpluggedScannerHasNoSerialNumber()
+        {
+            Run(() =>
+            {
+                Environment.SetEnvironmentVariable("FENTAREN_SCANNER", "none");
+                typeof(i700CScannerDlg).GetField("usbDevices", BindingFlags.NonPublic | BindingFlags.Static)
+                    .SetValue(null, new USBDeviceList(CyConst.DEVICES_CYUSB));
+                Environment.SetEnvironmentVariable("FENTAREN_SCANNER", null);
+                Click("usbDevices_DeviceRemoved");
+                Assert.False(Field<bool>("_bScannerPresent"));
+                Assert.Equal("", i700CScannerDlg.SerialNumber);
+            });
+        }
+
+        [Fact]
         public void S1_BedStatusIsDecodedFromTheBedStatus()
         {
             Run(() =>
