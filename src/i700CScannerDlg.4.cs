@@ -740,6 +740,8 @@ namespace FentaRen
                                             bRAWMode ? "1" : "0", ""))
             {
                 _frm.AddItemToStatus("Bed not responding to scan mode select.");
+                _bScannerBusy = false;
+                RefreshUIStates();
                 return false;
             }
 
@@ -756,6 +758,8 @@ namespace FentaRen
             if (!SendCommand("H", "100", "0", Math.Min(25, MainForm._PhxNormData.iLEDCurrent[ModeIndex, 0]).ToString(), "", "", ""))
             {
                 _frm.AddItemToStatus("Bed not responding to RGB LED current programming.");
+                _bScannerBusy = false;
+                RefreshUIStates();
                 return false;
             }
 
@@ -765,6 +769,8 @@ namespace FentaRen
             if (!SendCommand("H", "100", "1", Math.Min(50, MainForm._PhxNormData.iLEDCurrent[ModeIndex, 1]).ToString(), "", "", ""))
             {
                 _frm.AddItemToStatus("Bed not responding to IR LED current programming.");
+                _bScannerBusy = false;
+                RefreshUIStates();
                 return false;
             }
 

@@ -275,6 +275,19 @@ namespace FentaRen.Tests
         }
 
         [Fact]
+        public void S3_SetModeRefusedByTheScannerFreesTheButtons()
+        {
+            Run(() =>
+            {
+                MainForm._PhxNormData.iLEDCurrent[MainForm._PhxNormData.MapModeSettingsToModeNumber(1, 6, 0), 0] = -1;
+                SetMode(0, 6, 0, false, false);
+                MainForm._PhxNormData.Reset();
+                Pump(() => Logged("Bed not responding to RGB LED current programming"));
+                Assert.True(Field<Button>("cmdSetMode").Enabled);
+            });
+        }
+
+        [Fact]
         public void S4_CalibrationPhaseBuildsAndSavesTheCalibration()
         {
             Run(() =>
