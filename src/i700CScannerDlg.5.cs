@@ -260,7 +260,7 @@ namespace FentaRen
             {
             }
 
-            for (int i = 0; i < csStatus.Length; ++i)
+            for (int i = 0; i < 32; ++i)
             {
                 if ((uiValue & (0x1 << i)) > 0)
                 {
