@@ -373,7 +373,7 @@ namespace FentaRen
             {
                 // The default directory is used when the RootDirectory value is absent.
                 string sDricPath = (string)Microsoft.Win32.Registry.GetValue
-                    ("HKEY_LOCAL_MACHINE\\SOFTWARE\\Wow6432Node\\Renvivik", "RootDirectory", @"C:\Scanner");
+                    ("HKEY_LOCAL_MACHINE\\SOFTWARE\\Wow6432Node\\Renvivik", "RootDirectory", @"C:\Scanner") ?? @"C:\Scanner";
 
                 sDricPath += @"\iNSIGHT 700c";
                 Directory.CreateDirectory(sDricPath);
