@@ -98,6 +98,7 @@ namespace FentaRen
                 if (!SendCommand("M", "0", "", "", "", "", "", 2000, 3))  // clear all the mode bits to make sure no prior scan is running
                 {
                     _FlashMsgWind.Close();
+                    FirmwareFile.Close();
                     MessageBox.Show("The scanner failed to properly respond to the mode select command.", "Image Diagnostic Tool");
                     _bFirmwareUpdateMode = false;
                     return;
@@ -106,6 +107,7 @@ namespace FentaRen
                 if (!SendCommand("M", "1313", "", "", "", "", "", 2000, 3)) // override safety interlocks
                 {
                     _FlashMsgWind.Close();
+                    FirmwareFile.Close();
                     MessageBox.Show("Safety release command failed to be acknowledged.", "Image Diagnostic Tool");
                     _bFirmwareUpdateMode = false;
                     return;
@@ -114,6 +116,7 @@ namespace FentaRen
                 if (!SendCommandNoEOT("B", bin, "", "", "", "", "", 2000, 3))
                 {
                     _FlashMsgWind.Close();
+                    FirmwareFile.Close();
                     MessageBox.Show("Erase and restart command failed to be acknowledged.", "Image Diagnostic Tool");
                     _bFirmwareUpdateMode = false;
                     return;
@@ -123,6 +126,7 @@ namespace FentaRen
                 if (!WaitForResponse(10000, false))
                 {
                     _FlashMsgWind.Close();
+                    FirmwareFile.Close();
                     MessageBox.Show("The scanner did not properly restart after erase.  Please power-off the scanner and then power it back on.", "Image Diagnostic Tool");
                     _bFirmwareUpdateMode = false;
                     return;
@@ -147,6 +151,7 @@ namespace FentaRen
             if (!SendCommandNoEOT("W", bin, "", "", "", "", "", 2000, 3))
             {
                 _FlashMsgWind.Close();
+                FirmwareFile.Close();
                 MessageBox.Show("The scanner will not accept the firmware programming command.", "Image Diagnostic Tool");
                 _bFirmwareUpdateMode = false;
                 return;
@@ -156,6 +161,7 @@ namespace FentaRen
             if (!WaitForResponse(EraseTime, false))
             {
                 _FlashMsgWind.Close();
+                FirmwareFile.Close();
                 MessageBox.Show("The firmware could not erase the page memory.", "Image Diagnostic Tool");
                 _bFirmwareUpdateMode = false;
                 return;
@@ -181,6 +187,7 @@ namespace FentaRen
                     if (!SendRawData(buff, 1000))
                     {
                         _FlashMsgWind.Close();
+                        FirmwareFile.Close();
                         MessageBox.Show("The firmware could not be downloaded into the scanner.", "Image Diagnostic Tool");
                         UnlockUI();
                         _bFirmwareUpdateMode = false;
