@@ -548,7 +548,7 @@ namespace FentaRen
             SendCommand("M", "2", "1", "6", "3", "0", "", 2000, 3);
             SendCommand("M", "0", "1", "", "", "", "", 2000, 3);
             SendCommand("+", "1", "2", "3", "4", "", "", 2000, 3);  //top and bottom transports
-            _M1On = _M2On = true;
+            _M1On = _M2On = _M3On = _M4On = true;
             UnlockUI();
             RefreshUIStates();
         }
