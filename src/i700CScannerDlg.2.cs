@@ -250,7 +250,7 @@ namespace FentaRen
             if (!_bScannerInBootloaderMode)
             {
                 // Unchecking the box raises chkDiagnosticMode_CheckedChanged. That handler stops
-                // all motors, hides the sensor display and sends the mode again.
+                // all motors, closes the sensor display and sends the mode again.
                 if (chkDiagnosticMode.Checked) chkDiagnosticMode.Checked = false;
                 _bDiagnosticMode = false;
                 RefreshUIStates();
@@ -584,7 +584,7 @@ namespace FentaRen
                 StopAllMotors();
                 LockUI();
                 SendCommand("M", "0", "0", "", "", "", "", 2000, 3);
-                _SensorDisplay.Hide();
+                _SensorDisplay.Close();
                 _frm.AddItemToStatus("Resetting scanner mode...");
                 SetMode(comboOMRMode.SelectedIndex + 1,
                         comboImgMode.SelectedIndex,
