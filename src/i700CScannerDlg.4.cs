@@ -1191,9 +1191,9 @@ namespace FentaRen
                 GetScannerStatus();
 
             if ((_LastScannerBEDStatus & 0x02) > 0)
-                return false;
-            else
                 return true;
+            else
+                return false;
         }
 
         // Call OnIdle to keep the status updated.

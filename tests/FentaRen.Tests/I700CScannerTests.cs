@@ -193,6 +193,12 @@ namespace FentaRen.Tests
         }
 
         [Fact]
+        public void S1_EmptyHopperIsReportedEmpty()
+        {
+            Run(() => Assert.True((bool)Call("CheckHopperEmpty", true)));
+        }
+
+        [Fact]
         public void S2_ScanHandsEachSheetToTheMainWindow()
         {
             Run(() =>
