@@ -2,6 +2,7 @@ using BFModule;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -30,7 +31,8 @@ namespace FentaRen
         }
 
         /// <summary>
-        /// Closes the serial ports of both cameras.
+        /// Closes the serial ports of both cameras and forgets which ports Init found, so a
+        /// later Init starts again.
         /// Parameters:
         /// Returns       : void
         /// </summary>
@@ -46,6 +48,8 @@ namespace FentaRen
                 m_clserial2.serialClose();
                 m_clserial2 = null;
             }
+            m_topPort = -1;
+            m_bottomPort = -1;
         }
 
 
@@ -159,7 +163,8 @@ namespace FentaRen
         public void Init()
         {
 
-            // A second call does nothing once both serial objects exist.
+            // A second call does nothing once both serial objects exist, which a failed call does
+            // not leave behind.
             if (IsInitialized())
             {
                 return;
@@ -190,11 +195,11 @@ namespace FentaRen
                     if (vendor == "BitFlow, Inc.")
                     {
                         // Top and bottom are told apart only by the BitFlow port description. The
-                        // serial object is opened on board port 0 or 1, while m_topPort keeps the
-                        // enumeration index i.
+                        // serial object is opened on board port 0 or 1, and m_topPort keeps that
+                        // camera number, whatever the enumeration index i.
                         if (desc == "Port #0") // hard stop, can't get around it.
                         {
-                            m_topPort = i;
+                            m_topPort = 0;
 
                             try
                             {
@@ -202,6 +207,7 @@ namespace FentaRen
                             }
                             catch (Exception e)
                             {
+                                Shutdown();
                                 throw new Exception("Unable to initialize top camera communication.", e);
                             }
                             
@@ -228,19 +234,21 @@ namespace FentaRen
 
                                 if (attempts == 3)
                                 {
+                                    Shutdown();
                                     throw new Exception("Unable to establish communication channel with top camera.");
                                 }
                             }
                         }
                         else if (desc == "Port #1") // hard stop, can't get around it
                         {
-                            m_bottomPort = i;
+                            m_bottomPort = 1;
                             try
                             {
                                 m_clserial2.bfSerialInit(1);
                             }
                             catch (Exception e)
                             {
+                                Shutdown();
                                 throw new Exception("Unable to initialize bottom camera communication.", e);
                             }
                             for (int attempts = 0; attempts < 4; )
@@ -261,6 +269,7 @@ namespace FentaRen
 
                                 if (attempts == 3)
                                 {
+                                    Shutdown();
                                     throw new Exception("Unable to establish communication channel with bottom camera.");
                                 }
                             }
@@ -281,6 +290,7 @@ namespace FentaRen
                     {
                         errPort += errPort.Length == 0 ? "bottom" : " or bottom";
                     }
+                    Shutdown();
                     throw new Exception("No port found for " + errPort + " camera.");
                 }
 
@@ -330,7 +340,7 @@ namespace FentaRen
                 // sent.
                 for(int i = 0; i < 4; i++)
                 {
-                    string cmd = string.Format("SSG {0} F{1}\r", i+1, Math.Round(Levels.Levels[portNumber, i], 2).ToString() );
+                    string cmd = string.Format("SSG {0} F{1}\r", i+1, Math.Round(Levels.Levels[portNumber, i], 2).ToString(CultureInfo.InvariantCulture) );
                     cport.serialWrite(cmd, 1000);
 
                     GetResponse(portNumber);
@@ -482,14 +492,14 @@ namespace FentaRen
                     //remove the first value "0" and convert the result to a double value
                     for (int i = 0; i < 4; i++)
                     {
-                        Levels[0, i] = Convert.ToDouble(topValues[i + 1]);
+                        Levels[0, i] = Convert.ToDouble(topValues[i + 1], CultureInfo.InvariantCulture);
                     }
 
                     string[] bottomValues = bottomGains.Split(new string[] { System.Environment.NewLine }, StringSplitOptions.None);
                     //remove the first value "0" and convert the result to a double value
                     for (int i = 0; i < 4; i++)
                     {
-                        Levels[1, i] = Convert.ToDouble(bottomValues[i + 1]);
+                        Levels[1, i] = Convert.ToDouble(bottomValues[i + 1], CultureInfo.InvariantCulture);
                     }
                 }
                 catch(Exception e)

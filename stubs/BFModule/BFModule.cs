@@ -20,17 +20,20 @@ namespace BFModule
 
         static readonly Camera[] _Cameras = { new Camera(), new Camera() };
 
+        // The ports listed, in order, as vendor and description; tests may list others.
+        public static string[][] Ports = { new[] { "BitFlow, Inc.", "Port #0" }, new[] { "BitFlow, Inc.", "Port #1" } };
+
         Camera _Cam;
         string _Line = "";
         readonly StringBuilder _Out = new StringBuilder();
 
-        public uint getNumPorts() { return (uint)_Cameras.Length; }
+        public uint getNumPorts() { return (uint)Ports.Length; }
 
         public void getPortInfo(uint index, ref string vendor, ref string description, ref uint bytesAvailable)
         {
-            if (index >= _Cameras.Length) throw new ArgumentOutOfRangeException("index");
-            vendor = "BitFlow, Inc.";
-            description = "Port #" + index;
+            if (index >= Ports.Length) throw new ArgumentOutOfRangeException("index");
+            vendor = Ports[index][0];
+            description = Ports[index][1];
         }
 
         public void bfSerialInit(uint port)

@@ -2,10 +2,12 @@ using System;
 using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using BFModule;
 using Xunit;
 using static FentaRen.Tests.Reflect;
 
@@ -137,6 +139,73 @@ namespace FentaRen.Tests
                 Assert.Equal(1.25m, Field<NumericUpDown>(dlg, "numTopGreen").Value);
                 Assert.Equal(2.5m, Field<NumericUpDown>(dlg, "numBottomIR").Value);
             });
+        }
+
+        [Fact]
+        public void A1_InitAfterAFailedInitConnects()
+        {
+            string[][] ports = ManagedCLCommCLAllSerial.Ports;
+            CLCom cl = new CLCom();
+            try
+            {
+                ManagedCLCommCLAllSerial.Ports = new[] { ports[0], new[] { "Other, Inc.", "COM1" } };
+                Assert.Equal("No port found for bottom camera.", Assert.Throws<Exception>(() => cl.Init()).Message);
+                ManagedCLCommCLAllSerial.Ports = ports;
+                cl.Init();
+                Assert.NotNull(cl.GainLevels);
+            }
+            finally
+            {
+                ManagedCLCommCLAllSerial.Ports = ports;
+                cl.Shutdown();
+            }
+        }
+
+        // Writes top green and bottom green through the dialog, then reads both back from the cameras.
+        static decimal[] WriteAndReadGreens(decimal top, decimal bottom)
+        {
+            decimal[] read = null;
+            WithDialog(null, null, (dlg, main) =>
+            {
+                Click(dlg, "btnConnect_Click");
+                Field<NumericUpDown>(dlg, "numTopGreen").Value = top;
+                Field<NumericUpDown>(dlg, "numBottomGreen").Value = bottom;
+                Click(dlg, "btnWriteGains_Click");
+                Field<NumericUpDown>(dlg, "numTopGreen").Value = Field<NumericUpDown>(dlg, "numBottomGreen").Value = 0;
+                Click(dlg, "btnReadGains_Click");
+                read = new[] { Field<NumericUpDown>(dlg, "numTopGreen").Value, Field<NumericUpDown>(dlg, "numBottomGreen").Value };
+            });
+            return read;
+        }
+
+        [Fact]
+        public void A2_GainsReachTheirCamerasWithAnotherPortListedFirst()
+        {
+            string[][] ports = ManagedCLCommCLAllSerial.Ports;
+            ManagedCLCommCLAllSerial.Ports = new[] { new[] { "Other, Inc.", "COM1" }, ports[0], ports[1] };
+            try
+            {
+                Assert.Equal(new[] { 1.5m, 0.75m }, WriteAndReadGreens(1.5m, 0.75m));
+            }
+            finally
+            {
+                ManagedCLCommCLAllSerial.Ports = ports;
+            }
+        }
+
+        [Fact]
+        public void A2_GainsWrittenAndReadInACommaCulture()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(new[] { 1.75m, 0.5m }, WriteAndReadGreens(1.75m, 0.5m));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]
