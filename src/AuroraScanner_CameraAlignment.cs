@@ -28,6 +28,10 @@ namespace FentaRen
         private Bitmap m_BmpBottomCameraZoomed = new Bitmap(200, 150, PixelFormat.Format24bppRgb);
         private Bitmap m_BmpTopCameraZoomedRight = new Bitmap(200, 150, PixelFormat.Format24bppRgb);
         private Bitmap m_BmpBottomCameraZoomedRight = new Bitmap(200, 150, PixelFormat.Format24bppRgb);
+        /// <summary>
+        /// Set by GetImageData when a frame fails, so RefreshImages leaves the timer stopped.
+        /// </summary>
+        private bool m_bFrameError = false;
 
         public AuroraScanner_CameraAlignment()
         {
@@ -75,10 +79,10 @@ namespace FentaRen
                 }
                 catch (Exception ex)
                 {
-                    // Errors stop here and do not reach RefreshImages' catch. RefreshImages still
-                    // restores its saved timer state, and the bottom camera is still read after a
-                    // top failure.
-                    tmrRefresh.Enabled = false;
+                    // Errors stop here and do not reach RefreshImages' catch. RefreshImages then
+                    // leaves the timer stopped, and the bottom camera is still read after a top
+                    // failure.
+                    m_bFrameError = true;
                     MessageBox.Show(String.Concat("WaitForFrameDone exception: ", ex.Message));
                 }
             }
@@ -357,7 +361,7 @@ namespace FentaRen
         private void RefreshImages()
         {
             // Stops ticks while this runs, so a message box or DoEvents cannot start a second
-            // refresh. The saved state is restored at the end.
+            // refresh. The saved state is restored at the end, unless a frame failed.
             bool bEnabled = tmrRefresh.Enabled;
             tmrRefresh.Enabled = false;
             try
@@ -383,7 +387,7 @@ namespace FentaRen
             {
                 Application.DoEvents();
             }
-            tmrRefresh.Enabled = bEnabled;
+            tmrRefresh.Enabled = bEnabled && !m_bFrameError;
         }
 
         private void tmrRefresh_Tick(object sender, EventArgs e)

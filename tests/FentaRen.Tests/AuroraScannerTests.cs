@@ -8,6 +8,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using BFModule;
+using BufferAcquisition;
 using Xunit;
 using static FentaRen.Tests.Reflect;
 
@@ -255,6 +256,42 @@ namespace FentaRen.Tests
             Assert.Equal(Color.FromArgb(0, 0, 0).ToArgb(), topLeft.ToArgb());
             Assert.Equal(Color.FromArgb(255, 255, 255).ToArgb(), topRight.ToArgb());
             Assert.Equal(Color.FromArgb(255, 255, 255).ToArgb(), bottomLeft.ToArgb());   // bottom view is mirrored
+        }
+
+        [Fact]
+        public void A4_AlignmentViewStopsAfterAFrameError()
+        {
+            int boxes = 0;
+            WithDialog(null, null, (dlg, main) =>
+            {
+                Stopwatch sw = null;
+                Timer t = new Timer { Interval = 50 };
+                t.Tick += (s, e) =>
+                {
+                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
+                    AuroraScanner_CameraAlignment align = Application.OpenForms.OfType<AuroraScanner_CameraAlignment>().FirstOrDefault();
+                    if (box != null)
+                    {
+                        boxes++;
+                        box.Close();
+                    }
+                    else if (align != null && sw == null)
+                    {
+                        // The top grabber then times out on every frame.
+                        Field<CircularAcquisition>(align, "m_TopFrameGrabber").StopAcquisition(AcqControlOptions.ACQ_TERMINATE);
+                        sw = Stopwatch.StartNew();
+                    }
+                    else if (align != null && sw.ElapsedMilliseconds > 1500)
+                    {
+                        t.Stop();
+                        align.Close();
+                    }
+                };
+                t.Start();
+                Click(dlg, "btnAlign_Click");
+                t.Dispose();
+            });
+            Assert.Equal(1, boxes);
         }
 
         [Fact]
