@@ -112,7 +112,6 @@ namespace FentaRen
                         // Maxima and the identity flag are recomputed only after every value has
                         // been read.
                         ProcessDataChanges();
-                        bCalIsIdentity = false;
                     }
                 }
                 catch (Exception ex)

@@ -343,6 +343,8 @@ namespace FentaRen
             g.FillRectangle(brush, new Rectangle(449, 0, 3, 20));
             g.FillRectangle(brush, new Rectangle(749, 0, 3, 20));
             g.Flush();
+            brush.Dispose();
+            g.Dispose();
             img.Image = bmp;
             img.Invalidate();
         }
@@ -353,6 +355,7 @@ namespace FentaRen
 
             // The bitmap was filled in place. Assigning and invalidating makes the box repaint it.
             g.Flush();
+            g.Dispose();
 
             img.Image = bmp;
             img.Invalidate();
@@ -462,6 +465,7 @@ namespace FentaRen
 
             if (!Grabber.IsBoardSetup())
             {
+                FreeFrameGrabberObject(ref Grabber);
                 throw (new Exception(String.Concat((GrabberIndex == 0) ? "Top" : "Bottom", " frame grabber board not setup properly.")));
             }
             return Grabber;

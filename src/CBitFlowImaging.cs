@@ -159,6 +159,8 @@ namespace FentaRen
 
                 if (false == m_Grabber.IsBoardSetup())
                 {
+                    m_Grabber.Cleanup();
+                    m_Grabber.Close();
                     return false;
                 }
             }
@@ -537,6 +539,7 @@ namespace FentaRen
 
 		    m_ImageBufferRGBIMG.Clear();
             m_ImageBufferIROMR.Clear();
+            m_ImageBufferRedOMR.Clear();
         }
 
         // This method is used for debugging issues with threads

@@ -585,10 +585,12 @@ namespace FentaRen
                 return flat1.Length == flat2.Length && flat1.SequenceEqual(flat2);
             }
 
+            /// <summary>
+            /// Hashes the level values that Equals compares, so equal objects hash alike.
+            /// </summary>
             public override int GetHashCode()
             {
-                var tuple = new Tuple<int, int, double[,], bool[,]>(CGainLevels.HeadCount, CGainLevels.ChannelCount, Levels, AdjustmentInTolerance);
-                return tuple.GetHashCode();
+                return Levels.Cast<double>().Aggregate(17, (hash, item) => hash * 31 + item.GetHashCode());
             }
 
             /// <summary>
