@@ -2,10 +2,13 @@ using System;
 using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using BFModule;
+using BufferAcquisition;
 using Xunit;
 using static FentaRen.Tests.Reflect;
 
@@ -140,6 +143,73 @@ namespace FentaRen.Tests
         }
 
         [Fact]
+        public void A1_InitAfterAFailedInitConnects()
+        {
+            string[][] ports = ManagedCLCommCLAllSerial.Ports;
+            CLCom cl = new CLCom();
+            try
+            {
+                ManagedCLCommCLAllSerial.Ports = new[] { ports[0], new[] { "Other, Inc.", "COM1" } };
+                Assert.Equal("No port found for bottom camera.", Assert.Throws<Exception>(() => cl.Init()).Message);
+                ManagedCLCommCLAllSerial.Ports = ports;
+                cl.Init();
+                Assert.NotNull(cl.GainLevels);
+            }
+            finally
+            {
+                ManagedCLCommCLAllSerial.Ports = ports;
+                cl.Shutdown();
+            }
+        }
+
+        // Writes top green and bottom green through the dialog, then reads both back from the cameras.
+        static decimal[] WriteAndReadGreens(decimal top, decimal bottom)
+        {
+            decimal[] read = null;
+            WithDialog(null, null, (dlg, main) =>
+            {
+                Click(dlg, "btnConnect_Click");
+                Field<NumericUpDown>(dlg, "numTopGreen").Value = top;
+                Field<NumericUpDown>(dlg, "numBottomGreen").Value = bottom;
+                Click(dlg, "btnWriteGains_Click");
+                Field<NumericUpDown>(dlg, "numTopGreen").Value = Field<NumericUpDown>(dlg, "numBottomGreen").Value = 0;
+                Click(dlg, "btnReadGains_Click");
+                read = new[] { Field<NumericUpDown>(dlg, "numTopGreen").Value, Field<NumericUpDown>(dlg, "numBottomGreen").Value };
+            });
+            return read;
+        }
+
+        [Fact]
+        public void A2_GainsReachTheirCamerasWithAnotherPortListedFirst()
+        {
+            string[][] ports = ManagedCLCommCLAllSerial.Ports;
+            ManagedCLCommCLAllSerial.Ports = new[] { new[] { "Other, Inc.", "COM1" }, ports[0], ports[1] };
+            try
+            {
+                Assert.Equal(new[] { 1.5m, 0.75m }, WriteAndReadGreens(1.5m, 0.75m));
+            }
+            finally
+            {
+                ManagedCLCommCLAllSerial.Ports = ports;
+            }
+        }
+
+        [Fact]
+        public void A2_GainsWrittenAndReadInACommaCulture()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(new[] { 1.75m, 0.5m }, WriteAndReadGreens(1.75m, 0.5m));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void A3_CCIQTimingWrittenAndReadBack()
         {
             WithDialog(null, null, (dlg, main) =>
@@ -186,6 +256,42 @@ namespace FentaRen.Tests
             Assert.Equal(Color.FromArgb(0, 0, 0).ToArgb(), topLeft.ToArgb());
             Assert.Equal(Color.FromArgb(255, 255, 255).ToArgb(), topRight.ToArgb());
             Assert.Equal(Color.FromArgb(255, 255, 255).ToArgb(), bottomLeft.ToArgb());   // bottom view is mirrored
+        }
+
+        [Fact]
+        public void A4_AlignmentViewStopsAfterAFrameError()
+        {
+            int boxes = 0;
+            WithDialog(null, null, (dlg, main) =>
+            {
+                Stopwatch sw = null;
+                Timer t = new Timer { Interval = 50 };
+                t.Tick += (s, e) =>
+                {
+                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
+                    AuroraScanner_CameraAlignment align = Application.OpenForms.OfType<AuroraScanner_CameraAlignment>().FirstOrDefault();
+                    if (box != null)
+                    {
+                        boxes++;
+                        box.Close();
+                    }
+                    else if (align != null && sw == null)
+                    {
+                        // The top grabber then times out on every frame.
+                        Field<CircularAcquisition>(align, "m_TopFrameGrabber").StopAcquisition(AcqControlOptions.ACQ_TERMINATE);
+                        sw = Stopwatch.StartNew();
+                    }
+                    else if (align != null && sw.ElapsedMilliseconds > 1500)
+                    {
+                        t.Stop();
+                        align.Close();
+                    }
+                };
+                t.Start();
+                Click(dlg, "btnAlign_Click");
+                t.Dispose();
+            });
+            Assert.Equal(1, boxes);
         }
 
         [Fact]
