@@ -101,11 +101,7 @@ namespace FentaRen
             catch (Exception ex)
             {
                 AddItemToStatus("Camera ports: " + ex.Message);
-                // A failed Init leaves both serial objects behind, so start over next time.
-                if (_CLCom != null)
-                {
-                    _CLCom.Shutdown();
-                }
+                // A failed Init has closed its serial objects; start over next time.
                 _CLCom = null;
             }
 
