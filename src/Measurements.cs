@@ -322,7 +322,7 @@ namespace FentaRen
 
                     for (int cx = 0; cx < _ScannerData.Width; ++cx)
                     {
-                        mn = (uint)_ScannerData.bitsMaxVal;
+                        mn = 255;
                         mx = 0;
                         for (int cy = 301; cy < 301 + Height; ++cy)
                         {
@@ -356,7 +356,7 @@ namespace FentaRen
                             tSSum++;
                             ValSum += (tVSum / Cnt3);
 
-                            mn = (uint)_ScannerData.bitsMaxVal;
+                            mn = 255;
                             mx = 0;
                             Cnt2 = 0;
                             RangeSum = 0;
@@ -385,7 +385,9 @@ namespace FentaRen
             {
                 OutPut += (Line.ToString() + System.Environment.NewLine);
             }
-            Clipboard.SetText(OutPut);
+            // The clipboard takes no empty text; with nothing measured there is nothing to copy.
+            if (OutPut.Length > 0)
+                Clipboard.SetText(OutPut);
         }
 
         private static byte MapTo8BitSpace(ushort data, byte bitsSig, double bitsMaxVal)

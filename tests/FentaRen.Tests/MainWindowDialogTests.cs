@@ -352,6 +352,15 @@ namespace FentaRen.Tests
         }
 
         [Fact]
+        public void CopyBeforeAnyMeasurementKeepsTheProgramRunning()
+        {
+            // Copy handed the clipboard empty text, which threw and ended the program.
+            MainForm.StreamData s = Plain(10, 10, (x, y, c) => 0);
+            using (var m = new Measurements(ref s))
+                Click(m, "Copy_Click");
+        }
+
+        [Fact]
         public void LinearityStopsAtTheBottomEdge()
         {
             // Lines every 0.1" (24 rows at 240 dpi) running to the bottom edge: reading the row
