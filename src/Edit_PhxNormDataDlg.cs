@@ -39,8 +39,9 @@ namespace FentaRen
         private void btnOK_Click(object sender, EventArgs e)
         {
             // Fields are stored into NewCal only on mode, head or column change, so the values on
-            // screen are written back before the copy is committed.
-            FormToCalData(_iLastModeSelected, _iLastHeadSelected, (int)numColumn.Value);
+            // screen are written back before the copy is committed; a bad field keeps the dialog open.
+            if (!FormToCalData(_iLastModeSelected, _iLastHeadSelected, (int)numColumn.Value))
+                return;
 
             MainForm._PhxNormData = NewCal;
             this.Close();
@@ -49,9 +50,10 @@ namespace FentaRen
 
         /// <summary>
         /// Writes the visible fields into NewCal for one mode and head. int.Parse throws on empty
-        /// or non-numeric text; assignments made before the failing field stay in NewCal.
+        /// or non-numeric text; assignments made before the failing field stay in NewCal, and
+        /// false is returned.
         /// </summary>
-        private void FormToCalData(int iModeIdx, int iHeadIndex, int iColIndex)
+        private bool FormToCalData(int iModeIdx, int iHeadIndex, int iColIndex)
         {
             try
             {
@@ -90,7 +92,9 @@ namespace FentaRen
             catch (Exception e)
             {
                 MessageBox.Show(String.Format("Error in form values, calibration not changed - {0}", e.Message));
+                return false;
             }
+            return true;
         }
 
         private void CalDataToForm(int iModeIdx, int iHeadIndex, int iColIndex)

@@ -289,6 +289,27 @@ namespace FentaRen.Tests
         }
 
         [Fact]
+        public void PhxNormEditorOkWithABadFieldCommitsNothing()
+        {
+            using (var mf = Start())
+            {
+                MainForm._PhxNormData.bPerPixelCalIsIdentity = false;
+                MainForm.PhxNormalizationData before = MainForm._PhxNormData;
+                AnswerOnce<Edit_PhxNormDataDlg>(f =>
+                {
+                    Field<TextBox>(f, "txtOffset1").Text = "123";
+                    Field<TextBox>(f, "txtGain1").Text = "";
+                    // OK said "calibration not changed" and then committed the half-written copy.
+                    Field<Button>(f, "btnOK").PerformClick();
+                    Field<Button>(f, "btnClose").PerformClick();
+                });
+                Click(mf, "btnEditCal_Click");
+                Assert.Single(boxes);
+                Assert.Same(before, MainForm._PhxNormData);
+            }
+        }
+
+        [Fact]
         public void M13_BuildCalibrationFromAuroraSheet()
         {
             using (var mf = Start())
