@@ -215,8 +215,8 @@ namespace FentaRen
                         // sum now holds the paper level above the offset.
                         sum -= Dn;
                         // Gains are set only when the range exceeds 30% of full scale and more
-                        // than 50 paper pixels were found. Otherwise the OMR gain is marked -1 so
-                        // it is replaced by the average below.
+                        // than 50 paper pixels were found. Otherwise the OMR and image gains are
+                        // marked -1 so they are replaced by the averages below.
                         if ((Range > (Strm.bitsMaxVal * 0.3)) && (num > 50))
                         {
                             // Gains are scaled by 1000. With bitsMaxVal 4095 and sum 3000, the OMR
@@ -257,6 +257,7 @@ namespace FentaRen
                         else
                         {
                             _AuroraNormData.ColumnGainOMR[HeadIdx, col, chan] = -1;
+                            _AuroraNormData.ColumnGainIMG[HeadIdx, col, chan] = -1;
                         }
                     }
                     else

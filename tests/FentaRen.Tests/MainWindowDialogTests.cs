@@ -332,10 +332,12 @@ namespace FentaRen.Tests
             // the empty one; its ChanDef was read in place of the sheet's (NullReferenceException).
             using (var mf = new MainForm())
             {
-                // A smudge over columns 500-509: they used to get half the average gain.
+                // A smudge over columns 500-509: they used to get half the average gain, and their
+                // image gain kept the reset value.
                 Show(mf, AuroraHead(1, x => x >= 500 && x < 510 ? 60 : 200), AuroraHead(2, x => 200));
                 Click(mf, "BtnbuildCal_Click");
                 Assert.Equal((int)(1000 * 255 * 0.863 / 190), MainForm._AuroraNormData.ColumnGainOMR[0, 505, 2]);
+                Assert.Equal((int)(1000 * 255 * 0.98 / 190), MainForm._AuroraNormData.ColumnGainIMG[0, 505, 2]);
 
                 // Paper under only 1100 of 2048 columns: it used to pass, checked against 80% of
                 // the window's width with every column counted twice.
