@@ -330,9 +330,10 @@ namespace FentaRen
 
 		private void Display_Color_Manager_FormClosing(object sender, FormClosingEventArgs e)
 		{
-			// Every close reason except the owner closing only hides the window. The same instance
-			// and its values are kept so the window can be shown again.
-			if (e.CloseReason != CloseReason.FormOwnerClosing)
+			// A close by the user or the program only hides the window; logoff, shutdown and the
+			// application's exit close it. The same instance and its values are kept so the window
+			// can be shown again.
+			if (e.CloseReason == CloseReason.UserClosing)
 			{
 				Hide();
 				e.Cancel = true;

@@ -153,7 +153,17 @@ namespace FentaRen.Tests
                 Assert.Equal(standard, Shown(mf));
                 Assert.Equal("Standard Display Settings", Field<Label>(mf, "txtColorWarn").Text);
                 Assert.Equal(200, MainForm._CurrentStreamData.RawHeadData[0, 0, 0]);
-                dcm.Hide();
+
+                dcm.Close();
+                Assert.False(dcm.Visible || dcm.IsDisposed);
+                // The window cancelled every close, so it blocked logoff, shutdown and the
+                // application's exit.
+                foreach (CloseReason reason in new[] { CloseReason.WindowsShutDown, CloseReason.ApplicationExitCall })
+                {
+                    var closing = new FormClosingEventArgs(reason, false);
+                    Call(dcm, "Display_Color_Manager_FormClosing", dcm, closing);
+                    Assert.False(closing.Cancel);
+                }
             }
         }
 
