@@ -544,7 +544,12 @@ namespace FentaRen
             DrawHistograms(g);
 
             g.Dispose();
+            ia.Dispose();
+            // The view bitmap this one replaces is released.
+            Image oldImage = picImage.Image;
             picImage.Image = im2;
+            if (oldImage != null)
+                oldImage.Dispose();
             picImage.Refresh();
 
             UpdateMouseAndInfoDisplays();
@@ -838,7 +843,8 @@ namespace FentaRen
 
             if (_MainProcessedImage == null || _CurrentStreamData.Width == 0 || _CurrentStreamData.Height == 0)
             {
-                picZoom.CreateGraphics().Clear(_BackColor);
+                using (Graphics zg = picZoom.CreateGraphics())
+                    zg.Clear(_BackColor);
                 return;
             }
             // Integer division: a 200-pixel-wide zoom box at factor 20 shows 10 image pixels
@@ -872,8 +878,12 @@ namespace FentaRen
             (int)(_CurrentMousePos.Y - offsety), (int)tgx, (int)tgy, GraphicsUnit.Pixel, ia);
 
             // The cursor box is drawn after this assignment; it still appears because
-            // picZoom.Image is this same bitmap and Refresh repaints it.
+            // picZoom.Image is this same bitmap and Refresh repaints it. The bitmap it replaces is
+            // released.
+            Image oldZoom = picZoom.Image;
             picZoom.Image = bm;
+            if (oldZoom != null)
+                oldZoom.Dispose();
 
             // Draw the cursor box in the center of the zoomed image
             Point point = new Point(picZoom.Width/2, picZoom.Height/2);
@@ -886,6 +896,7 @@ namespace FentaRen
             g.DrawRectangle(Pens.White, new Rectangle(point.X - boxSize, point.Y - boxSize, boxSize * 2, boxSize * 2));
 
             g.Dispose();
+            ia.Dispose();
             picZoom.Refresh();
 
         }

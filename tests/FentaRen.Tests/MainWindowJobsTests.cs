@@ -248,10 +248,13 @@ namespace FentaRen.Tests
             Assert.Equal(10.0, Get<double>("_MainWinScaleFactor"));
             var h = Get<HScrollBar>("hScrollPic");
             Assert.True(h.Enabled);
+            var pic = Get<PictureBox>("picImage");
+            Image view = pic.Image;
             h.Value = 50;
             Run("hScrollPic_Scroll", null, new ScrollEventArgs(ScrollEventType.ThumbPosition, 50));
+            // Every redraw left the view bitmap it replaced undisposed.
+            Assert.Throws<ArgumentException>(() => view.Width);
 
-            var pic = Get<PictureBox>("picImage");
             Cursor.Position = pic.PointToScreen(new Point(105, 5));
             Run("picImage_MouseMove", null, new MouseEventArgs(MouseButtons.None, 0, 105, 5, 0));
             Assert.Equal("X Pos: 60", Get<Label>("lblCursorX").Text);
