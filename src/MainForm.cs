@@ -693,7 +693,7 @@ namespace FentaRen
                     p.X = ((p.X + 25) / 20) * 20;
                     p.Y = ((p.Y + 25) / 20) * 20;
 
-                    double elbowGrease = (_CurrentStreamData.bitsSig << 1) - 1;
+                    double elbowGrease = (1 << _CurrentStreamData.bitsSig) - 1;
 
                     String tipString = ""; 
                     // The native-depth line is added only for data that is not 8-bit; the 8-bit

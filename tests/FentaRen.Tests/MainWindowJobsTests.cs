@@ -268,6 +268,19 @@ namespace FentaRen.Tests
         }
 
         [Fact]
+        public void TooltipMapsSixBitPixelsToEightBit()
+        {
+            Transfer(Stream("s", 1, 2, 3, 0, 6, 400, 300, (x, y, c) => 10 * (c + 1)));
+            Get<CheckBox>("ScaleWindow").Checked = false;
+            Get<ComboBox>("comboZoom").SelectedIndex = 15;
+            var pic = Get<PictureBox>("picImage");
+            Cursor.Position = pic.PointToScreen(new Point(105, 5));
+            Run("picImage_MouseMove", null, new MouseEventArgs(MouseButtons.None, 0, 105, 5, 0));
+            // The 8-bit line divided by twice the bit count less one (11) in place of 63.
+            Assert.Contains("R 40\tG 80\tB 121\t\t8bit", Get<string>("_LastTooltipStr"));
+        }
+
+        [Fact]
         public void RawLoadLeavesNoWaitTextBoxOverTheImage()
         {
             string phx = Path.Combine(dir, "red.RAW");
