@@ -199,8 +199,8 @@ namespace FentaRen
             get
             {
                 // Root comes from the 32-bit registry view under HKLM, with C:\Scanner used when
-                // the value is absent.
-                string strRoot = Microsoft.Win32.Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Wow6432Node\Renvivik", "RootDirectory", @"C:\Scanner") as string;
+                // the value or its key is absent.
+                string strRoot = Microsoft.Win32.Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Wow6432Node\Renvivik", "RootDirectory", @"C:\Scanner") as string ?? @"C:\Scanner";
                 string LastName = Settings.Default.LastNormFileName;
                 string strModel = Settings.Default.LastScannerModelAttached;
                 if (string.IsNullOrWhiteSpace(strModel))
