@@ -912,8 +912,9 @@ partial class MainForm
                 img.UnlockBits(bmpData);
             }
 
-            // Shows calibration tables in image of scan
-            if ( ! _AuroraNormData.IsCalIdentity() && chkCalOverlay.Checked)
+            // Shows calibration tables in image of scan; like the column calibration, only on
+            // 2048-wide streams.
+            if ( ! _AuroraNormData.IsCalIdentity() && chkCalOverlay.Checked && _CurrentStreamData.Width == 2048)
             {
                 // HeadNum is 1-based, while the calibration tables are indexed from 0.
                 Int32 idxHead = _CurrentStreamData.HeadNum-1;

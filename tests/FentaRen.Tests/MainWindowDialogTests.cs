@@ -239,7 +239,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void CalOverlayDrawsATableWithNoOffsets()
+        public void CalOverlayDrawsATableWithNoOffsetsAndSkipsNarrowImages()
         {
             using (var mf = Start())
             {
@@ -247,6 +247,9 @@ namespace FentaRen.Tests
                 MainForm._AuroraNormData = AuroraTable(0);
                 // Offsets were divided by the largest offset, 0 here.
                 Field<CheckBox>(mf, "chkCalOverlay").Checked = true;
+                // The overlay drew 2048 columns into any image, and a narrower one threw.
+                Show(mf, Plain(64, 64, (x, y, c) => 200));
+                Assert.Equal(200, Shown(mf).R);
                 Field<CheckBox>(mf, "chkCalOverlay").Checked = false;
             }
         }
