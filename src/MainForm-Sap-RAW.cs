@@ -769,6 +769,7 @@ partial class MainForm
                     break;
                 default:
                     MessageBox.Show("Invalid image format.  Must be 24/32 bits per pixel");
+                    bitmap.Dispose();
                 return;
             }
             Int32 widthInBytes = w * bytesPerPixel;
@@ -794,6 +795,7 @@ partial class MainForm
                 }
                 bitmap.UnlockBits(bmpData);
             }
+            bitmap.Dispose();
             PostProcessRawData();
         }
 
@@ -1026,6 +1028,7 @@ partial class MainForm
             g.DrawString(Txt, font1, Brushes.Black,new Point(p.X - (int)(size.Width / 2), p.Y));
 
             font1.Dispose();
+            br.Dispose();
             g.Dispose();
             _LastTextArea = rect;
         }
@@ -1042,6 +1045,8 @@ partial class MainForm
             Graphics g = this.picImage.CreateGraphics();
             SolidBrush br = new SolidBrush(Color.AliceBlue);
             g.FillRectangle(br, _LastTextArea);
+            br.Dispose();
+            g.Dispose();
             // Only the area the text covered is invalidated and repainted.
             this.picImage.Invalidate(_LastTextArea);
             _LastTextArea.Width = 0;
@@ -1085,11 +1090,11 @@ partial class MainForm
             {
                 if (_CurrentStreamData.ChanDef[z]-1 == chan)
                 {
-                    ProcessedHeadData[x,y,0] = 0xff;
+                    ProcessedHeadData[x,y,z] = 0xff;
                 }
                 else
                 {
-                    ProcessedHeadData[x,y,0] = 0;
+                    ProcessedHeadData[x,y,z] = 0;
                 }
             }
         }

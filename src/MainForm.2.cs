@@ -697,7 +697,7 @@ namespace FentaRen
                         _ScannerStreamData[flushStreams].Clear();
                     }
                     ImageToRawData(srcImage);
-                    srcImage = null;
+                    srcImage.Dispose();
                     _CurrentStreamData.StreamName = openDialog.FileName;
                     ResetStreamDroplist();
                     comboStreamList.SelectedIndex = 0;
