@@ -161,7 +161,7 @@ namespace FentaRen
             {
                 PrevValue = Int32.Parse(txtboxShift1.Text);
             }
-            catch {}
+            catch { txtboxShift1.Text = OrigValue.ToString(); }
 
             if (PrevValue == OrigValue) 
             {
@@ -180,7 +180,7 @@ namespace FentaRen
             {
                 PrevValue = Int32.Parse(txtboxShift2.Text);
             }
-            catch {}
+            catch { txtboxShift2.Text = OrigValue.ToString(); }
 
             if (PrevValue == OrigValue) 
             {
@@ -199,7 +199,7 @@ namespace FentaRen
             {
                 PrevValue = Int32.Parse(txtboxShift3.Text);
             }
-            catch {}
+            catch { txtboxShift3.Text = OrigValue.ToString(); }
 
             if (PrevValue == OrigValue) 
             {
@@ -218,7 +218,7 @@ namespace FentaRen
             {
                 PrevValue = Int32.Parse(txtboxShift4.Text);
             }
-            catch {}
+            catch { txtboxShift4.Text = OrigValue.ToString(); }
 
             if (PrevValue == OrigValue) 
             {
