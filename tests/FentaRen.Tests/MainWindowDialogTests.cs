@@ -153,7 +153,17 @@ namespace FentaRen.Tests
                 Assert.Equal(standard, Shown(mf));
                 Assert.Equal("Standard Display Settings", Field<Label>(mf, "txtColorWarn").Text);
                 Assert.Equal(200, MainForm._CurrentStreamData.RawHeadData[0, 0, 0]);
-                dcm.Hide();
+
+                dcm.Close();
+                Assert.False(dcm.Visible || dcm.IsDisposed);
+                // The window cancelled every close, so it blocked logoff, shutdown and the
+                // application's exit.
+                foreach (CloseReason reason in new[] { CloseReason.WindowsShutDown, CloseReason.ApplicationExitCall })
+                {
+                    var closing = new FormClosingEventArgs(reason, false);
+                    Call(dcm, "Display_Color_Manager_FormClosing", dcm, closing);
+                    Assert.False(closing.Cancel);
+                }
             }
         }
 
@@ -229,7 +239,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void CalOverlayDrawsATableWithNoOffsets()
+        public void CalOverlayDrawsATableWithNoOffsetsAndSkipsNarrowImages()
         {
             using (var mf = Start())
             {
@@ -237,6 +247,9 @@ namespace FentaRen.Tests
                 MainForm._AuroraNormData = AuroraTable(0);
                 // Offsets were divided by the largest offset, 0 here.
                 Field<CheckBox>(mf, "chkCalOverlay").Checked = true;
+                // The overlay drew 2048 columns into any image, and a narrower one threw.
+                Show(mf, Plain(64, 64, (x, y, c) => 200));
+                Assert.Equal(200, Shown(mf).R);
                 Field<CheckBox>(mf, "chkCalOverlay").Checked = false;
             }
         }
@@ -289,6 +302,27 @@ namespace FentaRen.Tests
         }
 
         [Fact]
+        public void PhxNormEditorOkWithABadFieldCommitsNothing()
+        {
+            using (var mf = Start())
+            {
+                MainForm._PhxNormData.bPerPixelCalIsIdentity = false;
+                MainForm.PhxNormalizationData before = MainForm._PhxNormData;
+                AnswerOnce<Edit_PhxNormDataDlg>(f =>
+                {
+                    Field<TextBox>(f, "txtOffset1").Text = "123";
+                    Field<TextBox>(f, "txtGain1").Text = "";
+                    // OK said "calibration not changed" and then committed the half-written copy.
+                    Field<Button>(f, "btnOK").PerformClick();
+                    Field<Button>(f, "btnClose").PerformClick();
+                });
+                Click(mf, "btnEditCal_Click");
+                Assert.Single(boxes);
+                Assert.Same(before, MainForm._PhxNormData);
+            }
+        }
+
+        [Fact]
         public void M13_BuildCalibrationFromAuroraSheet()
         {
             using (var mf = Start())
@@ -311,10 +345,12 @@ namespace FentaRen.Tests
             // the empty one; its ChanDef was read in place of the sheet's (NullReferenceException).
             using (var mf = new MainForm())
             {
-                // A smudge over columns 500-509: they used to get half the average gain.
+                // A smudge over columns 500-509: they used to get half the average gain, and their
+                // image gain kept the reset value.
                 Show(mf, AuroraHead(1, x => x >= 500 && x < 510 ? 60 : 200), AuroraHead(2, x => 200));
                 Click(mf, "BtnbuildCal_Click");
                 Assert.Equal((int)(1000 * 255 * 0.863 / 190), MainForm._AuroraNormData.ColumnGainOMR[0, 505, 2]);
+                Assert.Equal((int)(1000 * 255 * 0.98 / 190), MainForm._AuroraNormData.ColumnGainIMG[0, 505, 2]);
 
                 // Paper under only 1100 of 2048 columns: it used to pass, checked against 80% of
                 // the window's width with every column counted twice.
@@ -349,6 +385,15 @@ namespace FentaRen.Tests
                 Assert.Equal("Overall Avg Range 20.0, overall Avg 115.0", lines.Last());
                 Assert.Contains(lines[1], Clipboard.GetText());
             }
+        }
+
+        [Fact]
+        public void CopyBeforeAnyMeasurementKeepsTheProgramRunning()
+        {
+            // Copy handed the clipboard empty text, which threw and ended the program.
+            MainForm.StreamData s = Plain(10, 10, (x, y, c) => 0);
+            using (var m = new Measurements(ref s))
+                Click(m, "Copy_Click");
         }
 
         [Fact]

@@ -248,10 +248,13 @@ namespace FentaRen.Tests
             Assert.Equal(10.0, Get<double>("_MainWinScaleFactor"));
             var h = Get<HScrollBar>("hScrollPic");
             Assert.True(h.Enabled);
+            var pic = Get<PictureBox>("picImage");
+            Image view = pic.Image;
             h.Value = 50;
             Run("hScrollPic_Scroll", null, new ScrollEventArgs(ScrollEventType.ThumbPosition, 50));
+            // Every redraw left the view bitmap it replaced undisposed.
+            Assert.Throws<ArgumentException>(() => view.Width);
 
-            var pic = Get<PictureBox>("picImage");
             Cursor.Position = pic.PointToScreen(new Point(105, 5));
             Run("picImage_MouseMove", null, new MouseEventArgs(MouseButtons.None, 0, 105, 5, 0));
             Assert.Equal("X Pos: 60", Get<Label>("lblCursorX").Text);
@@ -262,6 +265,19 @@ namespace FentaRen.Tests
 
             Get<CheckBox>("checkHistograms").Checked = true;
             Assert.Equal(Color.WhiteSmoke.ToArgb(), ((Bitmap)pic.Image).GetPixel(30, pic.Height - 20).ToArgb());
+        }
+
+        [Fact]
+        public void TooltipMapsSixBitPixelsToEightBit()
+        {
+            Transfer(Stream("s", 1, 2, 3, 0, 6, 400, 300, (x, y, c) => 10 * (c + 1)));
+            Get<CheckBox>("ScaleWindow").Checked = false;
+            Get<ComboBox>("comboZoom").SelectedIndex = 15;
+            var pic = Get<PictureBox>("picImage");
+            Cursor.Position = pic.PointToScreen(new Point(105, 5));
+            Run("picImage_MouseMove", null, new MouseEventArgs(MouseButtons.None, 0, 105, 5, 0));
+            // The 8-bit line divided by twice the bit count less one (11) in place of 63.
+            Assert.Contains("R 40\tG 80\tB 121\t\t8bit", Get<string>("_LastTooltipStr"));
         }
 
         [Fact]
