@@ -10,7 +10,8 @@ namespace FentaRen
         /// <summary>
         /// Measures one head on an alignment sheet: mark positions at two columns and two rows, the
         /// buried pixel count and PPFDifference. It returns false without touching the ref values
-        /// when the image is shorter than 8 units or a mark is not found.
+        /// when the image is shorter than 8 units, a rail row lies below its end or a mark is not
+        /// found.
         /// </summary>
         private bool ProcessAlignmentForm(MainForm.StreamData img, bool bBottomHead, int iSheetNum, ref double PPFDifference, ref int iBuriedPixels, ref string OutData)
         {
@@ -26,6 +27,9 @@ namespace FentaRen
             int iYPosInformation;
             string bSide = (!bBottomHead) ? "Top" : "Bottom";
             int iActualHalfInch = img.ScanDPI(img.scanDPI);
+            // A -1 from ScanDPI falls back to 240 pixels per unit, as in MeasureSkew.
+            if (iActualHalfInch == -1)
+                iActualHalfInch = 240;
 
             if (  img.Height < (iActualHalfInch * 8) )
                 return false;
@@ -112,6 +116,8 @@ namespace FentaRen
                 // Sample rows are measured from the leading edge found in the first column, not
                 // from row 0.
                 iRailPos = (int)Math.Round(iActualHalfInch * dYLine[i]) + iShadowSkew[0];
+                if (iRailPos >= img.Height)
+                    return false;
 
                 double max = (int)(img.bitsMaxVal); double min = 0;
 
