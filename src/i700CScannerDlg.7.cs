@@ -606,7 +606,7 @@ namespace FentaRen
 
 				// find the bottom
 				int nBot = StreamBitInfo.Height-1;
-				for ( int y = StreamBitInfo.Height-1; y < iRes*10+nTop; y-- )
+				for ( int y = StreamBitInfo.Height-1; y > iRes*10+nTop; y-- )
 				{
 					sTest0 = StreamBitInfo.RawHeadData[X, y, 0];
 					sTest1 = StreamBitInfo.RawHeadData[X, y-1, 0];
@@ -684,6 +684,7 @@ namespace FentaRen
 				if ( SetMode ( 1, 1, iRes, true, false, false, false ) == false )
 				{
 					_frm.AddItemToStatus ( "Could not set normal operation mode.");
+					MainForm._PhxNormData = SaveData;
 					return;
 				}
 
@@ -696,6 +697,7 @@ namespace FentaRen
 				if ( StartScanning ( true ) == false )
 				{
 					_frm.AddItemToStatus ( "** Dark Scan Failure, diagnostic stopping." );
+					MainForm._PhxNormData = SaveData;
 					return;
 				}
 
@@ -707,6 +709,7 @@ namespace FentaRen
 					if ( VerifyScanData ( iStreamMap[iH], 0, 0, false, false /*bQuietMode*/, false ) == false )
 					{
 						_frm.AddItemToStatus ( string.Format ("** Dark scan data > 0, HEAD {0} PIXEL STUCK ON FAILURE...", iH ));
+						MainForm._PhxNormData = SaveData;
 						return;
 					}
 				}
@@ -733,6 +736,7 @@ namespace FentaRen
 						if ( SetMode ( 1, 1,iRes,true,false,false,true ) == false ) 
 						{
 							_frm.AddItemToStatus ( "The scanner failed to properly respond to the mode select command." );
+							MainForm._PhxNormData = SaveData;
 							return;
 						}
 						_frm.AddItemToStatus ( string.Format ("Running static dark scan for Vref {0}...",iVRefTest) );
@@ -745,6 +749,7 @@ namespace FentaRen
 						if ( StartScanning ( true ) == false )
 						{
 							_frm.AddItemToStatus ( "** Dark Scan Failure, diagnostic stopping." );
+							MainForm._PhxNormData = SaveData;
 							return;
 						}
 						_frm.AddItemToStatus ( "Analyzing scan data..." );
@@ -759,6 +764,7 @@ namespace FentaRen
 					if ( iPassedVref == -1 )
 					{
 						_frm.AddItemToStatus ( string.Format ( "** Proper vRef value not found.  Head failure" ) );
+						MainForm._PhxNormData = SaveData;
 						return;
 					}
 
@@ -767,6 +773,7 @@ namespace FentaRen
 					if ( RangeCheck ( iStreamMap[iH], 5600 ) == false )
 					{
 						_frm.AddItemToStatus ( string.Format ( "** Excessive noise found (> 5600 of 65535 units during dark scan).  Head failure" ) );
+						MainForm._PhxNormData = SaveData;
 						return;
 					}
 
@@ -790,6 +797,7 @@ namespace FentaRen
 						if ( SendCommand ( "H","3",iH.ToString(),iTap.ToString(),iBitVal.ToString(), "", "", 2000, 3 ) == false )
 						{
 							_frm.AddItemToStatus ( "Bed not responding to offset programming." );
+							MainForm._PhxNormData = SaveData;
 							return;
 						}
 						MainForm._PhxNormData.iHeadOffset [iMode,iH,iTap] = iBitVal;		// Sets the emulation to the right value
@@ -810,6 +818,7 @@ namespace FentaRen
 				if ( SetMode ( 1,6,iRes,true,false,false,true ) == false )
 				{
 					_frm.AddItemToStatus ( "The scanner failed to properly respond to the mode select command." );
+					MainForm._PhxNormData = SaveData;
 					return;
 				}
 				for ( int iH = iHdStart; iH <= iHdEnd; iH++ )
@@ -829,6 +838,7 @@ namespace FentaRen
 				if ( StartScanning ( true ) == false )
 				{
 					_frm.AddItemToStatus ( "** Dark Scan Failure, diagnostic stopping." );
+					MainForm._PhxNormData = SaveData;
 					return;
 				}
 
@@ -865,6 +875,7 @@ namespace FentaRen
 				if ( SetMode(1,6,iRes,true,false,false,true) == false )
 				{
 					_frm.AddItemToStatus ( "The scanner failed to properly respond to the mode select command." );
+					MainForm._PhxNormData = SaveData;
 					return;
 				}
 
@@ -877,14 +888,14 @@ namespace FentaRen
 				if ( StartScanning(true) == false )
 				{
 					_frm.AddItemToStatus ( "** Page Scan Failure, diagnostic stopping." );
+					MainForm._PhxNormData = SaveData;
 					return;
 				}
 				else
 				{
-					// don't look for oversaturation because it won't know if the test chart is there or not, and it
-					// doesn't matter that much - the test the same range as before is where we really want to focus.
+					// Every tested head is checked for oversaturation, over the same 0..65534 range as before.
 					_frm.AddItemToStatus ( "Analyzing data from scan for oversaturation..." );
-					for ( int iStream = iHdStart; iStream < iHdEnd; iStream++  )
+					for ( int iStream = iHdStart; iStream <= iHdEnd; iStream++  )
 					{
 						for ( int iChan = 0; iChan < _IncomingScannerData[iStreamMap[iStream]].numChansAllocated; iChan++ )
 						{
@@ -893,6 +904,7 @@ namespace FentaRen
 								int iArrayChan = _IncomingScannerData[iStreamMap[iStream]].ChanDef[iChan]-1;
 								_frm.AddItemToStatus ( string.Format ("Oversaturation of head {2} {0} channel detected, with LED on time of {1}."
 									, _IncomingScannerData[iStreamMap[iStream]].ChanName ( iChan ), MainForm._PhxNormData.iRelativePwrFactor  [iMode,iStream,iArrayChan], iStream));
+								MainForm._PhxNormData = SaveData;
 								return;
 							}
 						}
