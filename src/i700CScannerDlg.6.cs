@@ -927,7 +927,7 @@ namespace FentaRen
                     if (!SendCommand("T", "1"))
                     {
                         AddCalError("Scanner did not properly respond to sheet thickness request.");
-                        iThicknessAccum = 0;
+                        return false;
                     }
 
                     try
