@@ -365,6 +365,7 @@ namespace FentaRen
                 if (MessageBox.Show(calDlg, "Renvivik iNSIGHT 700c was not found.  Please connect the scanner and press <OK>.", "iNSIGHT 700c Calibration", MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1, TopMostOption) == DialogResult.Cancel)
                 {
                     // user terminated calibration 
+                    DisableLogging();
                     return;
                 }
             }
@@ -374,6 +375,7 @@ namespace FentaRen
                                        "Press <OK> to continue at a slower speed or <CANCEL> to calibrate later. Calibration may be run at any time from the Renvivik Utilities section within the Windows Start menu.", "iNSIGHT 700c Calibration", MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1, TopMostOption) == DialogResult.Cancel)
                 {
                     // user terminated calibration 
+                    DisableLogging();
                     return;
                 }
 
@@ -399,6 +401,7 @@ namespace FentaRen
                                 3) == false)
                 {
                     _frm.AddItemToStatus("Scanner did not properly respond to up-time request.  Calibration aborted.");
+                    DisableLogging();
                     return ;
                 }
 
@@ -451,7 +454,10 @@ namespace FentaRen
                 diag.Close();
 
             if (bQuitWarmup)
+            {
+                DisableLogging();
                 return;
+            }
 
             // When calDlg is this form, these leading-semicolon strings leave the title unchanged
             // because the overridden Text setter ignores them.
@@ -460,6 +466,7 @@ namespace FentaRen
             if (MessageBox.Show(calDlg, "To begin calibration place at least 35 OpScan iNSIGHT (#202-989-008) calibration sheets into the input hopper and press <OK>.", "iNSIGHT 700c Calibration", MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1, TopMostOption) == DialogResult.Cancel)
             {
                 // user terminated calibration
+                DisableLogging();
                 return;
             }
 
@@ -480,6 +487,7 @@ namespace FentaRen
             {
                 AddCalError("Could not thickness gate.");
                 UnlockUI();
+                DisableLogging();
                 return;
             }
 
@@ -495,6 +503,7 @@ namespace FentaRen
             {
                 AddCalError("Could not set sheet length.");
                 UnlockUI();
+                DisableLogging();
                 return;
             }
 
@@ -522,6 +531,7 @@ namespace FentaRen
                 {
                     AddCalError("Could not set sheet length.");
                     UnlockUI();
+                    DisableLogging();
                     return;
                 }
 
@@ -570,6 +580,7 @@ namespace FentaRen
             {
                 AddCalError("Could not set sheet length.");
                 UnlockUI();
+                DisableLogging();
                 return;
             }
 
