@@ -267,6 +267,49 @@ namespace FentaRen.Tests
         }
 
         [Fact]
+        public void S5_HeadDiagnosticsStoppedEarlyKeepTheNormalisationData()
+        {
+            Run(() =>
+            {
+                int mode = MainForm._PhxNormData.MapModeSettingsToModeNumber(2, 5, 2);
+                MainForm._PhxNormData.iHeadGain[mode, 1, 4] = 9;
+                // The test pattern makes the first dark scan fail its stuck-pixel check.
+                _Answer = "Yes";
+                Click("btnPatternGenOn_Click");
+                Click("cmdHeadDiags_Click");
+                Click("btnPatternGenOff_Click");
+                Pump(() => Logged("PIXEL STUCK ON FAILURE"));
+                Assert.Equal(9, MainForm._PhxNormData.iHeadGain[mode, 1, 4]);
+                MainForm._PhxNormData.Reset();
+            });
+        }
+
+        [Fact]
+        public void S5_HeadAlignmentRejectsASheetTooShortForItsRailRows()
+        {
+            using (System.Drawing.Bitmap b = new System.Drawing.Bitmap(Path.Combine(Sheets, "alignment.png")))
+            using (System.Drawing.Bitmap c = b.Clone(new System.Drawing.Rectangle(0, 0, b.Width, b.Height * 9 / 10), b.PixelFormat))
+                c.Save(Path.Combine(Sheets, "alignment-short.png"));
+            Run(() =>
+            {
+                Feed("alignment-short.png");
+                // Once the scans have started, the offer to scan again is declined.
+                System.Windows.Forms.Timer decline = new System.Windows.Forms.Timer { Interval = 50 };
+                decline.Tick += (o, e) =>
+                {
+                    if (Logged("Scanner Alignment Tests started"))
+                    {
+                        _Answer = "No";
+                        decline.Dispose();
+                    }
+                };
+                decline.Start();
+                Click("cmdHeadAlignment_Click");
+                Pump(() => Logged("Alignment Test Aborted"));
+            });
+        }
+
+        [Fact]
         public void S6_FirmwareUpdateDownloadsTheFileAndRestarts()
         {
             Run(() =>
