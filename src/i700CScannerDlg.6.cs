@@ -538,8 +538,9 @@ namespace FentaRen
 
 
 
-            // GetValue returns the default path when the value is absent under an existing key.
-            string SettingsValue = (string)Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Wow6432Node\Renvivik", "RootDirectory", @"C:\Scanner");
+            // GetValue returns the default path when the value is absent under an existing key, and null
+            // when the key itself is absent.
+            string SettingsValue = (string)Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Wow6432Node\Renvivik", "RootDirectory", @"C:\Scanner") ?? @"C:\Scanner";
 
             string sFile = "iNSIGHT 700c " + _SerialNumber + " Normalization";
             string NormalizationFilePath = System.IO.Path.Combine(Path.Combine(SettingsValue, "iNSIGHT 700c"), sFile);
@@ -1017,7 +1018,7 @@ namespace FentaRen
                 AddCalError(String.Format("Could not acquire sheet thickness data from the scanner."));
                 return false;
             }
-            string SettingsValue = (string)Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Wow6432Node\Renvivik", "RootDirectory", @"C:\Scanner");
+            string SettingsValue = (string)Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Wow6432Node\Renvivik", "RootDirectory", @"C:\Scanner") ?? @"C:\Scanner";
 
             string sFile = "iNSIGHT 700c " + _SerialNumber + " Calibration";
             string CalibrationFilePath = System.IO.Path.Combine(Path.Combine(SettingsValue, "iNSIGHT 700c"), sFile);
