@@ -274,18 +274,18 @@ namespace FentaRen
             if (m_IsGrabbing && !m_bCompleteSheetGrabbed)
             {
                 WaitFrameDoneReturns waitResult;
-                BufferInfo grabedBufferInfo = new BufferInfo();
+                BufferInfo grabbedBufferInfo = new BufferInfo();
 
                 try
                 {
                     // A Timeout result is not an error. Any other result that is not OK returns
                     // ErrorCapturing. Exceptions are swallowed, and the state is reported as
                     // usual.
-                    waitResult = m_Grabber.WaitForFrameDone(10, ref grabedBufferInfo);
+                    waitResult = m_Grabber.WaitForFrameDone(10, ref grabbedBufferInfo);
 
                     if (waitResult == WaitFrameDoneReturns.OK)
                     {
-                        ProcessCapturedData(grabedBufferInfo);
+                        ProcessCapturedData(grabbedBufferInfo);
                     }
                     else if (waitResult != WaitFrameDoneReturns.Timeout)
                     {
@@ -594,21 +594,21 @@ namespace FentaRen
             _IncomingScannerData[iStreamNumber].scanDPI = 1;//This is actually Head on the fly DPI but we don't need it so just leave it.
             for (int Line = 0; Line < TotalFrameHeight; ++Line)
             {
-                int intputBufferpixelcounter = (Line * FrameWidth) * 3;
+                int inputBufferPixelCounter = (Line * FrameWidth) * 3;
 
                 byte[] InBufferRGBIMG = m_ImageBufferRGBIMG.GetBuffer();
 
                 for (int jj = 0; jj < FrameWidth; ++jj)
                 {
-                    _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 0] = InBufferRGBIMG[intputBufferpixelcounter++];
-                    _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 1] = InBufferRGBIMG[intputBufferpixelcounter++];
-                    _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 2] = InBufferRGBIMG[intputBufferpixelcounter++];
+                    _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 0] = InBufferRGBIMG[inputBufferPixelCounter++];
+                    _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 1] = InBufferRGBIMG[inputBufferPixelCounter++];
+                    _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 2] = InBufferRGBIMG[inputBufferPixelCounter++];
                 }
             }
 
             for (int Line = 0; Line < TotalFrameHeight; ++Line)
             {
-                int intputBufferpixelcounter = (Line * FrameWidth);
+                int inputBufferPixelCounter = (Line * FrameWidth);
 
                 byte[] InBufferIROMR = m_ImageBufferIROMR.GetBuffer();
 
@@ -616,7 +616,7 @@ namespace FentaRen
                 {
                     // Channel 3 of the stream takes the IR plane, so this stream carries RGB plus
                     // IR.
-                    _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 3] = InBufferIROMR[intputBufferpixelcounter++];
+                    _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 3] = InBufferIROMR[inputBufferPixelCounter++];
                 }
             }
             
@@ -644,15 +644,15 @@ namespace FentaRen
 
                 for (int Line = 0; Line < TotalFrameHeight; ++Line)
                 {
-                    int intputBufferpixelcounter = (Line * FrameWidth) * 3;
+                    int inputBufferPixelCounter = (Line * FrameWidth) * 3;
 
                     byte[] InBufferRGBIMG = m_ImageBufferRGBIMG.GetBuffer();
 
                     for (int jj = 0; jj < FrameWidth; ++jj)
                     {
-                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 0] = InBufferRGBIMG[intputBufferpixelcounter++];
-                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 1] = InBufferRGBIMG[intputBufferpixelcounter++];
-                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 2] = InBufferRGBIMG[intputBufferpixelcounter++];
+                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 0] = InBufferRGBIMG[inputBufferPixelCounter++];
+                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 1] = InBufferRGBIMG[inputBufferPixelCounter++];
+                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 2] = InBufferRGBIMG[inputBufferPixelCounter++];
                     }
                 }
             }
@@ -668,25 +668,25 @@ namespace FentaRen
 
                 for (int Line = 0; Line < TotalFrameHeight; ++Line)
                 {
-                    int intputBufferpixelcounter = (Line * FrameWidth);
+                    int inputBufferPixelCounter = (Line * FrameWidth);
 
                     byte[] InBufferRedOMR = m_ImageBufferRedOMR.GetBuffer();
 
                     for (int jj = 0; jj < FrameWidth; ++jj)
                     {
-                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 0] = InBufferRedOMR[intputBufferpixelcounter++];
+                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 0] = InBufferRedOMR[inputBufferPixelCounter++];
                     }
                 }
 
                 for (int Line = 0; Line < TotalFrameHeight; ++Line)
                 {
-                    int intputBufferpixelcounter = (Line * FrameWidth);
+                    int inputBufferPixelCounter = (Line * FrameWidth);
 
                     byte[] InBufferIROMR = m_ImageBufferIROMR.GetBuffer();
 
                     for (int jj = 0; jj < FrameWidth; ++jj)
                     {
-                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 1] = InBufferIROMR[intputBufferpixelcounter++];
+                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 1] = InBufferIROMR[inputBufferPixelCounter++];
                     }
                 }
             }
@@ -725,22 +725,22 @@ namespace FentaRen
                 // Top Stream
                 for (int Line = 0; Line < TotalFrameHeight; ++Line)
                 {
-                    int intputBufferpixelcounter = (Line * FrameWidth) * 3;
+                    int inputBufferPixelCounter = (Line * FrameWidth) * 3;
 
                     byte[] InBufferRGBIMG = Top.m_ImageBufferRGBIMG.GetBuffer();
 
                     for (int jj = 0; jj < FrameWidth; ++jj)
                     {
-                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 0] = InBufferRGBIMG[intputBufferpixelcounter++];
-                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 1] = InBufferRGBIMG[intputBufferpixelcounter++];
-                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 2] = InBufferRGBIMG[intputBufferpixelcounter++];
+                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 0] = InBufferRGBIMG[inputBufferPixelCounter++];
+                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 1] = InBufferRGBIMG[inputBufferPixelCounter++];
+                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 2] = InBufferRGBIMG[inputBufferPixelCounter++];
                     }
                 }
 
                 // bottom head
                 for (int Line = 0; Line < TotalFrameHeight; ++Line)
                 {
-                    int intputBufferpixelcounter = (Line * FrameWidth) * 3;
+                    int inputBufferPixelCounter = (Line * FrameWidth) * 3;
 
                     byte[] InBufferRGBIMG = Bottom.m_ImageBufferRGBIMG.GetBuffer();
 
@@ -748,9 +748,9 @@ namespace FentaRen
                     {
                         // Bottom pixels start at column FrameWidth. With a width of 2048, bottom
                         // pixel 0 lands in column 2048.
-                        _IncomingScannerData[iStreamNumber].RawHeadData[jj + FrameWidth, Line, 0] = InBufferRGBIMG[intputBufferpixelcounter++];
-                        _IncomingScannerData[iStreamNumber].RawHeadData[jj + FrameWidth, Line, 1] = InBufferRGBIMG[intputBufferpixelcounter++];
-                        _IncomingScannerData[iStreamNumber].RawHeadData[jj + FrameWidth, Line, 2] = InBufferRGBIMG[intputBufferpixelcounter++];
+                        _IncomingScannerData[iStreamNumber].RawHeadData[jj + FrameWidth, Line, 0] = InBufferRGBIMG[inputBufferPixelCounter++];
+                        _IncomingScannerData[iStreamNumber].RawHeadData[jj + FrameWidth, Line, 1] = InBufferRGBIMG[inputBufferPixelCounter++];
+                        _IncomingScannerData[iStreamNumber].RawHeadData[jj + FrameWidth, Line, 2] = InBufferRGBIMG[inputBufferPixelCounter++];
                     }
                 }
             }
@@ -771,52 +771,52 @@ namespace FentaRen
                 // Top Stream
                 for (int Line = 0; Line < TotalFrameHeight; ++Line)
                 {
-                    int intputBufferpixelcounter = (Line * FrameWidth);
+                    int inputBufferPixelCounter = (Line * FrameWidth);
 
                     byte[] InBufferRedOMR = Top.m_ImageBufferRedOMR.GetBuffer();
 
                     for (int jj = 0; jj < FrameWidth; ++jj)
                     {
-                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 0] = InBufferRedOMR[intputBufferpixelcounter++];
+                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 0] = InBufferRedOMR[inputBufferPixelCounter++];
                     }
                 }
 
                 // bottom head
                 for (int Line = 0; Line < TotalFrameHeight; ++Line)
                 {
-                    int intputBufferpixelcounter = (Line * FrameWidth);
+                    int inputBufferPixelCounter = (Line * FrameWidth);
 
                     byte[] InBufferRedOMR = Bottom.m_ImageBufferRedOMR.GetBuffer();
 
                     for (int jj = 0; jj < FrameWidth; ++jj)
                     {
-                        _IncomingScannerData[iStreamNumber].RawHeadData[jj + FrameWidth, Line, 0] = InBufferRedOMR[intputBufferpixelcounter++];
+                        _IncomingScannerData[iStreamNumber].RawHeadData[jj + FrameWidth, Line, 0] = InBufferRedOMR[inputBufferPixelCounter++];
                     }
                 }
 
                 // Top Stream GetBuffer the IROMR buffer
                 for (int Line = 0; Line < TotalFrameHeight; ++Line)
                 {
-                    int intputBufferpixelcounter = (Line * FrameWidth);
+                    int inputBufferPixelCounter = (Line * FrameWidth);
 
                     byte[] InBufferIROMR = Top.m_ImageBufferIROMR.GetBuffer();
 
                     for (int jj = 0; jj < FrameWidth; ++jj)
                     {
-                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 1] = InBufferIROMR[intputBufferpixelcounter++];
+                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 1] = InBufferIROMR[inputBufferPixelCounter++];
                     }
                 }
 
                 // bottom head - GetBuffer the IROMR buffer
                 for (int Line = 0; Line < TotalFrameHeight; ++Line)
                 {
-                    int intputBufferpixelcounter = (Line * FrameWidth);
+                    int inputBufferPixelCounter = (Line * FrameWidth);
 
                     byte[] InBufferIROMR = Bottom.m_ImageBufferIROMR.GetBuffer();
 
                     for (int jj = 0; jj < FrameWidth; ++jj)
                     {
-                        _IncomingScannerData[iStreamNumber].RawHeadData[jj + FrameWidth, Line, 1] = InBufferIROMR[intputBufferpixelcounter++];
+                        _IncomingScannerData[iStreamNumber].RawHeadData[jj + FrameWidth, Line, 1] = InBufferIROMR[inputBufferPixelCounter++];
                     }
                 }
             }
