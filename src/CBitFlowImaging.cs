@@ -83,8 +83,7 @@ namespace FentaRen
                 return 0;
             }
 
-            uint uiFrameHeight = Convert.ToUInt32(m_Grabber.GetBoardInfo(InquireParams.FrameHeight));
-            return uiFrameHeight;
+            return Convert.ToUInt32(m_Grabber.GetBoardInfo(InquireParams.FrameHeight));
         }
 
         public int GetTotalLinesAcquired()
@@ -129,7 +128,7 @@ namespace FentaRen
             FreeGrabberObjects();
         }
 
-        // CreateGrabberObjects() opens a BiFlow library session and allocates a
+        // CreateGrabberObjects() opens a BitFlow library session and allocates a
         // grabber object with a size and configuration based on the sensor config
         // description file.  Then it calls Setup() to let the grabber object be
         // ready for acquisition.
@@ -192,9 +191,9 @@ namespace FentaRen
             }
 
             // Create the background threads that process newly acquired buffers
-            _BackgroundChunkProcessor = new FrameChunkWorkerClass[4];       
-            // The worker array above is sized with a literal 4. All three arrays must hold
-            // m_NumFramesPerImage entries, because every loop indexes them by frame number.
+            _BackgroundChunkProcessor = new FrameChunkWorkerClass[m_NumFramesPerImage];
+            // All three arrays must hold m_NumFramesPerImage entries, because every loop indexes
+            // them by frame number.
             _ChunkWorkerThreadChildRef = new ThreadStart[m_NumFramesPerImage];
             _ChunkWorkerThread = new Thread[m_NumFramesPerImage];
 
@@ -461,7 +460,7 @@ namespace FentaRen
             {
                 // The width passed matches the sheet buffer width (frame width / 4). The height is
                 // a single frame's height.
-                _BackgroundChunkProcessor[i].InitialSetup(this.m_ImageBufferRGBIMG, m_ImageBufferIROMR, m_ImageBufferRedOMR, ref m_NormLUTOMR, ref m_NormLUTIMG, (int)this._HeadNum,
+                _BackgroundChunkProcessor[i].InitialSetup(this.m_ImageBufferRGBIMG, m_ImageBufferIROMR, m_ImageBufferRedOMR, ref m_NormLUTOMR, ref m_NormLUTIMG, this._HeadNum,
                     Convert.ToInt32(m_Grabber.GetBoardInfo(InquireParams.FrameWidth)) / m_NumFramesPerImage, Convert.ToInt32(m_Grabber.GetBoardInfo(InquireParams.FrameHeight)));
             }
 
@@ -562,8 +561,7 @@ namespace FentaRen
                     debugOutput += "\n";
                 }
 
-                string currFrameOutput = String.Format("{0} frame {1}: {2}", _CameraName, i, _BackgroundChunkProcessor[i].DumpState());
-                debugOutput += currFrameOutput;
+                debugOutput += String.Format("{0} frame {1}: {2}", _CameraName, i, _BackgroundChunkProcessor[i].DumpState());
             }
 
             return debugOutput;
