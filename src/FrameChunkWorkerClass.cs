@@ -37,8 +37,8 @@ namespace FentaRen
         /// image table needs three.
         /// </summary>
         const int _PixelWidth = 2048;
-        const int _PixStep = _PixelWidth >> 3;
-        const int _ChanStep = _PixelWidth << 8;
+        const int _PixStep = 256;
+        const int _ChanStep = _PixelWidth * _PixStep;
 
         private int _HeadIdx;
 
@@ -241,13 +241,13 @@ namespace FentaRen
                 //Copy the 2k line
                 Marshal.Copy(ScanLineBase, _ImgBufRGB.GetBuffer(), Ln * fgw * 3, fgw * 3);
 
-                //Post process RGB buffer and build the IR grey channel
+                //Post process RGB buffer and build the red OMR grey channel
                 int RGBIdx = Ln * fgw * 3;
-                int IRGreyIdx = Ln * fgw;
+                int RedOMRIdx = Ln * fgw;
                 int i;
                 int PixOffset;
                 byte[] RGBBuf = _ImgBufRGB.GetBuffer();
-                byte[] IRGreyBuf = _ImgBufRedOMR.GetBuffer();
+                byte[] RedOMRBuf = _ImgBufRedOMR.GetBuffer();
                 double r, g, b; //planar r g b
 
                 double temp;
@@ -292,7 +292,7 @@ namespace FentaRen
                         if (temp > 255.0) temp = 255.0;
 
                         //send out to buffer, cast to byte which chops off any overflow..
-                        IRGreyBuf[IRGreyIdx++] = (byte)temp;
+                        RedOMRBuf[RedOMRIdx++] = (byte)temp;
                     }
                 }
                 else
@@ -321,7 +321,7 @@ namespace FentaRen
                         if (temp > 255.0) temp = 255.0;
 
                         //send out to buffer, cast to byte which chops off any overflow..
-                        IRGreyBuf[IRGreyIdx++] = (byte)temp;
+                        RedOMRBuf[RedOMRIdx++] = (byte)temp;
                     
                     }
 
