@@ -34,16 +34,16 @@ namespace FentaRen
             // of 8192.
             if (dataFormat == Format.RGB888_MONO8)
             {
-                Pitch = (int)(w * 4);
+                Pitch = w * 4;
                 PixelSize = 4;
             }else if (dataFormat == Format.RGB888)
             {
-                Pitch = (int)(w * 3);
+                Pitch = w * 3;
                 PixelSize = 3;
             }
             else
             {
-                Pitch = (int)(w);
+                Pitch = w;
                 PixelSize = 1;
             }
 
