@@ -83,11 +83,11 @@ namespace FentaRen
         /// </summary>
         public bool SaveUserSet(int SetNumber = 1)
         {
-            bool T = false;
-            bool B = SaveCLBoardGain(0, SetNumber);
-            T = SaveCLBoardGain(1, SetNumber);
+            bool B = false;
+            bool T = SaveCLBoardGain(0, SetNumber);
+            B = SaveCLBoardGain(1, SetNumber);
 
-            return B && T;
+            return T && B;
         }
 
         /// <summary>
@@ -218,7 +218,7 @@ namespace FentaRen
                             {
                                 m_clserial1.serialWrite("\x1b\r", 1000);
 
-                                bool bTimeout = true;
+                                bool bReplied = true;
                                 try
                                 {
                                     
@@ -227,10 +227,10 @@ namespace FentaRen
                                 catch (Exception e)
                                 {
                                    
-                                    bTimeout = false;
+                                    bReplied = false;
                                     attempts++;
                                 }
-                                if (bTimeout) break;
+                                if (bReplied) break;
 
                                 if (attempts == 3)
                                 {
@@ -255,17 +255,17 @@ namespace FentaRen
                             {
                                 m_clserial2.serialWrite("\x1b\r", 1000);
 
-                                bool bTimeout = true;
+                                bool bReplied = true;
                                 try
                                 {
                                     GetResponse(1, 250);                                    
                                 }
                                 catch (Exception e)
                                 {
-                                    bTimeout = false;
+                                    bReplied = false;
                                     attempts++;
                                 }
-                                if (bTimeout) break;
+                                if (bReplied) break;
 
                                 if (attempts == 3)
                                 {
