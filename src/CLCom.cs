@@ -338,7 +338,7 @@ namespace FentaRen
                 // also picks the head row in Levels. Values are rounded to two decimals, so 1.2345
                 // goes out as "SSG 1 F1.23". Each command must be answered before the next one is
                 // sent.
-                for(int i = 0; i < 4; i++)
+                for(int i = 0; i < CGainLevels.ChannelCount; i++)
                 {
                     string cmd = string.Format("SSG {0} F{1}\r", i+1, Math.Round(Levels.Levels[portNumber, i], 2).ToString(CultureInfo.InvariantCulture) );
                     cport.serialWrite(cmd, 1000);
@@ -464,8 +464,8 @@ namespace FentaRen
             /// </summary>
             public void SetLevels(double Red, double Green, double Blue, double IR, bool DefaultAdjustmentInTolerance = false)
             {
-                Levels = new double[2, 4];
-                AdjustmentInTolerance = new bool[2, 4];
+                Levels = new double[HeadCount, ChannelCount];
+                AdjustmentInTolerance = new bool[HeadCount, ChannelCount];
                 for(int h = 0; h < HeadCount; h++)
                 {
                     Levels[h, 0] = Red;
@@ -490,14 +490,14 @@ namespace FentaRen
                     // non-numeric text throws FormatException. Both reach the caller.
                     string[] topValues = topGains.Split(new string[] { System.Environment.NewLine }, StringSplitOptions.None);
                     //remove the first value "0" and convert the result to a double value
-                    for (int i = 0; i < 4; i++)
+                    for (int i = 0; i < ChannelCount; i++)
                     {
                         Levels[0, i] = Convert.ToDouble(topValues[i + 1], CultureInfo.InvariantCulture);
                     }
 
                     string[] bottomValues = bottomGains.Split(new string[] { System.Environment.NewLine }, StringSplitOptions.None);
                     //remove the first value "0" and convert the result to a double value
-                    for (int i = 0; i < 4; i++)
+                    for (int i = 0; i < ChannelCount; i++)
                     {
                         Levels[1, i] = Convert.ToDouble(bottomValues[i + 1], CultureInfo.InvariantCulture);
                     }
@@ -517,7 +517,7 @@ namespace FentaRen
             {
                 for (int h = 0; h < HeadCount; h++)
                 {
-                    for (int c = 0; c < 4; c++)
+                    for (int c = 0; c < ChannelCount; c++)
                     {
                         Levels[h, c] = Source.Levels[h, c];
                         AdjustmentInTolerance[h, c] = Source.AdjustmentInTolerance[h,c];
