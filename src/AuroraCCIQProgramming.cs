@@ -13,7 +13,7 @@ namespace FentaRen
             SetMode = 0xF0,
             ChannelEnable = 0xF1,
             ChannelBrightness = 0xF2,
-            AcquistionSignalTiming = 0xF3,
+            AcquisitionSignalTiming = 0xF3,
             GetStatus = 0xFC
         }
 
@@ -211,22 +211,22 @@ namespace FentaRen
             byte TopLead = (byte)numTopLead.Value;
             // The sub-command bytes sent here are 0x01, 0x02, 0x03, 0x04 for top leading, top
             // trailing, bottom leading, bottom trailing.
-            if (!this.SendCommandToCCIQ(CCIQ_Command.AcquistionSignalTiming, CCIQ_SubCommand.BottomIR, (byte)numTopLead.Value))
+            if (!this.SendCommandToCCIQ(CCIQ_Command.AcquisitionSignalTiming, CCIQ_SubCommand.BottomIR, (byte)numTopLead.Value))
             {
                 return false;
             }
 
-            if (!this.SendCommandToCCIQ(CCIQ_Command.AcquistionSignalTiming, CCIQ_SubCommand.BottomWhite, (byte)numTopTrail.Value))
+            if (!this.SendCommandToCCIQ(CCIQ_Command.AcquisitionSignalTiming, CCIQ_SubCommand.BottomWhite, (byte)numTopTrail.Value))
             {
                 return false;
             }
 
-            if (!this.SendCommandToCCIQ(CCIQ_Command.AcquistionSignalTiming, CCIQ_SubCommand.TimingBottomLeading, (byte)numBottomLead.Value))
+            if (!this.SendCommandToCCIQ(CCIQ_Command.AcquisitionSignalTiming, CCIQ_SubCommand.TimingBottomLeading, (byte)numBottomLead.Value))
             {
                 return false;
             }
 
-            if (!this.SendCommandToCCIQ(CCIQ_Command.AcquistionSignalTiming, CCIQ_SubCommand.TopIR, (byte)numBottomTrail.Value))
+            if (!this.SendCommandToCCIQ(CCIQ_Command.AcquisitionSignalTiming, CCIQ_SubCommand.TopIR, (byte)numBottomTrail.Value))
             {
                 return false;
             }
