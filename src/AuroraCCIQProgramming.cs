@@ -211,12 +211,12 @@ namespace FentaRen
             byte TopLead = (byte)numTopLead.Value;
             // The sub-command bytes sent here are 0x01, 0x02, 0x03, 0x04 for top leading, top
             // trailing, bottom leading, bottom trailing.
-            if (!this.SendCommandToCCIQ(CCIQ_Command.AcquisitionSignalTiming, CCIQ_SubCommand.BottomIR, (byte)numTopLead.Value))
+            if (!this.SendCommandToCCIQ(CCIQ_Command.AcquisitionSignalTiming, CCIQ_SubCommand.TimingTopLeading, (byte)numTopLead.Value))
             {
                 return false;
             }
 
-            if (!this.SendCommandToCCIQ(CCIQ_Command.AcquisitionSignalTiming, CCIQ_SubCommand.BottomWhite, (byte)numTopTrail.Value))
+            if (!this.SendCommandToCCIQ(CCIQ_Command.AcquisitionSignalTiming, CCIQ_SubCommand.TimingTopTrailing, (byte)numTopTrail.Value))
             {
                 return false;
             }
@@ -226,7 +226,7 @@ namespace FentaRen
                 return false;
             }
 
-            if (!this.SendCommandToCCIQ(CCIQ_Command.AcquisitionSignalTiming, CCIQ_SubCommand.TopIR, (byte)numBottomTrail.Value))
+            if (!this.SendCommandToCCIQ(CCIQ_Command.AcquisitionSignalTiming, CCIQ_SubCommand.TimingBottomTrailing, (byte)numBottomTrail.Value))
             {
                 return false;
             }
@@ -245,7 +245,7 @@ namespace FentaRen
 
             // Any failure stops the refresh. The label and fields then keep their previous
             // contents.
-            if (!this.SendCommandToCCIQ(CCIQ_Command.GetStatus, CCIQ_SubCommand.TimingAllDefault, 0))
+            if (!this.SendCommandToCCIQ(CCIQ_Command.GetStatus, CCIQ_SubCommand.GetVersion, 0))
             {
                 MessageBox.Show("Could not send version request command to CCIQ subsystem.  Unable to communicate.", "i1500c CCIQ");
                 return;
@@ -255,7 +255,7 @@ namespace FentaRen
 
             // This send clears the response buffer, so the version text has to be captured above
             // first.
-            if (!this.SendCommandToCCIQ(CCIQ_Command.GetStatus, CCIQ_SubCommand.TimingBottomLeading, 0))
+            if (!this.SendCommandToCCIQ(CCIQ_Command.GetStatus, CCIQ_SubCommand.CCIQHardwareStatus, 0))
             {
                 MessageBox.Show("Could not send hardware status request command to CCIQ subsystem.  Unable to communicate.", "i1500c CCIQ");
                 return;
@@ -328,7 +328,7 @@ namespace FentaRen
 
         public bool ReadLEDInfoFromBoard()
         {
-            if (!this.SendCommandToCCIQ(CCIQ_Command.GetStatus, CCIQ_SubCommand.BottomIR, 0))
+            if (!this.SendCommandToCCIQ(CCIQ_Command.GetStatus, CCIQ_SubCommand.GetLEDConfig, 0))
             {
                 return false;
             }
@@ -354,7 +354,7 @@ namespace FentaRen
 
         public bool ReadTimingInfoFromBoard()
         {
-            if (!this.SendCommandToCCIQ(CCIQ_Command.GetStatus, CCIQ_SubCommand.BottomWhite, 0))
+            if (!this.SendCommandToCCIQ(CCIQ_Command.GetStatus, CCIQ_SubCommand.GetTimingConfig, 0))
             {
                 return false;
             }
@@ -469,7 +469,7 @@ namespace FentaRen
         public bool IsCCIQReadyToCapture(ref string Message)
         {
             Message = "";
-            if (!this.SendCommandToCCIQ(CCIQ_Command.GetStatus, CCIQ_SubCommand.TimingBottomLeading, 0))
+            if (!this.SendCommandToCCIQ(CCIQ_Command.GetStatus, CCIQ_SubCommand.CCIQHardwareStatus, 0))
             {
                 Message = "Could not send hardware status request command to CCIQ subsystem.  Unable to communicate.";
                 return false;
