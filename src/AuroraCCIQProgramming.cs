@@ -57,7 +57,7 @@ namespace FentaRen
             InitializeComponent();
         }
 
-        private bool SendCommandToCCIQ(CCIQ_Command Command, CCIQ_SubCommand funSelect, byte value, int iWaitTime = 1000)
+        private bool SendCommandToCCIQ(CCIQ_Command Command, CCIQ_SubCommand subCommand, byte value, int iWaitTime = 1000)
         {
             Byte[] buffer = new byte[5];
             Byte[] buffer2 = new byte[2];
@@ -83,8 +83,8 @@ namespace FentaRen
             // bytes: low nibble tagged 0xD0, high nibble tagged 0xE0. Example: value 182 (0xB6)
             // goes out as 0xD6, 0xEB.
             buffer[0] = (byte)Command;
-            buffer[1] = (byte)(0xD0 | ((byte)funSelect & 0x0f));
-            buffer[2] = (byte)(0xE0 | (((byte)funSelect >> 4) & 0x0f));
+            buffer[1] = (byte)(0xD0 | ((byte)subCommand & 0x0f));
+            buffer[2] = (byte)(0xE0 | (((byte)subCommand >> 4) & 0x0f));
             buffer[3] = (byte)(0xD0 | (value & 0x0f));
             buffer[4] = (byte)(0xE0 | ((value >> 4) & 0x0f));
             int iBufSize = 5;
