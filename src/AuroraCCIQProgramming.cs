@@ -208,7 +208,6 @@ namespace FentaRen
 
         public bool ProgramSensorTimingIntoCCIQ()
         {
-            byte TopLead = (byte)numTopLead.Value;
             // The sub-command bytes sent here are 0x01, 0x02, 0x03, 0x04 for top leading, top
             // trailing, bottom leading, bottom trailing.
             if (!this.SendCommandToCCIQ(CCIQ_Command.AcquisitionSignalTiming, CCIQ_SubCommand.TimingTopLeading, (byte)numTopLead.Value))

@@ -169,8 +169,6 @@ namespace FentaRen
             }
 
 
-            String strCameraMode = m_Grabber.CameraMode;
-
             //  Create the buffers for the images
             try
             {
@@ -367,9 +365,6 @@ namespace FentaRen
 
         void InitNormLUTTables(MainForm.AuroraNormData NormDataIn)
         {
-            Stopwatch  stNormLutBuild = new Stopwatch();
-            stNormLutBuild.Start();
-
             // Null or identity calibration drops both tables, so workers set up afterwards receive
             // null LUTs.
             if ((NormDataIn == null) || NormDataIn.IsCalIdentity())

@@ -228,7 +228,6 @@ namespace FentaRen
             // grey pages 1 byte, and each must be tall enough for the chunk offset plus the lines
             // acquired.
             int fgw = _ImgBufRGB.Width;
-            int fgh = _ImgBufRGB.Height;
 
             // Each acquired line holds FrameWidthPixels*3 RGB bytes followed by FrameWidthPixels
             // IR bytes. For example, a width of 2048 gives 8192 bytes per line.
