@@ -108,8 +108,7 @@ namespace FentaRen
             // The cases follow the order of comboSrc's items. Each line in the buffer is iWidth *
             // 4 bytes: three interleaved bytes per pixel, then iWidth single bytes, which case 1
             // reads from offset 6144 with a step of 1.
-            int iSelection = comboSrc.SelectedIndex;
-            switch (iSelection)
+            switch (comboSrc.SelectedIndex)
             {
                 case 0:
                     iStartCopyPixel = 0;
@@ -173,7 +172,7 @@ namespace FentaRen
                 // scale data so we maximize range of data values for display
                 dMax = dMax - dMin;
                 // increase scale so lowest value will be 0 and highest will be 255
-                double dScaleFactor = (double)255 / dMax;
+                double dScaleFactor = 255 / dMax;
                 // Example: min 40 and max 200 give a factor of 255 / 160 = 1.59375, so 40 maps to
                 // 0 and 200 to 255. Lines whose spread is 30 or less are shown unstretched.
                 double dOffset = dMin;
