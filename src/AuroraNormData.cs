@@ -48,7 +48,7 @@ namespace FentaRen
                         {
                             for (var cx = 0; cx < ColumnCount; ++cx)
                             {
-                                for (var ch = 0; ch < 4; ++ch)
+                                for (var ch = 0; ch < Channels; ++ch)
                                 {
                                     writer.Write(ColumnOffset[head, cx, ch]);
                                     writer.Write(ColumnGainOMR[head, cx, ch]);
@@ -101,7 +101,7 @@ namespace FentaRen
                         {
                             for (int cx = 0; cx < ColumnCount; ++cx)
                             {
-                                for (int ch = 0; ch < 4; ++ch)
+                                for (int ch = 0; ch < Channels; ++ch)
                                 {
                                     ColumnOffset[head, cx, ch] = reader.ReadInt32();
                                     ColumnGainOMR[head, cx, ch] = reader.ReadInt32();
@@ -147,7 +147,7 @@ namespace FentaRen
 
                 for (var head = 0; head < 2; ++head)
                 {
-                    for (int ch = 0; ch < 4; ++ch)
+                    for (int ch = 0; ch < Channels; ++ch)
                     {
                         for (int cx = 0; cx < ColumnCount; ++cx)
                         {
