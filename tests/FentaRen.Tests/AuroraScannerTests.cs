@@ -109,7 +109,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void A1_ConnectFindsCamerasGrabbersAndCCIQ()
+        public void ConnectFindsCamerasGrabbersAndCCIQ()
         {
             WithDialog(null, null, (dlg, main) =>
             {
@@ -123,7 +123,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void A2_GainsWrittenAndSavedReadBackAfterReconnect()
+        public void GainsWrittenAndSavedReadBackAfterReconnect()
         {
             WithDialog(null, null, (dlg, main) =>
             {
@@ -143,7 +143,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void A1_InitAfterAFailedInitConnects()
+        public void InitAfterAFailedInitConnects()
         {
             string[][] ports = ManagedCLCommCLAllSerial.Ports;
             CLCom cl = new CLCom();
@@ -180,7 +180,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void A2_GainsReachTheirCamerasWithAnotherPortListedFirst()
+        public void GainsReachTheirCamerasWithAnotherPortListedFirst()
         {
             string[][] ports = ManagedCLCommCLAllSerial.Ports;
             ManagedCLCommCLAllSerial.Ports = new[] { new[] { "Other, Inc.", "COM1" }, ports[0], ports[1] };
@@ -195,7 +195,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void A2_GainsWrittenAndReadInACommaCulture()
+        public void GainsWrittenAndReadInACommaCulture()
         {
             CultureInfo culture = CultureInfo.CurrentCulture;
             System.Threading.Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
@@ -210,7 +210,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void A3_CCIQTimingWrittenAndReadBack()
+        public void CCIQTimingWrittenAndReadBack()
         {
             WithDialog(null, null, (dlg, main) =>
             {
@@ -229,7 +229,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void A4_AlignmentViewShowsFedLinesOfBothHeads()
+        public void AlignmentViewShowsFedLinesOfBothHeads()
         {
             string sheet = Sheet("halves", 60, (c, l) => c < 1024 ? Color.FromArgb(40, 40, 40) : Color.FromArgb(200, 200, 200));
             Color topLeft = Color.Empty, topRight = Color.Empty, bottomLeft = Color.Empty;
@@ -259,7 +259,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void A4_AlignmentViewStopsAfterAFrameError()
+        public void AlignmentViewStopsAfterAFrameError()
         {
             int boxes = 0;
             WithDialog(null, null, (dlg, main) =>
@@ -295,7 +295,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void A5_ScanHandsBothHeadsToMainWindow()
+        public void ScanHandsBothHeadsToMainWindow()
         {
             string top = Sheet("top", 300, (c, l) => Color.FromArgb(c & 0xFF, l & 0xFF, 100));
             string bottom = Sheet("bottom", 300, (c, l) => Color.FromArgb(255 - (c & 0xFF), 50, l & 0xFF));
@@ -347,7 +347,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void A6_NormAndCalSavesTablesThatReload()
+        public void NormAndCalSavesTablesThatReload()
         {
             string cal = Sheet("cal", 240, CalSheet);
             WithDialog(cal, null, (dlg, main) =>
