@@ -13,7 +13,7 @@ namespace FentaRen
             SetMode = 0xF0,
             ChannelEnable = 0xF1,
             ChannelBrightness = 0xF2,
-            AcquistionSignalTiming = 0xF3,
+            AcquisitionSignalTiming = 0xF3,
             GetStatus = 0xFC
         }
 
@@ -57,7 +57,7 @@ namespace FentaRen
             InitializeComponent();
         }
 
-        private bool SendCommandToCCIQ(CCIQ_Command Command, CCIQ_SubCommand funSelect, byte value, int iWaitTime = 1000)
+        private bool SendCommandToCCIQ(CCIQ_Command Command, CCIQ_SubCommand subCommand, byte value, int iWaitTime = 1000)
         {
             Byte[] buffer = new byte[5];
             Byte[] buffer2 = new byte[2];
@@ -83,8 +83,8 @@ namespace FentaRen
             // bytes: low nibble tagged 0xD0, high nibble tagged 0xE0. Example: value 182 (0xB6)
             // goes out as 0xD6, 0xEB.
             buffer[0] = (byte)Command;
-            buffer[1] = (byte)(0xD0 | ((byte)funSelect & 0x0f));
-            buffer[2] = (byte)(0xE0 | (((byte)funSelect >> 4) & 0x0f));
+            buffer[1] = (byte)(0xD0 | ((byte)subCommand & 0x0f));
+            buffer[2] = (byte)(0xE0 | (((byte)subCommand >> 4) & 0x0f));
             buffer[3] = (byte)(0xD0 | (value & 0x0f));
             buffer[4] = (byte)(0xE0 | ((value >> 4) & 0x0f));
             int iBufSize = 5;
@@ -208,25 +208,24 @@ namespace FentaRen
 
         public bool ProgramSensorTimingIntoCCIQ()
         {
-            byte TopLead = (byte)numTopLead.Value;
             // The sub-command bytes sent here are 0x01, 0x02, 0x03, 0x04 for top leading, top
             // trailing, bottom leading, bottom trailing.
-            if (!this.SendCommandToCCIQ(CCIQ_Command.AcquistionSignalTiming, CCIQ_SubCommand.BottomIR, (byte)numTopLead.Value))
+            if (!this.SendCommandToCCIQ(CCIQ_Command.AcquisitionSignalTiming, CCIQ_SubCommand.TimingTopLeading, (byte)numTopLead.Value))
             {
                 return false;
             }
 
-            if (!this.SendCommandToCCIQ(CCIQ_Command.AcquistionSignalTiming, CCIQ_SubCommand.BottomWhite, (byte)numTopTrail.Value))
+            if (!this.SendCommandToCCIQ(CCIQ_Command.AcquisitionSignalTiming, CCIQ_SubCommand.TimingTopTrailing, (byte)numTopTrail.Value))
             {
                 return false;
             }
 
-            if (!this.SendCommandToCCIQ(CCIQ_Command.AcquistionSignalTiming, CCIQ_SubCommand.TimingBottomLeading, (byte)numBottomLead.Value))
+            if (!this.SendCommandToCCIQ(CCIQ_Command.AcquisitionSignalTiming, CCIQ_SubCommand.TimingBottomLeading, (byte)numBottomLead.Value))
             {
                 return false;
             }
 
-            if (!this.SendCommandToCCIQ(CCIQ_Command.AcquistionSignalTiming, CCIQ_SubCommand.TopIR, (byte)numBottomTrail.Value))
+            if (!this.SendCommandToCCIQ(CCIQ_Command.AcquisitionSignalTiming, CCIQ_SubCommand.TimingBottomTrailing, (byte)numBottomTrail.Value))
             {
                 return false;
             }
@@ -245,7 +244,7 @@ namespace FentaRen
 
             // Any failure stops the refresh. The label and fields then keep their previous
             // contents.
-            if (!this.SendCommandToCCIQ(CCIQ_Command.GetStatus, CCIQ_SubCommand.TimingAllDefault, 0))
+            if (!this.SendCommandToCCIQ(CCIQ_Command.GetStatus, CCIQ_SubCommand.GetVersion, 0))
             {
                 MessageBox.Show("Could not send version request command to CCIQ subsystem.  Unable to communicate.", "i1500c CCIQ");
                 return;
@@ -255,7 +254,7 @@ namespace FentaRen
 
             // This send clears the response buffer, so the version text has to be captured above
             // first.
-            if (!this.SendCommandToCCIQ(CCIQ_Command.GetStatus, CCIQ_SubCommand.TimingBottomLeading, 0))
+            if (!this.SendCommandToCCIQ(CCIQ_Command.GetStatus, CCIQ_SubCommand.CCIQHardwareStatus, 0))
             {
                 MessageBox.Show("Could not send hardware status request command to CCIQ subsystem.  Unable to communicate.", "i1500c CCIQ");
                 return;
@@ -328,7 +327,7 @@ namespace FentaRen
 
         public bool ReadLEDInfoFromBoard()
         {
-            if (!this.SendCommandToCCIQ(CCIQ_Command.GetStatus, CCIQ_SubCommand.BottomIR, 0))
+            if (!this.SendCommandToCCIQ(CCIQ_Command.GetStatus, CCIQ_SubCommand.GetLEDConfig, 0))
             {
                 return false;
             }
@@ -354,7 +353,7 @@ namespace FentaRen
 
         public bool ReadTimingInfoFromBoard()
         {
-            if (!this.SendCommandToCCIQ(CCIQ_Command.GetStatus, CCIQ_SubCommand.BottomWhite, 0))
+            if (!this.SendCommandToCCIQ(CCIQ_Command.GetStatus, CCIQ_SubCommand.GetTimingConfig, 0))
             {
                 return false;
             }
@@ -469,7 +468,7 @@ namespace FentaRen
         public bool IsCCIQReadyToCapture(ref string Message)
         {
             Message = "";
-            if (!this.SendCommandToCCIQ(CCIQ_Command.GetStatus, CCIQ_SubCommand.TimingBottomLeading, 0))
+            if (!this.SendCommandToCCIQ(CCIQ_Command.GetStatus, CCIQ_SubCommand.CCIQHardwareStatus, 0))
             {
                 Message = "Could not send hardware status request command to CCIQ subsystem.  Unable to communicate.";
                 return false;

@@ -83,8 +83,7 @@ namespace FentaRen
                 return 0;
             }
 
-            uint uiFrameHeight = Convert.ToUInt32(m_Grabber.GetBoardInfo(InquireParams.FrameHeight));
-            return uiFrameHeight;
+            return Convert.ToUInt32(m_Grabber.GetBoardInfo(InquireParams.FrameHeight));
         }
 
         public int GetTotalLinesAcquired()
@@ -129,7 +128,7 @@ namespace FentaRen
             FreeGrabberObjects();
         }
 
-        // CreateGrabberObjects() opens a BiFlow library session and allocates a
+        // CreateGrabberObjects() opens a BitFlow library session and allocates a
         // grabber object with a size and configuration based on the sensor config
         // description file.  Then it calls Setup() to let the grabber object be
         // ready for acquisition.
@@ -170,8 +169,6 @@ namespace FentaRen
             }
 
 
-            String strCameraMode = m_Grabber.CameraMode;
-
             //  Create the buffers for the images
             try
             {
@@ -192,9 +189,9 @@ namespace FentaRen
             }
 
             // Create the background threads that process newly acquired buffers
-            _BackgroundChunkProcessor = new FrameChunkWorkerClass[4];       
-            // The worker array above is sized with a literal 4. All three arrays must hold
-            // m_NumFramesPerImage entries, because every loop indexes them by frame number.
+            _BackgroundChunkProcessor = new FrameChunkWorkerClass[m_NumFramesPerImage];
+            // All three arrays must hold m_NumFramesPerImage entries, because every loop indexes
+            // them by frame number.
             _ChunkWorkerThreadChildRef = new ThreadStart[m_NumFramesPerImage];
             _ChunkWorkerThread = new Thread[m_NumFramesPerImage];
 
@@ -274,18 +271,18 @@ namespace FentaRen
             if (m_IsGrabbing && !m_bCompleteSheetGrabbed)
             {
                 WaitFrameDoneReturns waitResult;
-                BufferInfo grabedBufferInfo = new BufferInfo();
+                BufferInfo grabbedBufferInfo = new BufferInfo();
 
                 try
                 {
                     // A Timeout result is not an error. Any other result that is not OK returns
                     // ErrorCapturing. Exceptions are swallowed, and the state is reported as
                     // usual.
-                    waitResult = m_Grabber.WaitForFrameDone(10, ref grabedBufferInfo);
+                    waitResult = m_Grabber.WaitForFrameDone(10, ref grabbedBufferInfo);
 
                     if (waitResult == WaitFrameDoneReturns.OK)
                     {
-                        ProcessCapturedData(grabedBufferInfo);
+                        ProcessCapturedData(grabbedBufferInfo);
                     }
                     else if (waitResult != WaitFrameDoneReturns.Timeout)
                     {
@@ -368,9 +365,6 @@ namespace FentaRen
 
         void InitNormLUTTables(MainForm.AuroraNormData NormDataIn)
         {
-            Stopwatch  stNormLutBuild = new Stopwatch();
-            stNormLutBuild.Start();
-
             // Null or identity calibration drops both tables, so workers set up afterwards receive
             // null LUTs.
             if ((NormDataIn == null) || NormDataIn.IsCalIdentity())
@@ -461,7 +455,7 @@ namespace FentaRen
             {
                 // The width passed matches the sheet buffer width (frame width / 4). The height is
                 // a single frame's height.
-                _BackgroundChunkProcessor[i].InitialSetup(this.m_ImageBufferRGBIMG, m_ImageBufferIROMR, m_ImageBufferRedOMR, ref m_NormLUTOMR, ref m_NormLUTIMG, (int)this._HeadNum,
+                _BackgroundChunkProcessor[i].InitialSetup(this.m_ImageBufferRGBIMG, m_ImageBufferIROMR, m_ImageBufferRedOMR, ref m_NormLUTOMR, ref m_NormLUTIMG, this._HeadNum,
                     Convert.ToInt32(m_Grabber.GetBoardInfo(InquireParams.FrameWidth)) / m_NumFramesPerImage, Convert.ToInt32(m_Grabber.GetBoardInfo(InquireParams.FrameHeight)));
             }
 
@@ -562,8 +556,7 @@ namespace FentaRen
                     debugOutput += "\n";
                 }
 
-                string currFrameOutput = String.Format("{0} frame {1}: {2}", _CameraName, i, _BackgroundChunkProcessor[i].DumpState());
-                debugOutput += currFrameOutput;
+                debugOutput += String.Format("{0} frame {1}: {2}", _CameraName, i, _BackgroundChunkProcessor[i].DumpState());
             }
 
             return debugOutput;
@@ -594,21 +587,21 @@ namespace FentaRen
             _IncomingScannerData[iStreamNumber].scanDPI = 1;//This is actually Head on the fly DPI but we don't need it so just leave it.
             for (int Line = 0; Line < TotalFrameHeight; ++Line)
             {
-                int intputBufferpixelcounter = (Line * FrameWidth) * 3;
+                int inputBufferPixelCounter = (Line * FrameWidth) * 3;
 
                 byte[] InBufferRGBIMG = m_ImageBufferRGBIMG.GetBuffer();
 
                 for (int jj = 0; jj < FrameWidth; ++jj)
                 {
-                    _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 0] = InBufferRGBIMG[intputBufferpixelcounter++];
-                    _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 1] = InBufferRGBIMG[intputBufferpixelcounter++];
-                    _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 2] = InBufferRGBIMG[intputBufferpixelcounter++];
+                    _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 0] = InBufferRGBIMG[inputBufferPixelCounter++];
+                    _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 1] = InBufferRGBIMG[inputBufferPixelCounter++];
+                    _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 2] = InBufferRGBIMG[inputBufferPixelCounter++];
                 }
             }
 
             for (int Line = 0; Line < TotalFrameHeight; ++Line)
             {
-                int intputBufferpixelcounter = (Line * FrameWidth);
+                int inputBufferPixelCounter = (Line * FrameWidth);
 
                 byte[] InBufferIROMR = m_ImageBufferIROMR.GetBuffer();
 
@@ -616,7 +609,7 @@ namespace FentaRen
                 {
                     // Channel 3 of the stream takes the IR plane, so this stream carries RGB plus
                     // IR.
-                    _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 3] = InBufferIROMR[intputBufferpixelcounter++];
+                    _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 3] = InBufferIROMR[inputBufferPixelCounter++];
                 }
             }
             
@@ -644,15 +637,15 @@ namespace FentaRen
 
                 for (int Line = 0; Line < TotalFrameHeight; ++Line)
                 {
-                    int intputBufferpixelcounter = (Line * FrameWidth) * 3;
+                    int inputBufferPixelCounter = (Line * FrameWidth) * 3;
 
                     byte[] InBufferRGBIMG = m_ImageBufferRGBIMG.GetBuffer();
 
                     for (int jj = 0; jj < FrameWidth; ++jj)
                     {
-                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 0] = InBufferRGBIMG[intputBufferpixelcounter++];
-                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 1] = InBufferRGBIMG[intputBufferpixelcounter++];
-                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 2] = InBufferRGBIMG[intputBufferpixelcounter++];
+                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 0] = InBufferRGBIMG[inputBufferPixelCounter++];
+                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 1] = InBufferRGBIMG[inputBufferPixelCounter++];
+                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 2] = InBufferRGBIMG[inputBufferPixelCounter++];
                     }
                 }
             }
@@ -668,25 +661,25 @@ namespace FentaRen
 
                 for (int Line = 0; Line < TotalFrameHeight; ++Line)
                 {
-                    int intputBufferpixelcounter = (Line * FrameWidth);
+                    int inputBufferPixelCounter = (Line * FrameWidth);
 
                     byte[] InBufferRedOMR = m_ImageBufferRedOMR.GetBuffer();
 
                     for (int jj = 0; jj < FrameWidth; ++jj)
                     {
-                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 0] = InBufferRedOMR[intputBufferpixelcounter++];
+                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 0] = InBufferRedOMR[inputBufferPixelCounter++];
                     }
                 }
 
                 for (int Line = 0; Line < TotalFrameHeight; ++Line)
                 {
-                    int intputBufferpixelcounter = (Line * FrameWidth);
+                    int inputBufferPixelCounter = (Line * FrameWidth);
 
                     byte[] InBufferIROMR = m_ImageBufferIROMR.GetBuffer();
 
                     for (int jj = 0; jj < FrameWidth; ++jj)
                     {
-                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 1] = InBufferIROMR[intputBufferpixelcounter++];
+                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 1] = InBufferIROMR[inputBufferPixelCounter++];
                     }
                 }
             }
@@ -725,22 +718,22 @@ namespace FentaRen
                 // Top Stream
                 for (int Line = 0; Line < TotalFrameHeight; ++Line)
                 {
-                    int intputBufferpixelcounter = (Line * FrameWidth) * 3;
+                    int inputBufferPixelCounter = (Line * FrameWidth) * 3;
 
                     byte[] InBufferRGBIMG = Top.m_ImageBufferRGBIMG.GetBuffer();
 
                     for (int jj = 0; jj < FrameWidth; ++jj)
                     {
-                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 0] = InBufferRGBIMG[intputBufferpixelcounter++];
-                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 1] = InBufferRGBIMG[intputBufferpixelcounter++];
-                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 2] = InBufferRGBIMG[intputBufferpixelcounter++];
+                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 0] = InBufferRGBIMG[inputBufferPixelCounter++];
+                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 1] = InBufferRGBIMG[inputBufferPixelCounter++];
+                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 2] = InBufferRGBIMG[inputBufferPixelCounter++];
                     }
                 }
 
                 // bottom head
                 for (int Line = 0; Line < TotalFrameHeight; ++Line)
                 {
-                    int intputBufferpixelcounter = (Line * FrameWidth) * 3;
+                    int inputBufferPixelCounter = (Line * FrameWidth) * 3;
 
                     byte[] InBufferRGBIMG = Bottom.m_ImageBufferRGBIMG.GetBuffer();
 
@@ -748,9 +741,9 @@ namespace FentaRen
                     {
                         // Bottom pixels start at column FrameWidth. With a width of 2048, bottom
                         // pixel 0 lands in column 2048.
-                        _IncomingScannerData[iStreamNumber].RawHeadData[jj + FrameWidth, Line, 0] = InBufferRGBIMG[intputBufferpixelcounter++];
-                        _IncomingScannerData[iStreamNumber].RawHeadData[jj + FrameWidth, Line, 1] = InBufferRGBIMG[intputBufferpixelcounter++];
-                        _IncomingScannerData[iStreamNumber].RawHeadData[jj + FrameWidth, Line, 2] = InBufferRGBIMG[intputBufferpixelcounter++];
+                        _IncomingScannerData[iStreamNumber].RawHeadData[jj + FrameWidth, Line, 0] = InBufferRGBIMG[inputBufferPixelCounter++];
+                        _IncomingScannerData[iStreamNumber].RawHeadData[jj + FrameWidth, Line, 1] = InBufferRGBIMG[inputBufferPixelCounter++];
+                        _IncomingScannerData[iStreamNumber].RawHeadData[jj + FrameWidth, Line, 2] = InBufferRGBIMG[inputBufferPixelCounter++];
                     }
                 }
             }
@@ -771,52 +764,52 @@ namespace FentaRen
                 // Top Stream
                 for (int Line = 0; Line < TotalFrameHeight; ++Line)
                 {
-                    int intputBufferpixelcounter = (Line * FrameWidth);
+                    int inputBufferPixelCounter = (Line * FrameWidth);
 
                     byte[] InBufferRedOMR = Top.m_ImageBufferRedOMR.GetBuffer();
 
                     for (int jj = 0; jj < FrameWidth; ++jj)
                     {
-                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 0] = InBufferRedOMR[intputBufferpixelcounter++];
+                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 0] = InBufferRedOMR[inputBufferPixelCounter++];
                     }
                 }
 
                 // bottom head
                 for (int Line = 0; Line < TotalFrameHeight; ++Line)
                 {
-                    int intputBufferpixelcounter = (Line * FrameWidth);
+                    int inputBufferPixelCounter = (Line * FrameWidth);
 
                     byte[] InBufferRedOMR = Bottom.m_ImageBufferRedOMR.GetBuffer();
 
                     for (int jj = 0; jj < FrameWidth; ++jj)
                     {
-                        _IncomingScannerData[iStreamNumber].RawHeadData[jj + FrameWidth, Line, 0] = InBufferRedOMR[intputBufferpixelcounter++];
+                        _IncomingScannerData[iStreamNumber].RawHeadData[jj + FrameWidth, Line, 0] = InBufferRedOMR[inputBufferPixelCounter++];
                     }
                 }
 
                 // Top Stream GetBuffer the IROMR buffer
                 for (int Line = 0; Line < TotalFrameHeight; ++Line)
                 {
-                    int intputBufferpixelcounter = (Line * FrameWidth);
+                    int inputBufferPixelCounter = (Line * FrameWidth);
 
                     byte[] InBufferIROMR = Top.m_ImageBufferIROMR.GetBuffer();
 
                     for (int jj = 0; jj < FrameWidth; ++jj)
                     {
-                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 1] = InBufferIROMR[intputBufferpixelcounter++];
+                        _IncomingScannerData[iStreamNumber].RawHeadData[jj, Line, 1] = InBufferIROMR[inputBufferPixelCounter++];
                     }
                 }
 
                 // bottom head - GetBuffer the IROMR buffer
                 for (int Line = 0; Line < TotalFrameHeight; ++Line)
                 {
-                    int intputBufferpixelcounter = (Line * FrameWidth);
+                    int inputBufferPixelCounter = (Line * FrameWidth);
 
                     byte[] InBufferIROMR = Bottom.m_ImageBufferIROMR.GetBuffer();
 
                     for (int jj = 0; jj < FrameWidth; ++jj)
                     {
-                        _IncomingScannerData[iStreamNumber].RawHeadData[jj + FrameWidth, Line, 1] = InBufferIROMR[intputBufferpixelcounter++];
+                        _IncomingScannerData[iStreamNumber].RawHeadData[jj + FrameWidth, Line, 1] = InBufferIROMR[inputBufferPixelCounter++];
                     }
                 }
             }
