@@ -18,8 +18,8 @@ namespace FentaRen
             byte bImgNumber, bPhxScanId1, bPhxScanId2, bPhxScanId3;
             bool bCheckReadyAfterHeader = false;
             bool bOMRCheckReadyAfterHeader = false;
-            int iChanBytes = 1;
-            short iImageHeight, iChannelCount;
+            int iNumHeads = 1;
+            short iImageHeight, iImageWidth;
             byte bBitDepth;
             int iTotalBufferSize = 0;
             int iRecEndpointBytes = 0;
@@ -78,7 +78,7 @@ namespace FentaRen
                 byte[] RcvDataTopOMR = null;
                 byte[] RcvDataBotOMR = null;
                 _bUSBImageTransferring = false;
-                bool bScanDetectedBeforHeaderSent = false;
+                bool bPacketError = false;
 
                 // With a disk data source, no command is sent, and data comes only through
                 // WaitForInData. The EOT and status steps below are skipped for the same reason.
@@ -201,7 +201,7 @@ namespace FentaRen
                 bPhxScanId1 = RcvData[5];
                 bPhxScanId2 = RcvData[6];
                 bPhxScanId3 = RcvData[7];
-                // Bit 0 of byte 9 selects 16-bit samples and bit 1 sets iChanBytes to 2. Only 8
+                // Bit 0 of byte 9 selects 16-bit samples and bit 1 sets iNumHeads to 2. Only 8
                 // and 16 are ever produced here, so the depth limits in the range check below hold
                 // for both.
                 if (((RcvData[9] & 0x01) == 1) == false)
@@ -214,18 +214,18 @@ namespace FentaRen
                 }
                 if (((RcvData[9] & 0x02) == 2) == false)
                 {
-                    iChanBytes = 1;
+                    iNumHeads = 1;
                 }
                 else
                 {
-                    iChanBytes = 2;
+                    iNumHeads = 2;
                 }
 
                 // The header is little-endian from byte 10 on: bytes 10-11 give the width in
-                // samples (iChannelCount) and bytes 12-13 give the height. For example, 0x00 then
+                // samples (iImageWidth) and bytes 12-13 give the height. For example, 0x00 then
                 // 0x0A gives 2560. A value above 32767 wraps to a negative short and then fails
                 // the range check below.
-                iChannelCount = (short)(RcvData[10] + (RcvData[11] << 8));
+                iImageWidth = (short)(RcvData[10] + (RcvData[11] << 8));
                 iImageHeight = (short)(RcvData[12] + (RcvData[13] << 8));
 
                 // The channel count is the number of leading non-zero bytes among bImgNumber and
@@ -250,7 +250,7 @@ namespace FentaRen
                 }
                 // A width of zero or an image number of zero means the sheet carries no image
                 // stream. The buffers stay null and no image packets are expected.
-                if (iChannelCount == 0 || iNumChannel == 0)
+                if (iImageWidth == 0 || iNumChannel == 0)
                 {
                     RcvDataTop = null;
                     RcvDataBot = null;
@@ -269,7 +269,7 @@ namespace FentaRen
                     // Worst-case byte size of one image head. For example, 2560 wide, 10200 high,
                     // 3 channels at 8 bits gives 78,336,000 bytes; at 16 bits it is 156,672,000.
                     // The payload bounds checks in the packet loop compare against this figure.
-                    iTotalBufferSize = (int)iChannelCount * iImageHeight * iNumChannel;
+                    iTotalBufferSize = (int)iImageWidth * iImageHeight * iNumChannel;
                     if (bBitDepth > 8)
                     {
                         iTotalBufferSize *= 2;
@@ -278,13 +278,13 @@ namespace FentaRen
                     // to 5, width and height from 1 to 16384, and a total size from 2 to
                     // 2147483640 bytes.
                     if ((bImgNumber > 5) || (bPhxScanId1 > 5) || (bPhxScanId2 > 5) || (bPhxScanId3 > 5) ||
-                            (bBitDepth > 16) || (bBitDepth < 4) || (iChannelCount < 1) || (iImageHeight < 1) ||
-                            (iChannelCount > 16384) || (iImageHeight > 16384) || (bImgNumber == 0) ||
+                            (bBitDepth > 16) || (bBitDepth < 4) || (iImageWidth < 1) || (iImageHeight < 1) ||
+                            (iImageWidth > 16384) || (iImageHeight > 16384) || (bImgNumber == 0) ||
                             (iTotalBufferSize > 2147483640) || (iTotalBufferSize < 2))
                     {
 
                         szTmp = string.Format("Invalid header values in data: W:{0} H:{1} Bits:{2} Chans:{3}",
-                            iChannelCount, iImageHeight, bBitDepth, iNumChannel);
+                            iImageWidth, iImageHeight, bBitDepth, iNumChannel);
                         _frm.AddItemToStatus(szTmp);
 
                         szTmp = "Rcv:";
@@ -306,7 +306,7 @@ namespace FentaRen
                             if (_bVerboseOutput)
                             {
                               _frm.AddItemToStatus(string.Format("Image Stream Transfer: W:{0} H:{1} Bits:{2} Chans:{3} - Up to {4})",
-                                  iChannelCount, iImageHeight, bBitDepth, iNumChannel, ShowSize(iTotalBufferSize)));
+                                  iImageWidth, iImageHeight, bBitDepth, iNumChannel, ShowSize(iTotalBufferSize)));
                             }
                         }
                         if (bSaveScans || _bSaveStreams)
@@ -434,7 +434,7 @@ namespace FentaRen
                 {
                     iStreamsLeft++;
                 }
-                if (iChanBytes == 2)
+                if (iNumHeads == 2)
                 {
                     iStreamsLeft = iStreamsLeft * 2;
                 }
@@ -504,11 +504,11 @@ namespace FentaRen
                                 _frm.AddItemToStatus(szTmp);
 
                                 // Every packet error sets the stream count to zero and leaves the
-                                // loop with bScanDetectedBeforHeaderSent set. The error is not
+                                // loop with bPacketError set. The error is not
                                 // thrown, so the EOT and status handling below still run, and the
                                 // scan is not counted as good.
                                 iStreamsLeft = 0;
-                                bScanDetectedBeforHeaderSent = true;
+                                bPacketError = true;
                                 break;
                             }
 
@@ -517,7 +517,7 @@ namespace FentaRen
                                 _frm.AddItemToStatus(string.Format("Packet Error, packet header did not contain a valid head definition for packet {0} at offset {1:X}h",
                                     iPacketNumber, iRecPosInCurPayload));
                                 iStreamsLeft = 0;
-                                bScanDetectedBeforHeaderSent = true;
+                                bPacketError = true;
                                 break;
                             }
 
@@ -529,7 +529,7 @@ namespace FentaRen
                                 _frm.AddItemToStatus(string.Format("Packet Error, packet header did not contain a valid stream definition for packet {0} at offset {1:X}h",
                                     iPacketNumber, iRecPosInCurPayload));
                                 iStreamsLeft = 0;
-                                bScanDetectedBeforHeaderSent = true;
+                                bPacketError = true;
                                 break;
                             }
 
@@ -546,7 +546,7 @@ namespace FentaRen
                                     iPacketNumber, iRecPosInCurPayload, payloadLength));
                                 iStreamsLeft = 0;
                                 payloadLength = 4096;
-                                bScanDetectedBeforHeaderSent = true;
+                                bPacketError = true;
                                 break;
                             }
 
@@ -566,7 +566,7 @@ namespace FentaRen
                                         _frm.AddItemToStatus(string.Format("Image Transfer Error, buffer length exceeded processing packet {0}, stopping image receiver",
                                             iPacketNumber));
                                         iStreamsLeft = 0;
-                                        bScanDetectedBeforHeaderSent = true;
+                                        bPacketError = true;
                                         break;
                                     }
                                     // The receive arrays exist only when saving scans or streams.
@@ -594,12 +594,12 @@ namespace FentaRen
                                     if (((packet[1] & 0x0F) & 0x02) == 0x02)
                                     {
                                         // A bottom-head packet is rejected unless header byte 9
-                                        // bit 1 raised iChanBytes to 2.
-                                        if (iChanBytes == 1)
+                                        // bit 1 raised iNumHeads to 2.
+                                        if (iNumHeads == 1)
                                         {
                                             _frm.AddItemToStatus("Received Image packet for bottom head but the sheet header indicated only one head would be present.");
                                             iStreamsLeft = 0;
-                                            bScanDetectedBeforHeaderSent = true;
+                                            bPacketError = true;
                                             break;
                                         }
                                         if (iBotBufPos + payloadLength > iTotalBufferSize)
@@ -607,7 +607,7 @@ namespace FentaRen
                                             _frm.AddItemToStatus(string.Format("IMG buffer length exceeded processing packet {0}, stopping image receiver",
                                                 iPacketNumber));
                                             iStreamsLeft = 0;
-                                            bScanDetectedBeforHeaderSent = true;
+                                            bPacketError = true;
                                             break;
                                         }
                                         if (bSaveScans || _bSaveStreams)
@@ -652,7 +652,7 @@ namespace FentaRen
                                             _frm.AddItemToStatus(string.Format("TOP OMR buffer length exceeded processing packet {0}, stopping image receiver",
                                                 iPacketNumber));
                                             iStreamsLeft = 0;
-                                            bScanDetectedBeforHeaderSent = true;
+                                            bPacketError = true;
                                             break;
                                         }
                                         if (bSaveScans || _bSaveStreams)
@@ -677,11 +677,11 @@ namespace FentaRen
                                     {
                                         if (((packet[1] & 0x0F) & 0x02) == 0x02)
                                         {
-                                            if (iChanBytes == 1)
+                                            if (iNumHeads == 1)
                                             {
                                                 _frm.AddItemToStatus("Received OMR packet for bottom head but the sheet header indicated only one head would be present.");
                                                 iStreamsLeft = 0;
-                                                bScanDetectedBeforHeaderSent = true;
+                                                bPacketError = true;
                                                 break;
                                             }
                                             if (iBotOMRBufPos + payloadLength > iOMRTotalBufferSize)
@@ -689,7 +689,7 @@ namespace FentaRen
                                                 _frm.AddItemToStatus(string.Format("BOTTOM OMR buffer length exceeded processing packet {0}, stopping image receiver",
                                                     iPacketNumber));
                                                 iStreamsLeft = 0;
-                                                bScanDetectedBeforHeaderSent = true;
+                                                bPacketError = true;
                                                 break;
                                             }
                                             if (bSaveScans || _bSaveStreams)
@@ -730,7 +730,7 @@ namespace FentaRen
                                 "Packet Error, we did not get a complete 4100 byte packet.  We got {0} bytes.",
                                 recd));
                             iStreamsLeft = 0;
-                            bScanDetectedBeforHeaderSent = true;
+                            bPacketError = true;
                             break;
                         }
                     }
@@ -779,7 +779,7 @@ namespace FentaRen
                     SendCommand("K", feedFlag, "", "", "", "", "", 2000);
                 }
 
-                int iTopWidth = (int)iChannelCount * iNumChannel;
+                int iTopWidth = (int)iImageWidth * iNumChannel;
                 if (bBitDepth > 8)
                 {
                     iTopWidth = iTopWidth * 2;
@@ -798,9 +798,9 @@ namespace FentaRen
                     }
                 }
 
-                int iBotWidth = iOMRWidth * iOMRChannelCount;
+                int iOMRLineBytes = iOMRWidth * iOMRChannelCount;
                 // Each OMR line is iOMRWidth bytes, because at most one OMR channel is counted.
-                iOMRImageHeight = (short)System.Math.Ceiling((double)iTopOMRBufPos / (double)iBotWidth);
+                iOMRImageHeight = (short)System.Math.Ceiling((double)iTopOMRBufPos / (double)iOMRLineBytes);
                 if (!_bQuietMode)
                 {
                     if (_bVerboseOutput)
@@ -810,7 +810,7 @@ namespace FentaRen
                     }
                 }
 
-                if (bScanDetectedBeforHeaderSent == false)
+                if (bPacketError == false)
                 {
                     _TotalScansCount++;
                     _bScanWasGood = true;
@@ -891,7 +891,7 @@ namespace FentaRen
                             }
                             // The height written is the recomputed line count, not the ceiling
                             // announced in the header.
-                            writer.Write(iChannelCount);
+                            writer.Write(iImageWidth);
                             writer.Write(iImageHeight);
                             writer.Write(sTmp);
                             writer.Write(sTmp);
@@ -921,7 +921,7 @@ namespace FentaRen
                             {
                                 writer.Write((byte)0);
                             }
-                            writer.Write(iChannelCount);
+                            writer.Write(iImageWidth);
                             writer.Write(iImageHeight);
                             writer.Write(sTmp);
                             writer.Write(sTmp);
@@ -992,7 +992,7 @@ namespace FentaRen
 
                 }
 
-                if (!bSaveScans && !bSaveStreams && !bScanDetectedBeforHeaderSent)
+                if (!bSaveScans && !bSaveStreams && !bPacketError)
                 {
                     _bScanWasGood = true;
                 }
@@ -1009,13 +1009,13 @@ namespace FentaRen
                         // Slots are filled in the order top image, bottom image, top OMR, bottom
                         // OMR, skipping any stream with no data. As a result, the slot index can
                         // differ from HeadNum.
-                        int iOursDef = 0;
+                        int iStreamSlot = 0;
                         if (iTopBufPos > 0)
                         {
-                            _IncomingScannerData[iOursDef].Allocate(bImgNumber, bPhxScanId1, bPhxScanId2, bPhxScanId3, bBitDepth, iImageHeight, iChannelCount);
-                            _IncomingScannerData[iOursDef].StreamName = "Top head image";
-                            _IncomingScannerData[iOursDef].HeadNum = 0;
-                            _IncomingScannerData[iOursDef].scanDPI = _LastDPISetIntoMode;
+                            _IncomingScannerData[iStreamSlot].Allocate(bImgNumber, bPhxScanId1, bPhxScanId2, bPhxScanId3, bBitDepth, iImageHeight, iImageWidth);
+                            _IncomingScannerData[iStreamSlot].StreamName = "Top head image";
+                            _IncomingScannerData[iStreamSlot].HeadNum = 0;
+                            _IncomingScannerData[iStreamSlot].scanDPI = _LastDPISetIntoMode;
 
                             // The received data is stored line by line, with each channel's full
                             // row one after another within a line. Sixteen-bit samples are low
@@ -1029,34 +1029,34 @@ namespace FentaRen
                                 {
                                     if (bBitDepth > 8)
                                     {
-                                        for (int x = 0; x < iChannelCount; x++)
+                                        for (int x = 0; x < iImageWidth; x++)
                                         {
-                                            _IncomingScannerData[iOursDef].RawHeadData[x, y, chan] = (UInt16)(RcvDataTop[pos++] + (RcvDataTop[pos++] << 8));
+                                            _IncomingScannerData[iStreamSlot].RawHeadData[x, y, chan] = (UInt16)(RcvDataTop[pos++] + (RcvDataTop[pos++] << 8));
                                         }
                                     }
                                     else
                                     {
-                                        for (int x = 0; x < iChannelCount; x++)
+                                        for (int x = 0; x < iImageWidth; x++)
                                         {
-                                            _IncomingScannerData[iOursDef].RawHeadData[x, y, chan] = RcvDataTop[pos++];
+                                            _IncomingScannerData[iStreamSlot].RawHeadData[x, y, chan] = RcvDataTop[pos++];
                                         }
 
                                     }
 
                                 }
                             }
-                            _IncomingScannerData[iOursDef].Height = iImageHeight;
+                            _IncomingScannerData[iStreamSlot].Height = iImageHeight;
 
-                            _IncomingScannerData[iOursDef].Width = iChannelCount;
-                            _IncomingScannerData[iOursDef].numChansAllocated = iNumChannel;
-                            iOursDef++;
+                            _IncomingScannerData[iStreamSlot].Width = iImageWidth;
+                            _IncomingScannerData[iStreamSlot].numChansAllocated = iNumChannel;
+                            iStreamSlot++;
                         }
                         if (iBotBufPos > 0)
                         {
-                            _IncomingScannerData[iOursDef].Allocate(bImgNumber, bPhxScanId1, bPhxScanId2, bPhxScanId3, bBitDepth, iImageHeight, iChannelCount);
-                            _IncomingScannerData[iOursDef].StreamName = "Bottom head image";
-                            _IncomingScannerData[iOursDef].HeadNum = 1;
-                            _IncomingScannerData[iOursDef].scanDPI = _LastDPISetIntoMode;
+                            _IncomingScannerData[iStreamSlot].Allocate(bImgNumber, bPhxScanId1, bPhxScanId2, bPhxScanId3, bBitDepth, iImageHeight, iImageWidth);
+                            _IncomingScannerData[iStreamSlot].StreamName = "Bottom head image";
+                            _IncomingScannerData[iStreamSlot].HeadNum = 1;
+                            _IncomingScannerData[iStreamSlot].scanDPI = _LastDPISetIntoMode;
 
                             int pos = 0;
                             for (int y = 0; y < iImageHeight; y++)
@@ -1065,34 +1065,34 @@ namespace FentaRen
                                 {
                                     if (bBitDepth > 8)
                                     {
-                                        for (int x = 0; x < iChannelCount; x++)
+                                        for (int x = 0; x < iImageWidth; x++)
                                         {
-                                            _IncomingScannerData[iOursDef].RawHeadData[x, y, chan] = (UInt16)(RcvDataBot[pos++] + (RcvDataBot[pos++] << 8));
+                                            _IncomingScannerData[iStreamSlot].RawHeadData[x, y, chan] = (UInt16)(RcvDataBot[pos++] + (RcvDataBot[pos++] << 8));
                                         }
                                     }
                                     else
                                     {
-                                        for (int x = 0; x < iChannelCount; x++)
+                                        for (int x = 0; x < iImageWidth; x++)
                                         {
-                                            _IncomingScannerData[iOursDef].RawHeadData[x, y, chan] = RcvDataBot[pos++];
+                                            _IncomingScannerData[iStreamSlot].RawHeadData[x, y, chan] = RcvDataBot[pos++];
                                         }
 
                                     }
 
                                 }
                             }
-                            _IncomingScannerData[iOursDef].Height = iImageHeight;
-                            _IncomingScannerData[iOursDef].Width = iChannelCount;
-                            _IncomingScannerData[iOursDef].numChansAllocated = iNumChannel;
-                            iOursDef++;
+                            _IncomingScannerData[iStreamSlot].Height = iImageHeight;
+                            _IncomingScannerData[iStreamSlot].Width = iImageWidth;
+                            _IncomingScannerData[iStreamSlot].numChansAllocated = iNumChannel;
+                            iStreamSlot++;
                         }
 
                         if (iTopOMRBufPos > 0)
                         {
-                            _IncomingScannerData[iOursDef].Allocate(bOMRDefinitions, 0, 0, 0, 8, iOMRImageHeight, iOMRWidth);
-                            _IncomingScannerData[iOursDef].StreamName = "Top head OMR";
-                            _IncomingScannerData[iOursDef].HeadNum = 2;
-                            _IncomingScannerData[iOursDef].scanDPI = 1;
+                            _IncomingScannerData[iStreamSlot].Allocate(bOMRDefinitions, 0, 0, 0, 8, iOMRImageHeight, iOMRWidth);
+                            _IncomingScannerData[iStreamSlot].StreamName = "Top head OMR";
+                            _IncomingScannerData[iStreamSlot].HeadNum = 2;
+                            _IncomingScannerData[iStreamSlot].scanDPI = 1;
                             int pos = 0;
                             for (int y = 0; y < iOMRImageHeight; y++)
                             {
@@ -1100,21 +1100,21 @@ namespace FentaRen
                                 {
                                     for (int x = 0; x < iOMRWidth; x++)
                                     {
-                                        _IncomingScannerData[iOursDef].RawHeadData[x, y, chan] = (RcvDataTopOMR[pos++]);
+                                        _IncomingScannerData[iStreamSlot].RawHeadData[x, y, chan] = (RcvDataTopOMR[pos++]);
                                     }
                                 }
                             }
-                            _IncomingScannerData[iOursDef].Height = iOMRImageHeight;
-                            _IncomingScannerData[iOursDef].Width = iOMRWidth;
-                            _IncomingScannerData[iOursDef].numChansAllocated = iOMRChannelCount;
-                            iOursDef++;
+                            _IncomingScannerData[iStreamSlot].Height = iOMRImageHeight;
+                            _IncomingScannerData[iStreamSlot].Width = iOMRWidth;
+                            _IncomingScannerData[iStreamSlot].numChansAllocated = iOMRChannelCount;
+                            iStreamSlot++;
                         }
                         if (iBotOMRBufPos > 0)
                         {
-                            _IncomingScannerData[iOursDef].Allocate(bOMRDefinitions, 0, 0, 0, 8, iOMRImageHeight, iOMRWidth);
-                            _IncomingScannerData[iOursDef].StreamName = "Bottom head OMR";
-                            _IncomingScannerData[iOursDef].HeadNum = 3;
-                            _IncomingScannerData[iOursDef].scanDPI = 1;
+                            _IncomingScannerData[iStreamSlot].Allocate(bOMRDefinitions, 0, 0, 0, 8, iOMRImageHeight, iOMRWidth);
+                            _IncomingScannerData[iStreamSlot].StreamName = "Bottom head OMR";
+                            _IncomingScannerData[iStreamSlot].HeadNum = 3;
+                            _IncomingScannerData[iStreamSlot].scanDPI = 1;
                             int pos = 0;
                             for (int y = 0; y < iOMRImageHeight; y++)
                             {
@@ -1122,15 +1122,15 @@ namespace FentaRen
                                 {
                                     for (int x = 0; x < iOMRWidth; x++)
                                     {
-                                        _IncomingScannerData[iOursDef].RawHeadData[x, y, chan] = (RcvDataBotOMR[pos++]);
+                                        _IncomingScannerData[iStreamSlot].RawHeadData[x, y, chan] = (RcvDataBotOMR[pos++]);
                                     }
 
                                 }
                             }
-                            _IncomingScannerData[iOursDef].Height = iOMRImageHeight;
-                            _IncomingScannerData[iOursDef].Width = iOMRWidth;
-                            _IncomingScannerData[iOursDef].numChansAllocated = iOMRChannelCount;
-                            iOursDef++;
+                            _IncomingScannerData[iStreamSlot].Height = iOMRImageHeight;
+                            _IncomingScannerData[iStreamSlot].Width = iOMRWidth;
+                            _IncomingScannerData[iStreamSlot].numChansAllocated = iOMRChannelCount;
+                            iStreamSlot++;
                         }
                         if (!_bQuietMode)
                         {
@@ -1256,13 +1256,13 @@ namespace FentaRen
                 }
                 // A device running below High Speed is treated as absent, and the no-scanner block
                 // below then overwrites the status text.
-                if (!(loopDevice as CyUSBDevice).bSuperSpeed && !(loopDevice as CyUSBDevice).bHighSpeed)
+                if (!loopDevice.bSuperSpeed && !loopDevice.bHighSpeed)
                 {
                     loopDevice = null;
                 }
                 else
                 {
-                    if ((loopDevice as CyUSBDevice).bSuperSpeed)
+                    if (loopDevice.bSuperSpeed)
                     {
                         szUSBStatus += " - Connected to USB 3.0 SuperSpeed";
                     }
