@@ -847,7 +847,7 @@ namespace FentaRen
             // Notifiy the user if appropriate
             if (!_bQuietMode)
             {
-                _frm.AddItemToStatus(string.Format("Session Complete.", new object[0]));
+                _frm.AddItemToStatus(string.Format("Session Complete."));
             }
             if (_bDiskDataSource)
             {
@@ -865,7 +865,7 @@ namespace FentaRen
         /// </summary>
         public void ScanThreadProc()
         {
-            _frm.AddItemToThreads(string.Format("ScanThread Started.", new object[0]));
+            _frm.AddItemToThreads(string.Format("ScanThread Started."));
             try
             {
                 //-------------------------------
@@ -875,7 +875,7 @@ namespace FentaRen
                 {
                     _ScanningSystemError = "Can't start scan session, USB read thread could not be started.";
                     MessageBox.Show(_ScanningSystemError);
-                    _frm.AddItemToThreads(string.Format("Error, Ending ScanThread.", new object[0]));
+                    _frm.AddItemToThreads(string.Format("Error, Ending ScanThread."));
                     return;
                 }
 
@@ -912,7 +912,7 @@ namespace FentaRen
                 //--------------------------
                 if (!_bDiskDataSource && !SendCommand("M", "0", "", "", "", "", "", 2000, 3))   
                 {
-                    _frm.AddItemToThreads(string.Format("Error, Ending ScanThread.", new object[0]));
+                    _frm.AddItemToThreads(string.Format("Error, Ending ScanThread."));
                     _ScanningSystemError = "Scanner is not responding to the set mode command.";
                     _frm.AddItemToStatus(_ScanningSystemError);
                     SoundAlarm();
@@ -927,7 +927,7 @@ namespace FentaRen
                 {
                     if (!SendCommand("K", "", "", "", "", "", "", 2000, 3))   // flush out any sheets
                     {
-                        _frm.AddItemToThreads(string.Format("Error, Ending ScanThread.", new object[0]));
+                        _frm.AddItemToThreads(string.Format("Error, Ending ScanThread."));
                         _ScanningSystemError = "Scanner is not responding to the feed command.";
                         _frm.AddItemToStatus(_ScanningSystemError);
                         SoundAlarm();
@@ -936,7 +936,7 @@ namespace FentaRen
 
                     if (!SendCommand("R", "0", "", "", "", "", "", 2000, 3))   // ready
                     {
-                        _frm.AddItemToThreads(string.Format("Error, Ending ScanThread.", new object[0]));
+                        _frm.AddItemToThreads(string.Format("Error, Ending ScanThread."));
                         _ScanningSystemError = "Scanner is not responding to the make ready command.";
                         _frm.AddItemToStatus(_ScanningSystemError);
                         SoundAlarm();
@@ -972,12 +972,12 @@ namespace FentaRen
                 //-----------------
                 // Scan terminates
                 //-----------------
-                _frm.AddItemToThreads(string.Format("Normal ScanThread termination...", new object[0]));
+                _frm.AddItemToThreads(string.Format("Normal ScanThread termination..."));
                 return;
             }
             catch (Exception ex)
             {
-                _frm.AddItemToThreads(string.Format("Error, Ending ScanThread.", new object[0]));
+                _frm.AddItemToThreads(string.Format("Error, Ending ScanThread."));
                 _ScanningSystemError = string.Format("Scan thread exception: {0}.", ex.ToString());
                 _frm.AddItemToStatus(_ScanningSystemError);
                 SoundAlarm();
@@ -985,7 +985,7 @@ namespace FentaRen
             }
             finally
             {
-                _frm.AddItemToThreads(string.Format("ScanThread Ended.", new object[0]));
+                _frm.AddItemToThreads(string.Format("ScanThread Ended."));
                 // This runs on every exit, including errors. That releases the blocking wait in
                 // StartScanning and the wait in StopThreads.
                 _bScanRunFlag = false;

@@ -766,7 +766,7 @@ namespace FentaRen
                                 }
                                 else
                                 {
-                                    AddItemToStatus(string.Format("  Performing top side skew and alignment tests only  Sheet appears to be single-sided." , new object[0]));
+                                    AddItemToStatus(string.Format("  Performing top side skew and alignment tests only  Sheet appears to be single-sided."));
                                     // The sheet number in the CSV is zero-based, while the status
                                     // messages number sheets from one. Every row carries the date
                                     // and time taken when the test started.
