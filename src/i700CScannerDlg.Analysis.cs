@@ -82,7 +82,7 @@ namespace FentaRen
 		/// </summary>
 		int FindAvgInArea ( int iStream, Rectangle Area, int iChannel )
 		{
-			return ( FindAvgInArea ( iStream, (int)Area.Left, (int)Area.Right, (int)Area.Top, (int)Area.Bottom, iChannel ) );
+			return ( FindAvgInArea ( iStream, Area.Left, Area.Right, Area.Top, Area.Bottom, iChannel ) );
 		}
 		int FindAvgInArea ( int iStream, int xStart, int xEnd, int yStart, int yEnd, int iChannel )
 		{
@@ -107,7 +107,7 @@ namespace FentaRen
 		}
 		int FindAvgPaperInArea ( int iStream, Rectangle Area, int iChannel, bool bNoBlackPresent=false )
 		{
-			return ( FindAvgPaperInArea ( iStream, (int)Area.Left, (int)Area.Right, (int)Area.Top, (int)Area.Bottom, iChannel, bNoBlackPresent ) );
+			return ( FindAvgPaperInArea ( iStream, Area.Left, Area.Right, Area.Top, Area.Bottom, iChannel, bNoBlackPresent ) );
 		}
 		int FindAvgPaperInArea ( int iStream, int xStart, int xEnd, int yStart, int yEnd, int iChannel, bool bNoBlackPresent=false )
 		{
@@ -446,7 +446,7 @@ namespace FentaRen
 			if ( bDoDarkCheck )
 			{
 				// dark check, 5% of max value
-				double dFiveN = (double)StreamBitInfo.bitsMaxVal * 0.05;
+				double dFiveN = StreamBitInfo.bitsMaxVal * 0.05;
 				for ( int a = 0; a < StreamBitInfo.Width; a++ )
 				{
 					if ( StreamBitInfo.RawHeadData [a, 5, 0] > dFiveN )
@@ -1015,7 +1015,7 @@ namespace FentaRen
 
 			_frm.AddItemToStatus ( "***** Diagnostics complete. ******" );
 			MainForm._PhxNormData = SaveData;
-			SetMode((int)this.comboOMRMode.SelectedIndex + 1, this.comboImgMode.SelectedIndex, this.comboResMode.SelectedIndex, this.checkCalScan.Checked, false, true, !chkDownloadCal.Checked );		// not cal
+			SetMode(this.comboOMRMode.SelectedIndex + 1, this.comboImgMode.SelectedIndex, this.comboResMode.SelectedIndex, this.checkCalScan.Checked, false, true, !chkDownloadCal.Checked );		// not cal
 		}
 	}
 }

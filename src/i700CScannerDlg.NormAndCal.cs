@@ -21,7 +21,7 @@ namespace FentaRen
         public static string DecodeStatusNormalMode(uint uiStatus)
         {
             string szStatus = "";
-            uint uiValue = (uint)uiStatus;
+            uint uiValue = uiStatus;
             string[] csStatus = new string[32]{
                 "End of Operation",
                 "Abnormal Termination",

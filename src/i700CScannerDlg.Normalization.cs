@@ -488,7 +488,7 @@ namespace FentaRen
                                 iCalcAbsMax = iMaxSignalLevelAllAxis;
                             }
                         }
-                        double fGain = (double)(iCalcAbsMax / 65535d * 1.2d / 1.8d);
+                        double fGain = iCalcAbsMax / 65535d * 1.2d / 1.8d;
                         // Example: a tap peak of 32768 gives fGain ≈ 0.333, 1.2/0.333 = 3.6, (3.6
                         // − 0.6)/0.3 ≈ 10. A full-scale peak of 65535 gives about 4, the starting
                         // gain. Truncation can land one lower when the quotient falls just under a
@@ -559,7 +559,7 @@ namespace FentaRen
             }
             // On success the backup is removed. On failure the previous file survives only as the
             // backup.
-            if (!MainForm._PhxNormData.Save((string)sNormFile, bSaveFile))
+            if (!MainForm._PhxNormData.Save(sNormFile, bSaveFile))
             {
                 AddCalError("** Unable to save Normalization file.");
                 return false;
@@ -1033,7 +1033,7 @@ namespace FentaRen
                 }
                 File.Move(sCalFile, sBakCalFile);
             }
-            if (!MainForm._CalibrationData.Save((string)sCalFile, true))
+            if (!MainForm._CalibrationData.Save(sCalFile, true))
             {
                 AddCalError("Warning: Unable to save Calibration file.");
                 return false;

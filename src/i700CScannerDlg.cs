@@ -118,7 +118,7 @@ namespace FentaRen
         private const int STATUS_NOT_READY = 1;          /* Scanner is not ready. */
         private const int STATUS_HOPPER_EMPTY = 2;       /* Hopper is empty. */
         private const int STATUS_SHEET_ON_BED = 4;       /* A sheet is on BED. */
-        private const int STATUS_ABNORMAL_TERMINIATION = unchecked((int)0x40000000);  /*
+        private const int STATUS_ABNORMAL_TERMINIATION = 0x40000000;  /*
                                                        * Abnormal
                                                        * termination.
                                                        * The ADF driver
