@@ -118,7 +118,7 @@ namespace FentaRen
         private const int STATUS_NOT_READY = 1;          /* Scanner is not ready. */
         private const int STATUS_HOPPER_EMPTY = 2;       /* Hopper is empty. */
         private const int STATUS_SHEET_ON_BED = 4;       /* A sheet is on BED. */
-        private const int STATUS_ABNORMAL_TERMINIATION = 0x40000000;  /*
+        private const int STATUS_ABNORMAL_TERMINATION = 0x40000000;  /*
                                                        * Abnormal
                                                        * termination.
                                                        * The ADF driver
@@ -372,16 +372,16 @@ namespace FentaRen
             try
             {
                 // The default directory is used when the RootDirectory value is absent.
-                string sDricPath = (string)Microsoft.Win32.Registry.GetValue
+                string sLogPath = (string)Microsoft.Win32.Registry.GetValue
                     ("HKEY_LOCAL_MACHINE\\SOFTWARE\\Wow6432Node\\Renvivik", "RootDirectory", @"C:\Scanner") ?? @"C:\Scanner";
 
-                sDricPath += @"\iNSIGHT 700c";
-                Directory.CreateDirectory(sDricPath);
+                sLogPath += @"\iNSIGHT 700c";
+                Directory.CreateDirectory(sLogPath);
 
-                sDricPath += @"\ImageDiagnosticTool.log";
+                sLogPath += @"\ImageDiagnosticTool.log";
 
                 // The writer appends, so one log file builds up across sessions.
-                _LogFile = new StreamWriter(sDricPath, true);
+                _LogFile = new StreamWriter(sLogPath, true);
                 // Reading SerialNumber here may send a serial number request to the scanner.
                 _LogFile.Write(string.Format("Log File opened on {0:G}.  Attached to scanner serial number {1}" + "\r\n", DateTime.Now, SerialNumber));
                 _LoggingEnabled = true;
@@ -444,17 +444,17 @@ namespace FentaRen
 
                             if (SendCommand("S", "0", "", "", "", "", "", 2000, 3))
                             {
-                                uint u0Frames = LastPayloadToUInt32();
+                                uint uSensorBits = LastPayloadToUInt32();
 
                                 if (SendCommand("S", "1", "", "", "", "", "", 2000, 3))
                                 {
-                                    uint u1Frames = LastPayloadToUInt32();
+                                    uint uThickness = LastPayloadToUInt32();
 
                                     if (SendCommand("S", "2", "", "", "", "", "", 2000, 3))
                                     {
-                                        uint u2Frames = LastPayloadToUInt32();
+                                        uint uTemperature = LastPayloadToUInt32();
 
-                                        _SensorDisplay.UpdateSensorData(u0Frames, u1Frames, u2Frames);
+                                        _SensorDisplay.UpdateSensorData(uSensorBits, uThickness, uTemperature);
                                     }
                                     else
                                     {
@@ -677,16 +677,16 @@ namespace FentaRen
             ClearStatus(_LogLB);
             LockUI();
 
-            double dHLeverageTotal = 0.0;
-            double dVLeverageTotal = 0.0;
-            int iLeverageCount = 0;
-            int iVLeverageCount = 0;
+            double dTopPPFDifferenceTotal = 0.0;
+            double dBottomPPFDifferenceTotal = 0.0;
+            int iTopBuriedPixelsTotal = 0;
+            int iBottomBuriedPixelsTotal = 0;
 
-            double dLength = 0.0;
-            double dVLength = 0.0;
-            int iCount = 0;
-            int iVCount = 0;
-            int iLinearryCount = 0;
+            double dTopPPFDifference = 0.0;
+            double dBottomPPFDifference = 0.0;
+            int iTopBuriedPixels = 0;
+            int iBottomBuriedPixels = 0;
+            int iOverallDiffTotal = 0;
 
             int iNumSheets = 0;
             string sAlignmentLetter = "";
@@ -736,17 +736,17 @@ namespace FentaRen
 
                         if (StartScanning(true))
                         {
-                            if (ProcessAlignmentForm(_IncomingScannerData[0], false, SheetsScanned + 1, ref dLength, ref iCount, ref sTempScanError))
+                            if (ProcessAlignmentForm(_IncomingScannerData[0], false, SheetsScanned + 1, ref dTopPPFDifference, ref iTopBuriedPixels, ref sTempScanError))
                             {
-                                dHLeverageTotal += dLength;
-                                iLeverageCount += iCount;
+                                dTopPPFDifferenceTotal += dTopPPFDifference;
+                                iTopBuriedPixelsTotal += iTopBuriedPixels;
 
                                 bSheetIdentifiedAsAlignment = true;
 
-                                if (ProcessAlignmentForm(_IncomingScannerData[1], true, SheetsScanned + 1, ref dVLength, ref iVCount, ref sTempScanError))
+                                if (ProcessAlignmentForm(_IncomingScannerData[1], true, SheetsScanned + 1, ref dBottomPPFDifference, ref iBottomBuriedPixels, ref sTempScanError))
                                 {
-                                    dVLeverageTotal += dVLength;
-                                    iVLeverageCount += iVCount;
+                                    dBottomPPFDifferenceTotal += dBottomPPFDifference;
+                                    iBottomBuriedPixelsTotal += iBottomBuriedPixels;
                                 }
                                 else
                                 {
@@ -762,7 +762,7 @@ namespace FentaRen
 
                                     AddItemToStatus(string.Format("  Sheet {0} linearity test information ", SheetsScanned + 1));
                                     MeasureLinearity(_IncomingScannerData[0], SheetsScanned, ref iLinearityCount, ref sAlignmentLetter);
-                                    iLinearryCount += iLinearityCount;
+                                    iOverallDiffTotal += iLinearityCount;
                                 }
                                 else
                                 {
@@ -841,7 +841,7 @@ namespace FentaRen
                     // every accepted sheet.
                     if (!bSingleSidedTest)
                     {
-                        CheckAlignmentForms(dHLeverageTotal, dVLeverageTotal, iLeverageCount, iVLeverageCount, iLinearryCount, iNumSheets, ref sAlignmentLetter);
+                        CheckAlignmentForms(dTopPPFDifferenceTotal, dBottomPPFDifferenceTotal, iTopBuriedPixelsTotal, iBottomBuriedPixelsTotal, iOverallDiffTotal, iNumSheets, ref sAlignmentLetter);
                     }
 
                     // From here on the field refers to the copied, renamed sheets, and only those
