@@ -22,58 +22,58 @@ namespace FentaRen
             double[] dXData = new double[dLineCenter.Count()];
             double[] dYData = new double[dYLine.Count()];
             int[] iShadowSkew = new int[dLineCenter.Count()];
-            ushort thispixel, nextpixel, pixelthatcame;
+            ushort thispixel, nextpixel, thirdpixel;
             int iXPosInformation;
             int iYPosInformation;
-            string bSide = (!bBottomHead) ? "Top" : "Bottom";
-            int iActualHalfInch = img.ScanDPI(img.scanDPI);
+            string sSide = (!bBottomHead) ? "Top" : "Bottom";
+            int iDPI = img.ScanDPI(img.scanDPI);
             // A -1 from ScanDPI falls back to 240 pixels per unit, as in MeasureSkew.
-            if (iActualHalfInch == -1)
-                iActualHalfInch = 240;
+            if (iDPI == -1)
+                iDPI = 240;
 
-            if (  img.Height < (iActualHalfInch * 8) )
+            if (  img.Height < (iDPI * 8) )
                 return false;
 
             int xVal = 0;
             for (int i = 0; i < dLineCenter.Count(); i++)
             {
-                int imageposition = (int)Math.Round((iActualHalfInch * dLineCenter[i]));
+                int imageposition = (int)Math.Round((iDPI * dLineCenter[i]));
 
-                // The names are reversed: min ends as the brightest value in the column and max as
-                // the darkest. The threshold below is their midpoint.
-                double max = (int)(img.bitsMaxVal); double min = 0;
+                // The threshold below is the midpoint of the darkest and brightest values in the
+                // column.
+                double darkest = (int)(img.bitsMaxVal); double brightest = 0;
 
                 for (int y = 0; y < img.Height - 1; y++)
                 {
                     iTempData = img.RawHeadData[imageposition, y, 0];
-                    if (iTempData > min)
-                        min = iTempData;
+                    if (iTempData > brightest)
+                        brightest = iTempData;
 
-                    if (iTempData < max)
-                        max = iTempData;
+                    if (iTempData < darkest)
+                        darkest = iTempData;
                 }
 
                 // A flat column fails. The required spread is 10% of bitsMaxVal but never below
                 // 50: 50 for bitsMaxVal 255, 409.5 for 4095.
-                if ((min - max) < Math.Max(.1 * img.bitsMaxVal, 50))
+                if ((brightest - darkest) < Math.Max(.1 * img.bitsMaxVal, 50))
                     return false;
 
 
                 // Midpoint threshold: darkest 20 and brightest 220 give 120.
-                iTempData = (int)Math.Round((max + (min - max) * .5));
+                iTempData = (int)Math.Round((darkest + (brightest - darkest) * .5));
 
                 iXPosInformation = 0;
 
                 // The leading paper edge is the first row, within the first 2 units, that starts
                 // three consecutive pixels brighter than the threshold, so a single bright pixel
                 // does not count.
-                for (int x = 0; x < iActualHalfInch * 2; x++)
+                for (int x = 0; x < iDPI * 2; x++)
                 {
                     thispixel = img.RawHeadData[imageposition, x, 0];
                     nextpixel = img.RawHeadData[imageposition, x + 1, 0];
-                    pixelthatcame = img.RawHeadData[imageposition, x + 2, 0];
+                    thirdpixel = img.RawHeadData[imageposition, x + 2, 0];
 
-                    if ((thispixel > iTempData) && (nextpixel > iTempData) && (pixelthatcame > iTempData))
+                    if ((thispixel > iTempData) && (nextpixel > iTempData) && (thirdpixel > iTempData))
                     {
                         iXPosInformation = x;
                         break;
@@ -87,8 +87,8 @@ namespace FentaRen
                 xVal = 0;
                 // The mark is searched from 0.25 to 1 unit below the edge, and the first of two
                 // dark pixels in a row is recorded.
-                int beginningrange = (int)Math.Round(iActualHalfInch * .25) + iXPosInformation;
-                int endingrange = ((int)Math.Round(iActualHalfInch * 1.0) + iXPosInformation);
+                int beginningrange = (int)Math.Round(iDPI * .25) + iXPosInformation;
+                int endingrange = ((int)Math.Round(iDPI * 1.0) + iXPosInformation);
 
                 for (int x = beginningrange; x < endingrange; x++)
                 {
@@ -115,42 +115,42 @@ namespace FentaRen
             {
                 // Sample rows are measured from the leading edge found in the first column, not
                 // from row 0.
-                iRailPos = (int)Math.Round(iActualHalfInch * dYLine[i]) + iShadowSkew[0];
+                iRailPos = (int)Math.Round(iDPI * dYLine[i]) + iShadowSkew[0];
                 if (iRailPos >= img.Height)
                     return false;
 
-                double max = (int)(img.bitsMaxVal); double min = 0;
+                double darkest = (int)(img.bitsMaxVal); double brightest = 0;
 
                 for (int x = 0; x < img.Width - 1; x++)
                 {
                     // This loop indexes [column, row] and scans across the row.
                     iTempData = img.RawHeadData[x, iRailPos, 0];
-                    if (iTempData > min)
-                        min = iTempData;
+                    if (iTempData > brightest)
+                        brightest = iTempData;
 
-                    if (iTempData < max)
-                        max = iTempData;
+                    if (iTempData < darkest)
+                        darkest = iTempData;
                 }
 
-                if ((min - max) < Math.Max(.1 * img.bitsMaxVal, 50))
+                if ((brightest - darkest) < Math.Max(.1 * img.bitsMaxVal, 50))
                     return false;
 
 
-                iTempData = (int)Math.Round((max + (min - max) * .5));
+                iTempData = (int)Math.Round((darkest + (brightest - darkest) * .5));
 
                 // Here -1 marks not found, so an edge at column 0 is accepted, unlike in the
                 // column loop above.
                 iYPosInformation = -1;
 
-                for (int y = 0; y < iActualHalfInch; y++)
+                for (int y = 0; y < iDPI; y++)
                 {
                     thispixel = img.RawHeadData[y, iRailPos, 0];
 
                     nextpixel = img.RawHeadData[y + 1, iRailPos, 0];
 
-                    pixelthatcame = img.RawHeadData[y + 2, iRailPos, 0];
+                    thirdpixel = img.RawHeadData[y + 2, iRailPos, 0];
 
-                    if ((thispixel > iTempData) && (nextpixel > iTempData) && (pixelthatcame > iTempData))
+                    if ((thispixel > iTempData) && (nextpixel > iTempData) && (thirdpixel > iTempData))
                     {
                         iYPosInformation = y;
                         break;
@@ -162,14 +162,14 @@ namespace FentaRen
 
                 xVal = 0;              
 
-                int beginningrange = (int)Math.Round(iActualHalfInch * .25) + iYPosInformation;
-                int endingrange = (int)Math.Round(iActualHalfInch * 1.25) + iYPosInformation;
+                int beginningrange = (int)Math.Round(iDPI * .25) + iYPosInformation;
+                int endingrange = (int)Math.Round(iDPI * 1.25) + iYPosInformation;
 
                 // For the bottom head the mark window is moved 7.5 units across the row.
                 if (bBottomHead)
                 {
-                    beginningrange += (int)(Math.Round(iActualHalfInch * 7.5));
-                    endingrange += (int)(Math.Round(iActualHalfInch * 7.5));
+                    beginningrange += (int)(Math.Round(iDPI * 7.5));
+                    endingrange += (int)(Math.Round(iDPI * 7.5));
                 }
                 
 
@@ -198,9 +198,9 @@ namespace FentaRen
             iBuriedPixels = -1;
             iRailPos = (bBottomHead) ? img.Width - 1 : 0;
             int iEndRail = (bBottomHead) ? iRailPos - 100: iRailPos + 100;
-            int iIncerment = (bBottomHead) ? -1: 1;
+            int iIncrement = (bBottomHead) ? -1: 1;
 
-            for (int i = iRailPos; i != iEndRail && iBuriedPixels == -1; i = i + iIncerment)
+            for (int i = iRailPos; i != iEndRail && iBuriedPixels == -1; i = i + iIncrement)
             {
                 for (int y = 0; y < img.Height - 2 && iBuriedPixels == -1; y++)
                 {
@@ -221,14 +221,14 @@ namespace FentaRen
                 iBuriedPixels = 0;
 
 
-            // Each figure is an edge offset in iActualHalfInch units, divided by the units between
-            // its two sample points and scaled by 12. Example with iActualHalfInch 100: rows 412
+            // Each figure is an edge offset in inches (pixels over iDPI), divided by the units between
+            // its two sample points and scaled by 12. Example with iDPI 100: rows 412
             // and 409 give 3/100 = 0.03, over the 6.5 spacing that is 0.004615, and times 12 that
             // is 0.0554. The rail rows use a spacing of 9.5 in the same way.
-            double num = ((dXData[0] - dXData[1]) / iActualHalfInch);
+            double num = ((dXData[0] - dXData[1]) / iDPI);
             double denom = Math.Abs((dLineCenter[0] - dLineCenter[1]));
             double HPPF = ((num / denom) * 12);
-            double vNum = ((dYData[0] - dYData[1]) / iActualHalfInch);
+            double vNum = ((dYData[0] - dYData[1]) / iDPI);
             double vDenom = Math.Abs((dYLine[0] - dYLine[1]));
             double VPPF = ((vNum / vDenom) * 12);
 
@@ -236,10 +236,10 @@ namespace FentaRen
             // sign for the bottom head.
             PPFDifference = HPPF - VPPF;
 
-            _frm.AddItemToStatus(string.Format("----- Sheet {0} {1} head alignment raw information ------",iSheetNum,bSide));       
+            _frm.AddItemToStatus(string.Format("----- Sheet {0} {1} head alignment raw information ------",iSheetNum,sSide));       
             _frm.AddItemToStatus(string.Format("  Info: H1 {0}, H2 {1}, V1 {2}, V2 {3}, HDiffPx {4}, HLenPx {5}, VDiffPx {6}, VLenPx {7}",
-                dXData[0],dXData[1],dYData[0],dYData[1],dXData[0]-dXData[1],Math.Abs((dLineCenter[0]-dLineCenter[1]) * iActualHalfInch),
-                dYData[0] - dYData[1], Math.Abs((dYLine[0] - dYLine[1]) * iActualHalfInch)));
+                dXData[0],dXData[1],dYData[0],dYData[1],dXData[0]-dXData[1],Math.Abs((dLineCenter[0]-dLineCenter[1]) * iDPI),
+                dYData[0] - dYData[1], Math.Abs((dYLine[0] - dYLine[1]) * iDPI)));
             _frm.AddItemToStatus(string.Format("  Info: HDiff {0:0.0000}, VDiff {1:0.0000},  HDist {2:0.0000} VDist {3:0.0000} HPPF {4:0.0000}, VPPF {5:0.0000}, PPFD {6:0.0000} Buried {7}", 
                 num, vNum, denom, vDenom, HPPF, VPPF, PPFDifference, iBuriedPixels));
 
@@ -247,12 +247,12 @@ namespace FentaRen
             // measurement on this image is finished.
             for (int i = 0; i < dLineCenter.Count(); i++)
             {
-                DrawCross(img, (int)Math.Round(dLineCenter[i]*iActualHalfInch), (int)dXData[i], true, false);
+                DrawCross(img, (int)Math.Round(dLineCenter[i]*iDPI), (int)dXData[i], true, false);
             }
 
             for (int i = 0; i < dYLine.Count(); i++)
             {
-                DrawCross(img, (int) dYData[i], (int)Math.Round(dYLine[i]*iActualHalfInch) + iShadowSkew[0], false, true);
+                DrawCross(img, (int) dYData[i], (int)Math.Round(dYLine[i]*iDPI) + iShadowSkew[0], false, true);
             }
 
             return true;
@@ -270,15 +270,15 @@ namespace FentaRen
             double[] dLineCenter = new double[] {.75, 2.5,4.25,6,7.75};
             double[] dYLine = new double[] {.75,3.125, 5.5, 7.875,10.25};
 
-            ushort thispixel, nextpixel, pixelthatcame;
+            ushort thispixel, nextpixel, thirdpixel;
             int iXPosInformation, iYPosInformation;
-            int iActualHalfInch = img.ScanDPI(img.scanDPI);
+            int iDPI = img.ScanDPI(img.scanDPI);
             int iColor = 0;
             // A -1 from ScanDPI falls back to 240 pixels per unit.
-            if (iActualHalfInch == -1)
-                iActualHalfInch = 240;
+            if (iDPI == -1)
+                iDPI = 240;
 
-            if (img.Height < (iActualHalfInch * 11))
+            if (img.Height < (iDPI * 11))
                 return false;
 
             double[] dXData = new double[dLineCenter.Count()];
@@ -291,35 +291,35 @@ namespace FentaRen
             int xVal;
             for (int i = 0; i < dLineCenter.Count(); i++)
             {
-                int imageposition = (int)Math.Round(iActualHalfInch * dLineCenter[i]);
+                int imageposition = (int)Math.Round(iDPI * dLineCenter[i]);
 
-                double max = (int)(img.bitsMaxVal); double min = 0;
+                double darkest = (int)(img.bitsMaxVal); double brightest = 0;
 
                 for (int y = 0; y < img.Height - 1; y++)
                 {
                     iTempData = img.RawHeadData[imageposition, y, iColor];
-                    if (iTempData > min)
-                        min = iTempData;
+                    if (iTempData > brightest)
+                        brightest = iTempData;
 
-                    if (iTempData < max)
-                        max = iTempData;
+                    if (iTempData < darkest)
+                        darkest = iTempData;
                 }
 
-                if ((min - max) < Math.Max(.1 * img.bitsMaxVal, 50))
+                if ((brightest - darkest) < Math.Max(.1 * img.bitsMaxVal, 50))
                     return false;
 
 
-                iTempData = (int)Math.Round((max + (min - max) * .5));
+                iTempData = (int)Math.Round((darkest + (brightest - darkest) * .5));
 
                 iXPosInformation = 0;
 
-                for (int x = 0; x < iActualHalfInch * 2; x++)
+                for (int x = 0; x < iDPI * 2; x++)
                 {
                     thispixel = img.RawHeadData[imageposition, x, iColor];
                     nextpixel = img.RawHeadData[imageposition, x + 1, iColor];
-                    pixelthatcame = img.RawHeadData[imageposition, x + 2, iColor];
+                    thirdpixel = img.RawHeadData[imageposition, x + 2, iColor];
 
-                    if ((thispixel > iTempData) && (nextpixel > iTempData) && (pixelthatcame > iTempData))
+                    if ((thispixel > iTempData) && (nextpixel > iTempData) && (thirdpixel > iTempData))
                     {
                         iXPosInformation = x;
                         break;
@@ -330,8 +330,8 @@ namespace FentaRen
                     return false;
 
                 xVal = 0;
-                int beginningrange = (int)Math.Round(iActualHalfInch * .25) + iXPosInformation;
-                int endingrange = ((int)Math.Round(iActualHalfInch * 1.0) + iXPosInformation);
+                int beginningrange = (int)Math.Round(iDPI * .25) + iXPosInformation;
+                int endingrange = ((int)Math.Round(iDPI * 1.0) + iXPosInformation);
 
                 for (int x = beginningrange; x < endingrange; x++)
                 {
@@ -350,7 +350,7 @@ namespace FentaRen
                 // Second pass: starting at the dark line, the line ends at the first pixel of two
                 // in a row back at or above the threshold, searched within one unit.
                 beginningrange = xVal;
-                endingrange = xVal + iActualHalfInch;
+                endingrange = xVal + iDPI;
                 xVal = 0;
 
                 for (int x = beginningrange; x < endingrange; x++)
@@ -378,41 +378,41 @@ namespace FentaRen
 
             for (int i = 0; i < dYLine.Count(); i++)
             {
-                iRailPos = (int)Math.Round(iActualHalfInch * dYLine[i]) + iShadowSkew[0];
+                iRailPos = (int)Math.Round(iDPI * dYLine[i]) + iShadowSkew[0];
                 // From here on dYLine holds pixel rows, not units. dLineCenter stays in units and
-                // is multiplied by iActualHalfInch wherever it is used, and the slope and output
+                // is multiplied by iDPI wherever it is used, and the slope and output
                 // code below depends on this difference.
                 dYLine[i] = iRailPos;
 
-                double max = (int)(img.bitsMaxVal); double min = 0;
+                double darkest = (int)(img.bitsMaxVal); double brightest = 0;
 
                 for (int x = 0; x < img.Width - 1; x++)
                 {
                     iTempData = img.RawHeadData[x, iRailPos, iColor];
-                    if (iTempData > min)
-                        min = iTempData;
+                    if (iTempData > brightest)
+                        brightest = iTempData;
 
-                    if (iTempData < max)
-                        max = iTempData;
+                    if (iTempData < darkest)
+                        darkest = iTempData;
                 }
 
-                if ((min - max) < Math.Max(.1 * img.bitsMaxVal, 50))
+                if ((brightest - darkest) < Math.Max(.1 * img.bitsMaxVal, 50))
                     return false;
 
 
-                iTempData = (int)Math.Round((max + (min - max) * .5));
+                iTempData = (int)Math.Round((darkest + (brightest - darkest) * .5));
 
                 iYPosInformation = -1;
 
-                for (int y = 0; y < iActualHalfInch; y++)
+                for (int y = 0; y < iDPI; y++)
                 {
                     thispixel = img.RawHeadData[y, iRailPos, iColor];
 
                     nextpixel = img.RawHeadData[y + 1, iRailPos, iColor];
                     
-                    pixelthatcame = img.RawHeadData[y + 2, iRailPos, iColor];
+                    thirdpixel = img.RawHeadData[y + 2, iRailPos, iColor];
 
-                    if ((thispixel > iTempData) && (nextpixel > iTempData) && (pixelthatcame > iTempData))
+                    if ((thispixel > iTempData) && (nextpixel > iTempData) && (thirdpixel > iTempData))
                     {
                         iYPosInformation = y;
                         break;
@@ -424,8 +424,8 @@ namespace FentaRen
 
                 xVal = 0;              
 
-                int beginningrange = (int)Math.Round(iActualHalfInch * .25) + iYPosInformation;
-                int endingrange = (int)Math.Round(iActualHalfInch * 1.25) + iYPosInformation;
+                int beginningrange = (int)Math.Round(iDPI * .25) + iYPosInformation;
+                int endingrange = (int)Math.Round(iDPI * 1.25) + iYPosInformation;
 
                 for (int y = beginningrange; y < endingrange; y++)
                 {
@@ -444,7 +444,7 @@ namespace FentaRen
 
                 
                 beginningrange = xVal;
-                endingrange = xVal + iActualHalfInch;
+                endingrange = xVal + iDPI;
                 xVal = 0;
                 
                 for (int x = beginningrange; x < endingrange; x++)
@@ -467,7 +467,7 @@ namespace FentaRen
 
             for (int i = 0; i < dLineCenter.Count() - 1; i++)
             {
-                double xDif = dLineCenter[i + 1] * iActualHalfInch - dLineCenter[i] * iActualHalfInch;
+                double xDif = dLineCenter[i + 1] * iDPI - dLineCenter[i] * iDPI;
                 double yDif = dXData[i + 1] - dXData[i];
 
                 // Segment slope in degrees between neighbouring sample columns. At the fallback
@@ -486,7 +486,7 @@ namespace FentaRen
                 dYSlope[i] = (Math.Atan(xDif / yDif) * (180 / Math.PI));
             }
 
-            double D1 = dLineCenter[dLineCenter.Count() - 1] * iActualHalfInch - dLineCenter[0] * iActualHalfInch;
+            double D1 = dLineCenter[dLineCenter.Count() - 1] * iDPI - dLineCenter[0] * iDPI;
             double D2 = dXData[dXData.Count() - 1] - dXData[0];
             double D3 = dYData[0] - dYData[dYData.Count() - 1];
             double D4 = dYLine[dYLine.Count() - 1] - dYLine[0];
@@ -498,10 +498,10 @@ namespace FentaRen
 
             for (int i = 0; i < dLineCenter.Count(); i++)
             {
-                _frm.AddItemToStatus(string.Format("Horizontal line center #{0} found at {1}x{2}", i + 1, dLineCenter[i] * iActualHalfInch, dXData[i]));
+                _frm.AddItemToStatus(string.Format("Horizontal line center #{0} found at {1}x{2}", i + 1, dLineCenter[i] * iDPI, dXData[i]));
                 // OutData gets comma-led fields in a fixed order: five column,row pairs, four
                 // segment slopes and the end-to-end slope, then the same for the vertical lines.
-                OutData += string.Format(",{0},{1}", dLineCenter[i] * iActualHalfInch, dXData[i]);
+                OutData += string.Format(",{0},{1}", dLineCenter[i] * iDPI, dXData[i]);
             }
 
             for (int i = 0; i < dLineCenter.Count() - 1; i++)
@@ -541,14 +541,14 @@ namespace FentaRen
         {
             double ave;
             int ii;
-            bool _bBottom;
+            bool bBottom;
             string strSide;
 
             for (int i = 0; i < 2; ++i)
             {
                 if (i == 0)
                 {
-                    _bBottom = false;
+                    bBottom = false;
                     // Example: a top total of 0.036 over 3 sheets gives 12 thousandths, above the
                     // limit of 10.
                     ave = PPFDifferenceTopTotal / iNumSheets * 1000;
@@ -559,7 +559,7 @@ namespace FentaRen
                 }
                 else
                 {
-                    _bBottom = true;
+                    bBottom = true;
                     ave = PPFDifferenceBottomTotal / iNumSheets * 1000;
                     ii = (int)Math.Round((double)iBuriedPixelsBottomTotal / iNumSheets);
                     strSide = "Bottom";
@@ -588,7 +588,7 @@ namespace FentaRen
                     }
                 }
 
-                if (_bBottom == true)
+                if (bBottom == true)
                 {
                     // The sign is reversed for the bottom head before the early/late decision;
                     // exactly zero reports as late.
@@ -626,7 +626,7 @@ namespace FentaRen
 
                 // Speed is reported once, in the top pass. Integer division truncates toward zero:
                 // -95 over 3 is -31 and warns, while 91 over 3 is 30 and passes.
-                if (_bBottom == false)
+                if (bBottom == false)
                 {
                     string strError = "";
                     if (Math.Abs(iOverallDifTotal / iNumSheets) > 30)
@@ -718,18 +718,18 @@ namespace FentaRen
 
         private bool MeasureLinearity(MainForm.StreamData img, int iSheetNum,  ref int iOverallDiff, ref string Errors)
         {
-            int iLength, iWidth;
+            int iYDPI, iXDPI;
 
             double[] dLine = new double[] { 1.33 };
 
-            ushort thispixel, nextpixel, pixelthatcame;
+            ushort thispixel, nextpixel, thirdpixel;
             int iYPosInformation;
             string strErrors = "";
-            iLength = img.ActualYDPI();
-            iWidth = img.ActualXDPI();
+            iYDPI = img.ActualYDPI();
+            iXDPI = img.ActualXDPI();
 
 
-            if (img.Height < (iLength * 10.5))          //sheet is less than 10.5
+            if (img.Height < (iYDPI * 10.5))          //sheet is less than 10.5
                 return false;
 
             int[] iMiddlePt = new int[(int)img.Width];
@@ -738,41 +738,41 @@ namespace FentaRen
             // the whole sheet, even a column the ladder does not use.
             for (int i = 0; i < (int)img.Width; ++i)
             {
-                double max = (int)(img.bitsMaxVal);
-                double min = 0;
+                double darkest = (int)(img.bitsMaxVal);
+                double brightest = 0;
 
                 for (int y = 0; y < img.Height - 1; y++)
                 {
                     int iTempData = img.RawHeadData[i, y, 0];
-                    if (iTempData > min)
-                        min = iTempData;
+                    if (iTempData > brightest)
+                        brightest = iTempData;
 
-                    if (iTempData < max)
-                        max = iTempData;
+                    if (iTempData < darkest)
+                        darkest = iTempData;
                 }
 
-                if ((min - max) < Math.Max(.1 * img.bitsMaxVal, 50))
+                if ((brightest - darkest) < Math.Max(.1 * img.bitsMaxVal, 50))
                     return false;
 
 
                 // The threshold sits 75% of the way from darkest to brightest: 20 and 220 give
                 // 170, so mid greys count as dark.
-                iMiddlePt[i] = (int)Math.Round((max + (min - max) * .75));
+                iMiddlePt[i] = (int)Math.Round((darkest + (brightest - darkest) * .75));
             }
 
             //now deal with image
             for (int i = 0; i < dLine.Count(); i++)
             {
-                int imageposition = (int)Math.Round(iWidth * dLine[i]);
+                int imageposition = (int)Math.Round(iXDPI * dLine[i]);
                 iYPosInformation = 0;
 
-                for (int x = 0; x < iLength * 2; x++)
+                for (int x = 0; x < iYDPI * 2; x++)
                 {
                     thispixel = img.RawHeadData[imageposition, x, 0]; 
                     nextpixel = img.RawHeadData[imageposition, x + 1, 0]; 
-                    pixelthatcame = img.RawHeadData[imageposition, x + 2, 0]; 
+                    thirdpixel = img.RawHeadData[imageposition, x + 2, 0]; 
 
-                    if ((thispixel > iMiddlePt[imageposition]) && (nextpixel > iMiddlePt[imageposition]) && (pixelthatcame > iMiddlePt[imageposition]))
+                    if ((thispixel > iMiddlePt[imageposition]) && (nextpixel > iMiddlePt[imageposition]) && (thirdpixel > iMiddlePt[imageposition]))
                     {
                         iYPosInformation = x;
                         break;
@@ -790,19 +790,19 @@ namespace FentaRen
                 int iFirstPos = 0;
                 int iResult;
 
-                string strOuputString;
+                string strOutputString;
                 bool bFoundFirstLine;
 
-                int beginningrange = (int)Math.Round(iLength * .25) + iYPosInformation;
-                int endingrange = ((int)Math.Round(iLength * .5) + iYPosInformation);
+                int beginningrange = (int)Math.Round(iYDPI * .25) + iYPosInformation;
+                int endingrange = ((int)Math.Round(iYDPI * .5) + iYPosInformation);
 
-                int iOriginalPos = (int)Math.Round(iLength * 10.0);
+                int iOriginalPos = (int)Math.Round(iYDPI * 10.0);
 
                 int xlength = iOriginalPos / 100; //we are going to use integer math
 
                 int iTenthPos = 0;
 
-                int iShaftOffset = (int)Math.Round(.0066666 * iLength); 
+                int iShaftOffset = (int)Math.Round(.0066666 * iYDPI); 
                 
                 for (int z = 0; z <= 100; z++)
                 {
@@ -816,11 +816,11 @@ namespace FentaRen
                     {
                         thispixel = img.RawHeadData[imageposition, y, 0]; 
                         nextpixel = img.RawHeadData[imageposition, y + 1, 0]; 
-                        pixelthatcame = img.RawHeadData[imageposition, y + 2, 0]; 
+                        thirdpixel = img.RawHeadData[imageposition, y + 2, 0]; 
 
                         if (bFoundFirstLine == true)
                         {
-                            if ((thispixel < iMiddlePt[imageposition]) && (nextpixel < iMiddlePt[imageposition]) && (pixelthatcame < iMiddlePt[imageposition] ))
+                            if ((thispixel < iMiddlePt[imageposition]) && (nextpixel < iMiddlePt[imageposition]) && (thirdpixel < iMiddlePt[imageposition] ))
                             {
                                 xVal = y;  //start of first black line
                                 bFoundFirstLine = false;
@@ -828,7 +828,7 @@ namespace FentaRen
                         }
                         else
                         {
-                            if ((thispixel > iMiddlePt[imageposition]) && (nextpixel > iMiddlePt[imageposition]) && (pixelthatcame > iMiddlePt[imageposition]))
+                            if ((thispixel > iMiddlePt[imageposition]) && (nextpixel > iMiddlePt[imageposition]) && (thirdpixel > iMiddlePt[imageposition]))
                             {
                                 xVal2 = y;  //end of first black line
                                 break;
@@ -848,7 +848,7 @@ namespace FentaRen
                     if (z == 0)
                     {
                         xVal += iShaftOffset;
-                        strOuputString = string.Format("Line {0}:\t{1}px",z + 1, xVal);
+                        strOutputString = string.Format("Line {0}:\t{1}px",z + 1, xVal);
                         iFirstPos = xVal;
                         iTenthPos = xVal;
                     }
@@ -856,7 +856,7 @@ namespace FentaRen
                         if (z == 1)
                         {
                             iXVal3 = xVal - iLastXVal;
-                            strOuputString = string.Format("Line {0}:\t{1}px\tDelta {2}",z + 1 , xVal,xVal - iLastXVal);
+                            strOutputString = string.Format("Line {0}:\t{1}px\tDelta {2}",z + 1 , xVal,xVal - iLastXVal);
                         }
                         else
                             if ((z % 10) == 0)
@@ -866,8 +866,8 @@ namespace FentaRen
                                 // pitch holds.
                                 iCurrentDelta = (iSumDelta - (xVal - iLastXVal));
 
-                                strOuputString = string.Empty;
-                                strOuputString = string.Format("Line {0}:\t{1}px\tDelta {2}\tDelta-T {3}\t10th {4}", z + 1, xVal, iXVal3, iCurrentDelta, xVal - iTenthPos);
+                                strOutputString = string.Empty;
+                                strOutputString = string.Format("Line {0}:\t{1}px\tDelta {2}\tDelta-T {3}\t10th {4}", z + 1, xVal, iXVal3, iCurrentDelta, xVal - iTenthPos);
                                 // Every tenth line also logs its distance from the previous tenth
                                 // line.
                                 iTenthPos = xVal;
@@ -877,53 +877,53 @@ namespace FentaRen
                                 iXVal3 = (xVal - iLastXVal);
                                 iCurrentDelta = (iSumDelta - (xVal - iLastXVal));
 
-                                strOuputString = string.Empty;
-                                strOuputString = string.Format("Line {0}:\t{1}px\tDelta {2}\tDelta-T {3}", z + 1, xVal, iXVal3, iCurrentDelta);
+                                strOutputString = string.Empty;
+                                strOutputString = string.Format("Line {0}:\t{1}px\tDelta {2}\tDelta-T {3}", z + 1, xVal, iXVal3, iCurrentDelta);
                             }
 
                     if (iXVal3 > 0)
                     {
                         if (((iXVal3 - xlength) > 5))
                         {
-                            strErrors += string.Format("Sheet {0} stall detected: {1}\r\n", iSheetNum, strOuputString);
+                            strErrors += string.Format("Sheet {0} stall detected: {1}\r\n", iSheetNum, strOutputString);
                             DrawCross(img, imageposition, xVal, false, false);
 
-                            _frm.AddItemToStatus(strOuputString + " (** STALL **)");
+                            _frm.AddItemToStatus(strOutputString + " (** STALL **)");
                         }
                         else if (((iXVal3 - xlength) < -5))
                         {
-                            strErrors += string.Format("Sheet {0} overspeed detected: {1}\r\n", iSheetNum, strOuputString);
+                            strErrors += string.Format("Sheet {0} overspeed detected: {1}\r\n", iSheetNum, strOutputString);
                             DrawCross(img, imageposition, xVal, false, false);
 
-                            _frm.AddItemToStatus(strOuputString + " (** STALL **)");
+                            _frm.AddItemToStatus(strOutputString + " (** STALL **)");
                         }
                         else
                         {
-                            _frm.AddItemToStatus(strOuputString);
+                            _frm.AddItemToStatus(strOutputString);
                         }
                     }
                     else
                     {
-                        _frm.AddItemToStatus(strOuputString);
+                        _frm.AddItemToStatus(strOutputString);
                     }
 
-                    // The next window starts where this line ended and spans 0.125 × iLength.
+                    // The next window starts where this line ended and spans 0.125 × iYDPI.
                     beginningrange = xVal2;
-                    endingrange = beginningrange + (int)Math.Round(.125 * iLength);
+                    endingrange = beginningrange + (int)Math.Round(.125 * iYDPI);
                     iSumDelta = xVal - iLastXVal;
                     iLastXVal = xVal;
                 }
 
                 iResult = iLastXVal - iFirstPos;
-                strOuputString = string.Format("Actual distance: {0}, Calculated @ {1}DPI: {2}, Difference {3} ({4}%)",iResult,iLength,iOriginalPos,iResult - iOriginalPos,
+                strOutputString = string.Format("Actual distance: {0}, Calculated @ {1}DPI: {2}, Difference {3} ({4}%)",iResult,iYDPI,iOriginalPos,iResult - iOriginalPos,
                     (((double)iResult - (double)iOriginalPos)/(double)iOriginalPos) * 100);
 
-                _frm.AddItemToStatus(strOuputString);
+                _frm.AddItemToStatus(strOutputString);
 
                 // A length off by more than 0.8% either way is flagged: at 200, 2017 against 2000
                 // is 0.85%.
                 if (Math.Abs((((double)iResult - (double)iOriginalPos)/(double)iOriginalPos) * 100) > .8)
-                    strErrors += "Sheet length off by > .5%: " + strOuputString + "\n";
+                    strErrors += "Sheet length off by > .5%: " + strOutputString + "\n";
 
                 // Assigned, not added to; with one ladder column this is the difference for this
                 // sheet.
