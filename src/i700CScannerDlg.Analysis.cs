@@ -207,7 +207,7 @@ namespace FentaRen
 			return true;
 		}
 
-		bool CheckForRegulatorFailue ( int iStream )
+		bool CheckForRegulatorFailure ( int iStream )
 		{
 			const int iLookAt = 20;
 
@@ -472,26 +472,26 @@ namespace FentaRen
 			{
 				// Converts the inch offset to a column: 300 DPI × 0.75 = column 225.
 				int X = (int)Math.Round ( iXRes * iStartsInInches [a] );
-				double dMax = (int)StreamBitInfo.bitsMaxVal;
-				double dMin = 0f;
+				double dDarkest = (int)StreamBitInfo.bitsMaxVal;
+				double dBrightest = 0f;
 
-				// Here dMax ends up holding the darkest sample in the column and dMin the
-				// brightest; the contrast test and the threshold below rely on that.
+				// The contrast test and the threshold below rely on the darkest and brightest
+				// samples in the column.
 				for ( int y = 0; y < StreamBitInfo.Height-1; y++ )
 				{
 					int V = StreamBitInfo.RawHeadData[X,y,0];
-					if ( V > dMin )
+					if ( V > dBrightest )
 					{
-						dMin = V;
+						dBrightest = V;
 					}
-					if ( V < dMax )
+					if ( V < dDarkest )
 					{
-						dMax = V;
+						dDarkest = V;
 					}
 				}
 
 				// threshold.  If not enough contrast, then we don't have a valid sheet.
-				if (((dMin-dMax) < Math.Max ( (0.1*StreamBitInfo.bitsMaxVal), 50 )))  // min of 50 counts
+				if (((dBrightest-dDarkest) < Math.Max ( (0.1*StreamBitInfo.bitsMaxVal), 50 )))  // min of 50 counts
 				{
 					AddCalError ( string.Format ("Contrast threshold not met for column {0}", X ) );
 					return false;
@@ -499,7 +499,7 @@ namespace FentaRen
 
 				// The threshold is 75% of the way from dark to bright: dark 2000 and bright 50000
 				// give 38000.
-				nCalThresh = (int)Math.Round ( dMax + ((dMin-dMax)* 0.75f ) );
+				nCalThresh = (int)Math.Round ( dDarkest + ((dBrightest-dDarkest)* 0.75f ) );
 
 				// find the top
 				ushort sTest0, sTest1, sTest2;
@@ -976,7 +976,7 @@ namespace FentaRen
 					}
 				}
 
-				int [,,] iMovingRailsEmulation = new int [2,4, (int)_IncomingScannerData[iStreamMap[0]].Width];
+				int [,,] iColumnDiff = new int [2,4, (int)_IncomingScannerData[iStreamMap[0]].Width];
 
 				// now we have the per tap offsets, recommended AGC at the command line prompt.
 				// the programming of our own final offsets to MMC is beyond the scope of this 
@@ -986,26 +986,26 @@ namespace FentaRen
 				{
 					for ( int iChan = 0; iChan < _IncomingScannerData[iStreamMap[iH]].numChansAllocated; iChan++ )
 					{
-						int iOscMin = (int)_IncomingScannerData[iStreamMap[iH]].bitsMaxVal;
+						int iMinDiff = (int)_IncomingScannerData[iStreamMap[iH]].bitsMaxVal;
 						// Stays -1 if no column falls below bitsMaxVal.
-						int iOscMinX = -1;
+						int iMinDiffX = -1;
 						int iLinesToAnalyze = Math.Min(1000,_IncomingScannerData[iStreamMap[iH]].Height-10);
 
 						for ( int x = 0; x < _IncomingScannerData[iStreamMap[iH]].Width; x++ )
 						{
 							// the dynamic data is offset by the dark values we got
-							iMovingRailsEmulation [iH,iChan,x] = FindMinInArea ( iStreamMap[iH], x, x+1, 0, iLinesToAnalyze, iChan) - iDarkMaxStart [iH,iChan,x];
-							if ( iMovingRailsEmulation [iH,iChan,x] < iOscMin )
+							iColumnDiff [iH,iChan,x] = FindMinInArea ( iStreamMap[iH], x, x+1, 0, iLinesToAnalyze, iChan) - iDarkMaxStart [iH,iChan,x];
+							if ( iColumnDiff [iH,iChan,x] < iMinDiff )
 							{
-								iOscMinX = x;
-								iOscMin = iMovingRailsEmulation [iH,iChan,x];
+								iMinDiffX = x;
+								iMinDiff = iColumnDiff [iH,iChan,x];
 							}
 						}
 	
-						double dSetGain = (((((double)iOscMin/65535)*1.2)/1.8)*1000);
+						double dSetGain = (((((double)iMinDiff/65535)*1.2)/1.8)*1000);
 						int iBitVal = (int)(((-dSetGain*127.5)/250));
 						_frm.AddItemToStatus ( string.Format ("Head {2} Channel {3} min difference was {0} at colum {4}. GAiVO = {1}."
-							, iOscMin, dSetGain, iH, _IncomingScannerData[iStreamMap[iH]].ChanName (iChan), iOscMinX));
+							, iMinDiff, dSetGain, iH, _IncomingScannerData[iStreamMap[iH]].ChanName (iChan), iMinDiffX));
 					}
 				}
 			}
