@@ -52,7 +52,7 @@ namespace FentaRen
             MainForm._PhxNormData.Reset();
             _bPrePick = false;
 
-            int iClipChanceModeCount = -1;
+            int iModeNumber = -1;
             MainForm.PhxNormalizationData OriginalNormData = MainForm._PhxNormData.DeepCopy();
 
             _frm.AddItemToStatus(String.Format("***** Starting Scanner Normalization *****"));
@@ -89,21 +89,21 @@ namespace FentaRen
                     {
                         // First of three static checks per head: all LEDs off on both heads, with
                         // Vref 22 and offset 105 and gain 4 on all six taps.
-                        iClipChanceModeCount = MainForm._PhxNormData.MapModeSettingsToModeNumber(PWR_LOC, 1, iDPISetting);
-                        MainForm._PhxNormData.iRelativePwrFactor[iClipChanceModeCount, iHeadLoop, 0] = 0;
-                        MainForm._PhxNormData.iRelativePwrFactor[iClipChanceModeCount, iHeadLoop, 1] = 0;
-                        MainForm._PhxNormData.iRelativePwrFactor[iClipChanceModeCount, iHeadLoop, 2] = 0;
-                        MainForm._PhxNormData.iRelativePwrFactor[iClipChanceModeCount, iHeadLoop, 3] = 0;
-                        MainForm._PhxNormData.iRelativePwrFactor[iClipChanceModeCount, iOpposingHead, 0] = 0;
-                        MainForm._PhxNormData.iRelativePwrFactor[iClipChanceModeCount, iOpposingHead, 1] = 0;
-                        MainForm._PhxNormData.iRelativePwrFactor[iClipChanceModeCount, iOpposingHead, 2] = 0;
-                        MainForm._PhxNormData.iRelativePwrFactor[iClipChanceModeCount, iOpposingHead, 3] = 0;
+                        iModeNumber = MainForm._PhxNormData.MapModeSettingsToModeNumber(PWR_LOC, 1, iDPISetting);
+                        MainForm._PhxNormData.iRelativePwrFactor[iModeNumber, iHeadLoop, 0] = 0;
+                        MainForm._PhxNormData.iRelativePwrFactor[iModeNumber, iHeadLoop, 1] = 0;
+                        MainForm._PhxNormData.iRelativePwrFactor[iModeNumber, iHeadLoop, 2] = 0;
+                        MainForm._PhxNormData.iRelativePwrFactor[iModeNumber, iHeadLoop, 3] = 0;
+                        MainForm._PhxNormData.iRelativePwrFactor[iModeNumber, iOpposingHead, 0] = 0;
+                        MainForm._PhxNormData.iRelativePwrFactor[iModeNumber, iOpposingHead, 1] = 0;
+                        MainForm._PhxNormData.iRelativePwrFactor[iModeNumber, iOpposingHead, 2] = 0;
+                        MainForm._PhxNormData.iRelativePwrFactor[iModeNumber, iOpposingHead, 3] = 0;
 
-                        MainForm._PhxNormData.iHeadVref[iClipChanceModeCount, iHeadLoop] = iStartingVrefValue;
+                        MainForm._PhxNormData.iHeadVref[iModeNumber, iHeadLoop] = iStartingVrefValue;
                         for (int iTapLoop = 0; iTapLoop < 6; iTapLoop++)
                         {
-                            MainForm._PhxNormData.iHeadOffset[iClipChanceModeCount, iHeadLoop, iTapLoop] = 105;
-                            MainForm._PhxNormData.iHeadGain[iClipChanceModeCount, iHeadLoop, iTapLoop] = 4;
+                            MainForm._PhxNormData.iHeadOffset[iModeNumber, iHeadLoop, iTapLoop] = 105;
+                            MainForm._PhxNormData.iHeadGain[iModeNumber, iHeadLoop, iTapLoop] = 4;
                         }
 
                         if (!SetMode(PWR_LOC, 1, iDPISetting, true, false, false, true))
@@ -138,20 +138,20 @@ namespace FentaRen
 
                         // Second check: only the opposing head's LEDs at full power and this head
                         // dark, so any signal is light crossing from the other head.
-                        MainForm._PhxNormData.iRelativePwrFactor[iClipChanceModeCount, iHeadLoop, 0] = 0;
-                        MainForm._PhxNormData.iRelativePwrFactor[iClipChanceModeCount, iHeadLoop, 1] = 0;
-                        MainForm._PhxNormData.iRelativePwrFactor[iClipChanceModeCount, iHeadLoop, 2] = 0;
-                        MainForm._PhxNormData.iRelativePwrFactor[iClipChanceModeCount, iHeadLoop, 3] = 0;
-                        MainForm._PhxNormData.iRelativePwrFactor[iClipChanceModeCount, iOpposingHead, 0] = 255;
-                        MainForm._PhxNormData.iRelativePwrFactor[iClipChanceModeCount, iOpposingHead, 1] = 255;
-                        MainForm._PhxNormData.iRelativePwrFactor[iClipChanceModeCount, iOpposingHead, 2] = 255;
-                        MainForm._PhxNormData.iRelativePwrFactor[iClipChanceModeCount, iOpposingHead, 3] = 255;
+                        MainForm._PhxNormData.iRelativePwrFactor[iModeNumber, iHeadLoop, 0] = 0;
+                        MainForm._PhxNormData.iRelativePwrFactor[iModeNumber, iHeadLoop, 1] = 0;
+                        MainForm._PhxNormData.iRelativePwrFactor[iModeNumber, iHeadLoop, 2] = 0;
+                        MainForm._PhxNormData.iRelativePwrFactor[iModeNumber, iHeadLoop, 3] = 0;
+                        MainForm._PhxNormData.iRelativePwrFactor[iModeNumber, iOpposingHead, 0] = 255;
+                        MainForm._PhxNormData.iRelativePwrFactor[iModeNumber, iOpposingHead, 1] = 255;
+                        MainForm._PhxNormData.iRelativePwrFactor[iModeNumber, iOpposingHead, 2] = 255;
+                        MainForm._PhxNormData.iRelativePwrFactor[iModeNumber, iOpposingHead, 3] = 255;
 
-                        MainForm._PhxNormData.iHeadVref[iClipChanceModeCount, iHeadLoop] = iStartingVrefValue;
+                        MainForm._PhxNormData.iHeadVref[iModeNumber, iHeadLoop] = iStartingVrefValue;
                         for (int iTapLoop = 0; iTapLoop < 6; iTapLoop++)
                         {
-                            MainForm._PhxNormData.iHeadOffset[iClipChanceModeCount, iHeadLoop, iTapLoop] = 105;
-                            MainForm._PhxNormData.iHeadGain[iClipChanceModeCount, iHeadLoop, iTapLoop] = 4;
+                            MainForm._PhxNormData.iHeadOffset[iModeNumber, iHeadLoop, iTapLoop] = 105;
+                            MainForm._PhxNormData.iHeadGain[iModeNumber, iHeadLoop, iTapLoop] = 4;
                         }
 
                         if (!SetMode(PWR_LOC, 1, iDPISetting, true, false, false, true))
@@ -188,14 +188,14 @@ namespace FentaRen
                     {
                         // Third check: this head's LEDs on and the opposing head dark. Vref,
                         // offsets and gains carry over from the second check.
-                        MainForm._PhxNormData.iRelativePwrFactor[iClipChanceModeCount, iHeadLoop, 0] = 255;
-                        MainForm._PhxNormData.iRelativePwrFactor[iClipChanceModeCount, iHeadLoop, 1] = 255;
-                        MainForm._PhxNormData.iRelativePwrFactor[iClipChanceModeCount, iHeadLoop, 2] = 255;
-                        MainForm._PhxNormData.iRelativePwrFactor[iClipChanceModeCount, iHeadLoop, 3] = 255;
-                        MainForm._PhxNormData.iRelativePwrFactor[iClipChanceModeCount, iOpposingHead, 0] = 0;
-                        MainForm._PhxNormData.iRelativePwrFactor[iClipChanceModeCount, iOpposingHead, 1] = 0;
-                        MainForm._PhxNormData.iRelativePwrFactor[iClipChanceModeCount, iOpposingHead, 2] = 0;
-                        MainForm._PhxNormData.iRelativePwrFactor[iClipChanceModeCount, iOpposingHead, 3] = 0;
+                        MainForm._PhxNormData.iRelativePwrFactor[iModeNumber, iHeadLoop, 0] = 255;
+                        MainForm._PhxNormData.iRelativePwrFactor[iModeNumber, iHeadLoop, 1] = 255;
+                        MainForm._PhxNormData.iRelativePwrFactor[iModeNumber, iHeadLoop, 2] = 255;
+                        MainForm._PhxNormData.iRelativePwrFactor[iModeNumber, iHeadLoop, 3] = 255;
+                        MainForm._PhxNormData.iRelativePwrFactor[iModeNumber, iOpposingHead, 0] = 0;
+                        MainForm._PhxNormData.iRelativePwrFactor[iModeNumber, iOpposingHead, 1] = 0;
+                        MainForm._PhxNormData.iRelativePwrFactor[iModeNumber, iOpposingHead, 2] = 0;
+                        MainForm._PhxNormData.iRelativePwrFactor[iModeNumber, iOpposingHead, 3] = 0;
 
                         if (!SetMode(PWR_LOC, 1, iDPISetting, true, false, false, true))
                         {
@@ -237,7 +237,7 @@ namespace FentaRen
                 for (int iHeadLoop = iHeadStart; iHeadLoop <= iHeadEnd; iHeadLoop++)
                 {
                 
-                    iClipChanceModeCount = MainForm._PhxNormData.MapModeSettingsToModeNumber(PWR_LOC, 1, iDPISetting);
+                    iModeNumber = MainForm._PhxNormData.MapModeSettingsToModeNumber(PWR_LOC, 1, iDPISetting);
 
                     if (bVerbose)
                     {
@@ -248,7 +248,7 @@ namespace FentaRen
                     // offsets replace it once Vref is fixed.
                     for (int iTapLoop = 0; iTapLoop < 6; iTapLoop++)
                     {
-                        MainForm._PhxNormData.iHeadOffset[iClipChanceModeCount, iHeadLoop, iTapLoop] = 128;
+                        MainForm._PhxNormData.iHeadOffset[iModeNumber, iHeadLoop, iTapLoop] = 128;
                     }
 
                     int iFinalVref = -1;
@@ -258,7 +258,7 @@ namespace FentaRen
                     // minimum below.
                     for (int iVrefCheckLoop = iStartingVrefValue; iVrefCheckLoop >= (iStartingVrefValue - 5) && iFinalVref == -1; iVrefCheckLoop--)
                     {
-                        MainForm._PhxNormData.iHeadVref[iClipChanceModeCount, iHeadLoop] = iVrefCheckLoop;
+                        MainForm._PhxNormData.iHeadVref[iModeNumber, iHeadLoop] = iVrefCheckLoop;
 
                         if (!SetMode(PWR_LOC, 1, iDPISetting, true, false, false, true))
                         {
@@ -292,7 +292,7 @@ namespace FentaRen
                                 _frm.AddItemToStatus(String.Format("  Vref value accepted."));
                             }
                             iFinalVref = iVrefCheckLoop;
-                            MainForm._PhxNormData.iHeadVref[iClipChanceModeCount, iHeadLoop] = iVrefCheckLoop;
+                            MainForm._PhxNormData.iHeadVref[iModeNumber, iHeadLoop] = iVrefCheckLoop;
                         }
                     }
                     if (iFinalVref == -1)
@@ -320,9 +320,9 @@ namespace FentaRen
                     {
                         // Taps are six equal slices starting at x = 0; tap n covers [n × width, (n
                         // + 1) × width).
-                        int dpiOffset = (iDPILoop == 0) ? TapPixels300DPI : TapPixels600DPI;
-                        int iTapStartX = dpiOffset * iTap;
-                        int iTapEndX = iTapStartX + dpiOffset;
+                        int iTapWidth = (iDPILoop == 0) ? TapPixels300DPI : TapPixels600DPI;
+                        int iTapStartX = iTapWidth * iTap;
+                        int iTapEndX = iTapStartX + iTapWidth;
 
                         // just look at the top 100 lines of bed to eval leakage 
                         int iMinSignalLevelAllAxis = FindMinInArea(iHeadLoop, iTapStartX, iTapEndX, 0, 100, 0);
@@ -336,26 +336,26 @@ namespace FentaRen
                         // truncates toward zero.
                         int iNewOffsetValue = (int)(-(iMinSignalLevelAllAxis / 65535d * 1.2d / 1.8d * 1000d) * 127.5 / 250d + 127.5 - 1d + 0.5);
 
-                        MainForm._PhxNormData.iHeadOffset[iClipChanceModeCount, iHeadLoop, iTap] = iNewOffsetValue;
+                        MainForm._PhxNormData.iHeadOffset[iModeNumber, iHeadLoop, iTap] = iNewOffsetValue;
 
                         double iMaxSignalLevelAllAxis = FindMaxInArea(iHeadLoop, iTapStartX, iTapEndX, 0, 100, 0) / 65535d * 1.2d / 1.8d;
                     }
                 }
 
-                // Must run before iClipChanceModeCount is reassigned on the next line, since it
+                // Must run before iModeNumber is reassigned on the next line, since it
                 // copies from that mode number.
-                UpdateHWSettingsForEntireModeSet(iClipChanceModeCount);
+                UpdateHWSettingsForEntireModeSet(iModeNumber);
                 // From here on the mode number refers to power setting 6 at the same DPI, used for
                 // LED balancing and gain.
-                iClipChanceModeCount = MainForm._PhxNormData.MapModeSettingsToModeNumber(PWR_LOC, 6, iDPISetting);
+                iModeNumber = MainForm._PhxNormData.MapModeSettingsToModeNumber(PWR_LOC, 6, iDPISetting);
 
                 for (int iHeadLoop = iHeadStart; iHeadLoop <= iHeadEnd; iHeadLoop++)
                 {
                     {
-                        MainForm._PhxNormData.iRelativePwrFactor[iClipChanceModeCount, iHeadLoop, 0] = 255;
-                        MainForm._PhxNormData.iRelativePwrFactor[iClipChanceModeCount, iHeadLoop, 1] = 255;
-                        MainForm._PhxNormData.iRelativePwrFactor[iClipChanceModeCount, iHeadLoop, 2] = 255;
-                        MainForm._PhxNormData.iRelativePwrFactor[iClipChanceModeCount, iHeadLoop, 3] = 255;
+                        MainForm._PhxNormData.iRelativePwrFactor[iModeNumber, iHeadLoop, 0] = 255;
+                        MainForm._PhxNormData.iRelativePwrFactor[iModeNumber, iHeadLoop, 1] = 255;
+                        MainForm._PhxNormData.iRelativePwrFactor[iModeNumber, iHeadLoop, 2] = 255;
+                        MainForm._PhxNormData.iRelativePwrFactor[iModeNumber, iHeadLoop, 3] = 255;
                     }
                 }
 
@@ -395,12 +395,12 @@ namespace FentaRen
                             // sheet is rescanned (255 → 230 → 205) until one pass has no failure.
                             if (!VerifyChannelData(iHeadLoop, 0, 65534, iColorLoop, false, false, 1000))
                             {
-                                int iLEDChan = ImageChannelToLEDChannel(iClipChanceModeCount, iColorLoop);
-                                MainForm._PhxNormData.iRelativePwrFactor[iClipChanceModeCount, iHeadLoop, iLEDChan] =
-                                MainForm._PhxNormData.iRelativePwrFactor[iClipChanceModeCount, iHeadLoop, iLEDChan] - 25;
+                                int iLEDChan = ImageChannelToLEDChannel(iModeNumber, iColorLoop);
+                                MainForm._PhxNormData.iRelativePwrFactor[iModeNumber, iHeadLoop, iLEDChan] =
+                                MainForm._PhxNormData.iRelativePwrFactor[iModeNumber, iHeadLoop, iLEDChan] - 25;
                                 if (bVerbose)
                                 {
-                                    _frm.AddItemToStatus(String.Format("  Oversaturation of head {2} {0} channel detected, new LED on time of {1}.", _IncomingScannerData[iHeadLoop].ChanName(iColorLoop), MainForm._PhxNormData.iRelativePwrFactor[iClipChanceModeCount, iHeadLoop, iLEDChan], iHeadLoop));
+                                    _frm.AddItemToStatus(String.Format("  Oversaturation of head {2} {0} channel detected, new LED on time of {1}.", _IncomingScannerData[iHeadLoop].ChanName(iColorLoop), MainForm._PhxNormData.iRelativePwrFactor[iModeNumber, iHeadLoop, iLEDChan], iHeadLoop));
                                 }
                                 bReTest = true;
 
@@ -437,16 +437,16 @@ namespace FentaRen
 
                     for (int iColorLoop = 0; iColorLoop < _IncomingScannerData[iHeadLoop].numChansAllocated; iColorLoop++)
                     {
-                        int iLEDChan = ImageChannelToLEDChannel(iClipChanceModeCount, iColorLoop);
-                        int iCurrPower = MainForm._PhxNormData.iRelativePwrFactor[iClipChanceModeCount, iHeadLoop, iLEDChan];
-                        MainForm._PhxNormData.iRelativePwrFactor[iClipChanceModeCount, iHeadLoop, iLEDChan] =
+                        int iLEDChan = ImageChannelToLEDChannel(iModeNumber, iColorLoop);
+                        int iCurrPower = MainForm._PhxNormData.iRelativePwrFactor[iModeNumber, iHeadLoop, iLEDChan];
+                        MainForm._PhxNormData.iRelativePwrFactor[iModeNumber, iHeadLoop, iLEDChan] =
                             (int)((double)iCalcRelTopLevelOfAllMaxValues / (double)iChanMax[iColorLoop] * iCurrPower);
                     }
                 }
 
                 // Spreads the balanced LED powers to the rest of the mode group before the gain
                 // scan.
-                UpdateHWSettingsForEntireModeSet(iClipChanceModeCount);
+                UpdateHWSettingsForEntireModeSet(iModeNumber);
 
                 // ADC gain setup step - single pass
                 if (bVerbose)
@@ -478,9 +478,9 @@ namespace FentaRen
                         int iCalcAbsMax = -1;
                         for (int iColorLoop = 0; iColorLoop < _IncomingScannerData[iHeadLoop].numChansAllocated; iColorLoop++)
                         {
-                            int dpiOffset = (iDPILoop == 0 ? TapPixels300DPI : TapPixels600DPI);
-                            int iTapStartX = dpiOffset * iTap;
-                            int iTapEndX = iTapStartX + dpiOffset;
+                            int iTapWidth = (iDPILoop == 0 ? TapPixels300DPI : TapPixels600DPI);
+                            int iTapStartX = iTapWidth * iTap;
+                            int iTapEndX = iTapStartX + iTapWidth;
                             int iMaxSignalLevelAllAxis = FindMaxInArea(iHeadLoop, iTapStartX, iTapEndX, 0, 1000, iColorLoop);
 
                             if (iMaxSignalLevelAllAxis > iCalcAbsMax)
@@ -503,12 +503,12 @@ namespace FentaRen
                             iNewGain = 31;   // log error and set to max value to allow the system to come up with at least some scanner settings 
                         }
 
-                        MainForm._PhxNormData.iHeadGain[iClipChanceModeCount, iHeadLoop, iTap] = iNewGain;
+                        MainForm._PhxNormData.iHeadGain[iModeNumber, iHeadLoop, iTap] = iNewGain;
                     }
                 }
                 // Spreads the new gains to the mode group. The next DPI pass then repeats every
                 // step above at setting 3.
-                UpdateHWSettingsForEntireModeSet(iClipChanceModeCount);
+                UpdateHWSettingsForEntireModeSet(iModeNumber);
             }
             #region Pass One (Hd22 / Hd23 / Hd54 / Hd55, 300Dpi and portions of 600DPI Fast)
 
@@ -523,11 +523,11 @@ namespace FentaRen
                     return false;
                 }
 
-                for (int iPregIndex = 0; iPregIndex < piLimitedModeRange[iLoop].Length; iPregIndex++)
+                for (int iRangeIndex = 0; iRangeIndex < piLimitedModeRange[iLoop].Length; iRangeIndex++)
                 {
                     // The boundary flag turns false from index iNumBoundaryModes on, so the
                     // boundary modes must stay first in iModeList.
-                    PopulateNormData(piLimitedModeRange[iLoop][iPregIndex], ref NormData, (iLoop < iNumBoundaryModes));
+                    PopulateNormData(piLimitedModeRange[iLoop][iRangeIndex], ref NormData, (iLoop < iNumBoundaryModes));
                 }
             }
 
@@ -781,9 +781,9 @@ namespace FentaRen
                     {
                         {
                             double dImageAvgHigh = 0;
-                            double dImageCeilAvg = 0;
+                            double dImageHighCount = 0;
                             double dImageAvgLow = 0;
-                            double dImageFloorAvg = 0;
+                            double dImageLowCount = 0;
                             for (int i = 0; i < _IncomingScannerData[x].Width; i++)
                             {
                                 // A column without paper returns -1 or less and is marked -1. The
@@ -802,11 +802,11 @@ namespace FentaRen
                                     // gain ≈ 1131.
                                     iCleanImg[ii, x, i, color] = (int)Math.Round(_IncomingScannerData[x].bitsMaxVal * 0.99 / fRealLevel * 1000d);
                                     dImageAvgHigh += iCleanImg[ii, x, i, color];
-                                    dImageCeilAvg++;
+                                    dImageHighCount++;
 
                                     iCleanOmr[ii, x, i, color] = (int)Math.Round(_IncomingScannerData[x].bitsMaxVal * 0.863 / fRealLevel * 1000d);
                                     dImageAvgLow += iCleanOmr[ii, x, i, color];
-                                    dImageFloorAvg++;
+                                    dImageLowCount++;
                                 }
                                 else
                                 {
@@ -816,15 +816,15 @@ namespace FentaRen
                             }
                             // Both counters rise together, so paper must be found in at least 90%
                             // of columns. For example, a 2000-column image needs 1800.
-                            if (dImageFloorAvg < _IncomingScannerData[x].Width * .9)
+                            if (dImageLowCount < _IncomingScannerData[x].Width * .9)
                             {
-                                AddCalError(string.Format("** Background vs. paper range was unavailable for too many columns ({0} of {1}).", _IncomingScannerData[x].Width - dImageCeilAvg, _IncomingScannerData[x].Width));
+                                AddCalError(string.Format("** Background vs. paper range was unavailable for too many columns ({0} of {1}).", _IncomingScannerData[x].Width - dImageHighCount, _IncomingScannerData[x].Width));
                                 _MainFormRef.TransferScannerDataToMain(ref _IncomingScannerData);
                                 return false;
                             }
 
-                            dImageAvgHigh /= dImageCeilAvg;
-                            dImageAvgLow /= dImageFloorAvg;
+                            dImageAvgHigh /= dImageHighCount;
+                            dImageAvgLow /= dImageLowCount;
                             // columns without paper get the average value
                             for (int i = 0; i < _IncomingScannerData[x].Width; i++)
                             {
@@ -990,21 +990,21 @@ namespace FentaRen
                     // Integer averages over three sheets, e.g. 230 + 231 + 233 = 694 gives 231.
                     // Paper must reach 200 and exceed gray by at least 100; paper 231 with gray
                     // 120 gives 111 and passes.
-                    int iMICRPanAvgVal = iHdAvgPaperVal[iHeadLoop] / iNumScans;
-                    int iMICROcrAvgVal = iHdAvgGray[iHeadLoop] / iNumScans;
-                    _frm.AddItemToStatus(String.Format("Head {3} average paper value of {0} and average gray area value of {1} (Delta {2} gray values).", iMICRPanAvgVal, iMICROcrAvgVal, iMICRPanAvgVal - iMICROcrAvgVal, iHeadLoop));
-                    if (iMICRPanAvgVal < 200)
+                    int iPaperAvgVal = iHdAvgPaperVal[iHeadLoop] / iNumScans;
+                    int iGrayAvgVal = iHdAvgGray[iHeadLoop] / iNumScans;
+                    _frm.AddItemToStatus(String.Format("Head {3} average paper value of {0} and average gray area value of {1} (Delta {2} gray values).", iPaperAvgVal, iGrayAvgVal, iPaperAvgVal - iGrayAvgVal, iHeadLoop));
+                    if (iPaperAvgVal < 200)
                     {
                         AddCalError("Paper did not reach required brightness level.");
                         return false;
                     }
-                    if (iMICRPanAvgVal - iMICROcrAvgVal < 100)
+                    if (iPaperAvgVal - iGrayAvgVal < 100)
                     {
                         AddCalError("Gray to paper differential is too low.");
                         return false;
                     }
 
-                    MainForm._CalibrationData.ComputeReadLevelMapping(iLEDReadOffset, iHeadLoop, iMICRPanAvgVal, iMICROcrAvgVal);
+                    MainForm._CalibrationData.ComputeReadLevelMapping(iLEDReadOffset, iHeadLoop, iPaperAvgVal, iGrayAvgVal);
                 }
             }
             if (iThicknessCount > 0)
