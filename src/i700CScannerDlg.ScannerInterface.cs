@@ -947,17 +947,17 @@ namespace FentaRen
                         // stored before this loop overwrites it.
                         for (int j = 0; j < MainForm._PhxNormData.TableSize[iModeIndex]; j++)
                         {
-                            // iMode holds the gain times 1000 and is packed as unsigned 2.14 fixed
+                            // iColumnGain holds the gain times 1000 and is packed as unsigned 2.14 fixed
                             // point. The whole part goes in bits 14-15 and the thousandths, scaled
                             // to 1/16384, go in bits 0-13. For 1500: 1 << 14 = 0x4000, plus 500 *
                             // 16384 / 1000 = 8192 = 0x2000, gives 0x6000, sent as 0x00 then 0x60.
                             // Only two whole-number bits are kept, so 4000 and above wrap (4250
                             // packs like 250).
-                            int iMode = MainForm._PhxNormData.ColumnGain[iModeIndex, iHead, j, i];
+                            int iColumnGain = MainForm._PhxNormData.ColumnGain[iModeIndex, iHead, j, i];
 
                             // Down LSB first.
-                            UInt32 Fixed214Pixel = ((((UInt32)iMode / 1000) & 0x0003) << 14);
-                            Fixed214Pixel += (UInt32)((((iMode % 1000) * 16384) / 1000) & 0x3FFF);
+                            UInt32 Fixed214Pixel = ((((UInt32)iColumnGain / 1000) & 0x0003) << 14);
+                            Fixed214Pixel += (UInt32)((((iColumnGain % 1000) * 16384) / 1000) & 0x3FFF);
 
                             tmpBArray[iBArrayCnt++] = (byte)(Fixed214Pixel & 0xFF);
                             tmpBArray[iBArrayCnt++] = (byte)((Fixed214Pixel >> 8) & 0xFF);
