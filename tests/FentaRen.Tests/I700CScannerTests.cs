@@ -11,7 +11,7 @@ using Xunit;
 namespace FentaRen.Tests
 {
     /// <summary>
-    /// Jobs S1-S6 of the i700C dialog, run through the dialog's own handlers against the
+    /// The jobs of the i700C dialog, run through the dialog's own handlers against the
     /// simulated scanner behind the CyUSB stand-in.
     /// </summary>
     public class I700CScannerTests
@@ -154,7 +154,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void S1_ConnectShowsStatusAndSerial()
+        public void ConnectShowsStatusAndSerial()
         {
             Run(() =>
             {
@@ -166,7 +166,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void S1_UnpluggedScannerHasNoSerialNumber()
+        public void UnpluggedScannerHasNoSerialNumber()
         {
             Run(() =>
             {
@@ -181,7 +181,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void S1_BedStatusIsDecodedFromTheBedStatus()
+        public void BedStatusIsDecodedFromTheBedStatus()
         {
             Run(() =>
             {
@@ -193,13 +193,13 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void S1_EmptyHopperIsReportedEmpty()
+        public void EmptyHopperIsReportedEmpty()
         {
             Run(() => Assert.True((bool)Call("CheckHopperEmpty", true)));
         }
 
         [Fact]
-        public void S2_ScanHandsEachSheetToTheMainWindow()
+        public void ScanHandsEachSheetToTheMainWindow()
         {
             Run(() =>
             {
@@ -224,7 +224,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void S2_FeedScanStacksTheSheetOnce()
+        public void FeedScanStacksTheSheetOnce()
         {
             Run(() =>
             {
@@ -241,7 +241,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void S2_ScanWithAPacketErrorFails()
+        public void ScanWithAPacketErrorFails()
         {
             string legal = Path.Combine(Sheets, "legal.png");
             using (System.Drawing.Bitmap b = new System.Drawing.Bitmap(85, 140))
@@ -261,7 +261,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void S3_SetModeDownloadsTheNormalisationTables()
+        public void SetModeDownloadsTheNormalisationTables()
         {
             Run(() =>
             {
@@ -281,7 +281,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void S3_SetModeRefusedByTheScannerFreesTheButtons()
+        public void SetModeRefusedByTheScannerFreesTheButtons()
         {
             Run(() =>
             {
@@ -294,7 +294,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void S4_CalibrationPhaseBuildsAndSavesTheCalibration()
+        public void CalibrationPhaseBuildsAndSavesTheCalibration()
         {
             Run(() =>
             {
@@ -310,7 +310,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void S5_DiagnosticsRunToTheirEnd()
+        public void DiagnosticsRunToTheirEnd()
         {
             Run(() =>
             {
@@ -350,7 +350,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void S5_HeadDiagnosticsStoppedEarlyKeepTheNormalisationData()
+        public void HeadDiagnosticsStoppedEarlyKeepTheNormalisationData()
         {
             Run(() =>
             {
@@ -368,7 +368,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void S5_HeadAlignmentRejectsASheetTooShortForItsRailRows()
+        public void HeadAlignmentRejectsASheetTooShortForItsRailRows()
         {
             using (System.Drawing.Bitmap b = new System.Drawing.Bitmap(Path.Combine(Sheets, "alignment.png")))
             using (System.Drawing.Bitmap c = b.Clone(new System.Drawing.Rectangle(0, 0, b.Width, b.Height * 9 / 10), b.PixelFormat))
@@ -393,7 +393,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void S6_FirmwareUpdateDownloadsTheFileAndRestarts()
+        public void FirmwareUpdateDownloadsTheFileAndRestarts()
         {
             Run(() =>
             {
