@@ -896,12 +896,8 @@ namespace FentaRen
 
         private void ResetThicknessGate_Click(object sender, EventArgs e)
         {
-            string sCMD = "T";
-            string sParam = "0";
-            string sVal = "4095";
-
             // The command is sent and its result is ignored.
-            SendCommand(sCMD, "3", sParam, sVal, "", "", "", 2000, 3);
+            SendCommand("T", "3", "0", "4095", "", "", "", 2000, 3);
         }
 
 
