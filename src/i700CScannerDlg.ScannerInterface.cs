@@ -1178,7 +1178,7 @@ namespace FentaRen
             if (bRefreshStatus == true)
                 GetScannerStatus();
 
-            if ((_LastScannerBEDStatus & 0x01) > 0)
+            if ((_LastScannerBEDStatus & STATUS_NOT_READY) > 0)
                 return false;
             else
                 return true;
@@ -1190,7 +1190,7 @@ namespace FentaRen
             if (bRefreshStatus == true)
                 GetScannerStatus();
 
-            if ((_LastScannerBEDStatus & 0x02) > 0)
+            if ((_LastScannerBEDStatus & STATUS_HOPPER_EMPTY) > 0)
                 return true;
             else
                 return false;
@@ -1203,7 +1203,7 @@ namespace FentaRen
                 GetScannerStatus();
 
             // Bit 2 of the cached bed status.
-            if ((_LastScannerBEDStatus & 0x04) > 0)
+            if ((_LastScannerBEDStatus & STATUS_SHEET_ON_BED) > 0)
                 return true;
             else
                 return false;
@@ -1216,7 +1216,7 @@ namespace FentaRen
                 GetScannerStatus();
 
             // Bit 30 is the same bit that ConnectEndpoints treats as faulted.
-            if ((_LastScannerCMDStatus & 0x40000000) > 0)
+            if ((_LastScannerCMDStatus & STATUS_ABNORMAL_TERMINATION) > 0)
                 return false;
             else
                 return true;
@@ -1271,7 +1271,7 @@ namespace FentaRen
 
 
             // Not fast data wrt status (byte 3 bit 6)
-            if ((Status & 0x40000000) == 0)
+            if ((Status & STATUS_ABNORMAL_TERMINATION) == 0)
             {
                 // Without bit 30, none of the other bits are decoded.
                 return "Image transfer error.  The scanner did not report any hardware errors.";
