@@ -947,17 +947,17 @@ namespace FentaRen
                         // stored before this loop overwrites it.
                         for (int j = 0; j < MainForm._PhxNormData.TableSize[iModeIndex]; j++)
                         {
-                            // iMode holds the gain times 1000 and is packed as unsigned 2.14 fixed
+                            // iColumnGain holds the gain times 1000 and is packed as unsigned 2.14 fixed
                             // point. The whole part goes in bits 14-15 and the thousandths, scaled
                             // to 1/16384, go in bits 0-13. For 1500: 1 << 14 = 0x4000, plus 500 *
                             // 16384 / 1000 = 8192 = 0x2000, gives 0x6000, sent as 0x00 then 0x60.
                             // Only two whole-number bits are kept, so 4000 and above wrap (4250
                             // packs like 250).
-                            int iMode = MainForm._PhxNormData.ColumnGain[iModeIndex, iHead, j, i];
+                            int iColumnGain = MainForm._PhxNormData.ColumnGain[iModeIndex, iHead, j, i];
 
                             // Down LSB first.
-                            UInt32 Fixed214Pixel = ((((UInt32)iMode / 1000) & 0x0003) << 14);
-                            Fixed214Pixel += (UInt32)((((iMode % 1000) * 16384) / 1000) & 0x3FFF);
+                            UInt32 Fixed214Pixel = ((((UInt32)iColumnGain / 1000) & 0x0003) << 14);
+                            Fixed214Pixel += (UInt32)((((iColumnGain % 1000) * 16384) / 1000) & 0x3FFF);
 
                             tmpBArray[iBArrayCnt++] = (byte)(Fixed214Pixel & 0xFF);
                             tmpBArray[iBArrayCnt++] = (byte)((Fixed214Pixel >> 8) & 0xFF);
@@ -1178,7 +1178,7 @@ namespace FentaRen
             if (bRefreshStatus == true)
                 GetScannerStatus();
 
-            if ((_LastScannerBEDStatus & 0x01) > 0)
+            if ((_LastScannerBEDStatus & STATUS_NOT_READY) > 0)
                 return false;
             else
                 return true;
@@ -1190,7 +1190,7 @@ namespace FentaRen
             if (bRefreshStatus == true)
                 GetScannerStatus();
 
-            if ((_LastScannerBEDStatus & 0x02) > 0)
+            if ((_LastScannerBEDStatus & STATUS_HOPPER_EMPTY) > 0)
                 return true;
             else
                 return false;
@@ -1203,7 +1203,7 @@ namespace FentaRen
                 GetScannerStatus();
 
             // Bit 2 of the cached bed status.
-            if ((_LastScannerBEDStatus & 0x04) > 0)
+            if ((_LastScannerBEDStatus & STATUS_SHEET_ON_BED) > 0)
                 return true;
             else
                 return false;
@@ -1216,7 +1216,7 @@ namespace FentaRen
                 GetScannerStatus();
 
             // Bit 30 is the same bit that ConnectEndpoints treats as faulted.
-            if ((_LastScannerCMDStatus & 0x40000000) > 0)
+            if ((_LastScannerCMDStatus & STATUS_ABNORMAL_TERMINATION) > 0)
                 return false;
             else
                 return true;
@@ -1271,7 +1271,7 @@ namespace FentaRen
 
 
             // Not fast data wrt status (byte 3 bit 6)
-            if ((Status & 0x40000000) == 0)
+            if ((Status & STATUS_ABNORMAL_TERMINATION) == 0)
             {
                 // Without bit 30, none of the other bits are decoded.
                 return "Image transfer error.  The scanner did not report any hardware errors.";
