@@ -9,7 +9,7 @@ using static FentaRen.Tests.Reflect;
 
 namespace FentaRen.Tests
 {
-    // Jobs M9-M14: the dialogs and tables reached from the main window, run through its handlers.
+    // The dialogs and tables reached from the main window, run through its handlers.
     [Collection("MainForm")]
     public class MainWindowDialogTests : IDisposable
     {

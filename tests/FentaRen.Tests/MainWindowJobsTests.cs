@@ -9,9 +9,9 @@ using static FentaRen.Tests.Reflect;
 
 namespace FentaRen.Tests
 {
-    // Jobs M2-M8 of the main window, run through its handlers. A file dialog a handler opens is
-    // answered by a timer the way a user fills it in; MainForm keeps its streams in static fields,
-    // so these tests share one collection.
+    // Loading, saving, processing and viewing in the main window, run through its handlers. A
+    // file dialog a handler opens is answered by a timer the way a user fills it in; MainForm
+    // keeps its streams in static fields, so these tests share one collection.
     [Collection("MainForm")]
     public class MainWindowJobsTests : IDisposable
     {
