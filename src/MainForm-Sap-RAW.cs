@@ -225,13 +225,13 @@ partial class MainForm
         {
             try
             {
-                using (BinaryReader sw = new BinaryReader(File.Open(fileName, FileMode.Open)))
+                using (BinaryReader sr = new BinaryReader(File.Open(fileName, FileMode.Open)))
                 {
                     // read header
                     byte[] fileMarker = new byte[3];
                     // A file shorter than four bytes returns a short array, and indexing it throws
                     // into the catch below.
-                    fileMarker = sw.ReadBytes(4);                    
+                    fileMarker = sr.ReadBytes(4);                    
                     if (fileMarker[0] != (byte)'P' ||
                         fileMarker[1] != (byte)'H' ||
                         fileMarker[2] != (byte)'X' ||
@@ -242,18 +242,18 @@ partial class MainForm
                         return;
                     }
 
-                    byte red = sw.ReadByte();
-                    byte green = sw.ReadByte();
-                    byte blue = sw.ReadByte();
-                    byte firstOmrChan = sw.ReadByte();    // unused
-                    if (sw.ReadByte() > 0)
+                    byte red = sr.ReadByte();
+                    byte green = sr.ReadByte();
+                    byte blue = sr.ReadByte();
+                    byte firstOmrChan = sr.ReadByte();    // unused
+                    if (sr.ReadByte() > 0)
                     {
                         MessageBox.Show("The specified file has a header indicating a secondary (OMR) stream.  This is not supported.");
                         return;
                     }
 
                     byte bitsPerPixel;
-                    if ((sw.ReadByte() & 1) == 1)
+                    if ((sr.ReadByte() & 1) == 1)
                     {
                         bitsPerPixel = 16;  // packedbit == 1 means 16 bpp are used
                     }
@@ -261,10 +261,10 @@ partial class MainForm
                     {
                         bitsPerPixel = 8;   // packedbit == 0 means 8 bpp are used
                     }
-                    Int16 width = sw.ReadInt16();
-                    Int16 height = sw.ReadInt16();
-                    sw.ReadInt16();    // unused
-                    sw.ReadInt16();    // unused
+                    Int16 width = sr.ReadInt16();
+                    Int16 height = sr.ReadInt16();
+                    sr.ReadInt16();    // unused
+                    sr.ReadInt16();    // unused
 
                     // The buffer is allocated and the controls are reset before any pixels are
                     // read, so the loops size themselves from the new stream.
@@ -286,7 +286,7 @@ partial class MainForm
                                     {
                                         // The bits are read as Int16 and reinterpreted as UInt16,
                                         // so stored values up to 65535 come back unchanged.
-                                        _ScannerStreamData[0].RawHeadData[iW, idHeight, idChan] = (UInt16)sw.ReadInt16();
+                                        _ScannerStreamData[0].RawHeadData[iW, idHeight, idChan] = (UInt16)sr.ReadInt16();
                                     }
                                 }
                             }
@@ -302,7 +302,7 @@ partial class MainForm
                                 {
                                     for (int iW = 0; iW < _ScannerStreamData[0].Width; iW++)
                                     {
-                                        _ScannerStreamData[0].RawHeadData[iW, idHeight, idChan] = (UInt16)sw.ReadByte();
+                                        _ScannerStreamData[0].RawHeadData[iW, idHeight, idChan] = (UInt16)sr.ReadByte();
                                     }
                                 }
                             }
@@ -322,7 +322,7 @@ partial class MainForm
         {
             try
             {
-                using (BinaryReader sw = new BinaryReader(File.Open(fileName, FileMode.Open)))
+                using (BinaryReader sr = new BinaryReader(File.Open(fileName, FileMode.Open)))
             {
                 byte blue = 3;
                 byte green = 2;
@@ -350,12 +350,12 @@ partial class MainForm
                         // that stay in the buffer.
                         for (int idChan = 2; idChan >= 0; idChan--)
                         {
-                            _ScannerStreamData[0].RawHeadData[idCol, idHeight, idChan] = (UInt16)(sw.ReadByte());
+                            _ScannerStreamData[0].RawHeadData[idCol, idHeight, idChan] = (UInt16)(sr.ReadByte());
                         }
                     }
                     for (int idCol = 0; idCol < _ScannerStreamData[0].Width; idCol++)
                     {
-                        _ScannerStreamData[0].RawHeadData[idCol, idHeight, 3] = (UInt16)(sw.ReadByte());
+                        _ScannerStreamData[0].RawHeadData[idCol, idHeight, 3] = (UInt16)(sr.ReadByte());
                     }
                 }
             }
@@ -468,38 +468,38 @@ partial class MainForm
             double xRef = 95.047;
             double yRef = 100;
             double zRef = 108.883;
-            double foo0, foo1, foo2;
-            foo0 = (l + 16) / 116;
-            foo1 = a / 500 + foo0;
-            foo2 = foo0 - b / 200;
+            double fy, fx, fz;
+            fy = (l + 16) / 116;
+            fx = a / 500 + fy;
+            fz = fy - b / 200;
 
-            if (Math.Pow(foo0, 3) > 0.008856)
+            if (Math.Pow(fy, 3) > 0.008856)
             {
-                foo0 = Math.Pow(foo0, 3);
+                fy = Math.Pow(fy, 3);
             }
             else
             {
-                foo0 = (foo0 - 16.0 / 116) / 7.787;
+                fy = (fy - 16.0 / 116) / 7.787;
             }
-            if (Math.Pow(foo1, 3) > 0.008856)
+            if (Math.Pow(fx, 3) > 0.008856)
             {
-                foo1 = Math.Pow(foo1, 3);
+                fx = Math.Pow(fx, 3);
             }
             else
             {
-                foo1 = (foo1 - 16.0 / 116) / 7.787;
+                fx = (fx - 16.0 / 116) / 7.787;
             }
-            if (Math.Pow(foo2, 3) > 0.008856)
+            if (Math.Pow(fz, 3) > 0.008856)
             {
-                foo2 = Math.Pow(foo2, 3);
+                fz = Math.Pow(fz, 3);
             }
             else
             {
-                foo2 = (foo2 - 16.0 / 116) / 7.787;
+                fz = (fz - 16.0 / 116) / 7.787;
             }
-            xO = foo1 * xRef;
-            yO = foo0 * yRef;
-            zO = foo2 * zRef;
+            xO = fx * xRef;
+            yO = fy * yRef;
+            zO = fz * zRef;
         }
 
         public static void xyz2rgb(double X, double Y, double Z, out UInt16 rO, out UInt16 gO, out UInt16 bO, short bitsSig)

@@ -836,13 +836,13 @@ namespace FentaRen
                 _ScannerStreamData[i] = ScannedStreams[i];
             }
 
-            int temp = comboStreamList.SelectedIndex;
+            int streamIdx = comboStreamList.SelectedIndex;
 
             ResetStreamDroplist();
 
-            if (temp < comboStreamList.Items.Count)
+            if (streamIdx < comboStreamList.Items.Count)
             {
-                comboStreamList.SelectedIndex = temp;
+                comboStreamList.SelectedIndex = streamIdx;
             }
             else
             {
@@ -879,19 +879,19 @@ namespace FentaRen
 
         private void ReplaceCurrentStream(ref StreamData newData)
         {
-            int temp = comboStreamList.SelectedIndex;
+            int streamIdx = comboStreamList.SelectedIndex;
 
-            _ScannerStreamData[temp].Clear();
+            _ScannerStreamData[streamIdx].Clear();
 
-            _ScannerStreamData[temp] = newData;
+            _ScannerStreamData[streamIdx] = newData;
 
-            _CurrentStreamData = _ScannerStreamData[temp];
+            _CurrentStreamData = _ScannerStreamData[streamIdx];
 
             _fDoNotUpdateData = true;
             ResetStreamDroplist();
             _fDoNotUpdateData = false;
 
-            comboStreamList.SelectedIndex = temp;
+            comboStreamList.SelectedIndex = streamIdx;
         }
 
         private void ResetStreamDroplist()
@@ -931,11 +931,11 @@ namespace FentaRen
                 return;
             }
 
-            int temp = comboStreamList.SelectedIndex;
+            int streamIdx = comboStreamList.SelectedIndex;
 
-            if (_ScannerStreamData[temp].Height > 0)
+            if (_ScannerStreamData[streamIdx].Height > 0)
             {
-                _CurrentStreamData = _ScannerStreamData[temp];
+                _CurrentStreamData = _ScannerStreamData[streamIdx];
             }
             else if (_CurrentStreamData.Height == 0)
             {

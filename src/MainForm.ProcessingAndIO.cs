@@ -31,7 +31,7 @@ namespace FentaRen
 
             double pixelp;
 
-            double[] columnOffest = new double[_CurrentStreamData.Width];
+            double[] columnOffsets = new double[_CurrentStreamData.Width];
             double[] columnGains = new double[_CurrentStreamData.Width];
 
             // ChanDef 0 marks an unused channel. Returning here leaves both its processed data and
@@ -42,7 +42,7 @@ namespace FentaRen
 
             for (int i = 0; i < _CurrentStreamData.Width; i++)
             {
-                columnOffest[i] = 0;
+                columnOffsets[i] = 0;
                 columnGains[i] = 1;
             }
             // ChanDef values are 1-based here, so subtracting 1 gives the head index into the
@@ -58,7 +58,7 @@ namespace FentaRen
                     // The stored column offset is negated here so that adding it in the pixel loop
                     // subtracts it. HeadNum and ChanDef are both 1-based, hence the -1 on each
                     // index.
-                    columnOffest[idx] = -_AuroraNormData.ColumnOffset[(_CurrentStreamData.HeadNum - 1), j, iAuroraHead];
+                    columnOffsets[idx] = -_AuroraNormData.ColumnOffset[(_CurrentStreamData.HeadNum - 1), j, iAuroraHead];
                     // Column gains are stored in thousandths: 1000 becomes 1.0 and 1250 becomes
                     // 1.25.
                     columnGains[idx] = ((double)_AuroraNormData.ColumnGainOMR[(_CurrentStreamData.HeadNum - 1), j, iAuroraHead]) / 1000.0;
@@ -116,7 +116,7 @@ namespace FentaRen
                     // The order matters: shift and column offset are added first, then both gains
                     // scale the sum. Moving the gain before the offset would scale the offset as
                     // well.
-                    pixelp += dShift + columnOffest[col];
+                    pixelp += dShift + columnOffsets[col];
                     pixelp *= columnGains[col];
                     pixelp *= dGain;
                     // Clamping here keeps the gamma-table index within 0..usMaxData. Negative
@@ -211,7 +211,7 @@ namespace FentaRen
             // The handlers stay suppressed while the lists are rebuilt and reselected. The flag is
             // put back to its earlier value rather than false, so a caller that already set it
             // keeps it set.
-            bool orgFR = _fDoNotUpdateData;
+            bool orgDoNotUpdate = _fDoNotUpdateData;
             _fDoNotUpdateData = true;
             this.Channel1Pick.Items.Clear();
             for (int i = 0; i < _CurrentStreamData.numChansAllocated; i++)
@@ -272,7 +272,7 @@ namespace FentaRen
             this.trackShift4.Minimum = -(int)dMaxVal;
             this.trackShift4.Maximum = (int)dMaxVal;
 
-            _fDoNotUpdateData = orgFR;
+            _fDoNotUpdateData = orgDoNotUpdate;
 
         }
 

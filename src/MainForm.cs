@@ -693,7 +693,7 @@ namespace FentaRen
                     p.X = ((p.X + 25) / 20) * 20;
                     p.Y = ((p.Y + 25) / 20) * 20;
 
-                    double elbowGrease = (1 << _CurrentStreamData.bitsSig) - 1;
+                    double fullScale = (1 << _CurrentStreamData.bitsSig) - 1;
 
                     String tipString = ""; 
                     // The native-depth line is added only for data that is not 8-bit; the 8-bit
@@ -704,9 +704,9 @@ namespace FentaRen
                     }
 
                     tipString += string.Format("R {0}\tG {1}\tB {2}\t\t8bit\nX {3,0:0.00}\tY {4,0:0.00}\tZ {5,0:0.00}\nL {6,0:0.00}\tA {7,0:0.00}\tB {8,0:0.00}\t\t(CIE D65)",
-                            MapTo8BitSpace(r, _CurrentStreamData.bitsSig, elbowGrease),
-                            MapTo8BitSpace(g, _CurrentStreamData.bitsSig, elbowGrease),
-                            MapTo8BitSpace(b, _CurrentStreamData.bitsSig, elbowGrease), X, Y, Z, L, A, B);
+                            MapTo8BitSpace(r, _CurrentStreamData.bitsSig, fullScale),
+                            MapTo8BitSpace(g, _CurrentStreamData.bitsSig, fullScale),
+                            MapTo8BitSpace(b, _CurrentStreamData.bitsSig, fullScale), X, Y, Z, L, A, B);
 
                     // Per-column calibration is only shown for 2048-pixel-wide images. HeadNum is
                     // 1-based, hence the -1.
@@ -732,9 +732,9 @@ namespace FentaRen
                     {
                         if (_CurrentStreamData.ChanDef[index] > 0)
                         {
-                            int minMax, maxDR, blkAvgDR, pprAvgDR;
-                            BuildColumnInformation(_CurrentMousePos.X, index, out minMax, out maxDR, out pprAvgDR, out blkAvgDR);
-                            tipString += string.Format("\n{0}:\tMin {1}\tMax {2}\tBlkA {3,0:0}\tPprA {4,0:0}", _CurrentStreamData.ChanName(index), minMax, maxDR, 
+                            int minDR, maxDR, blkAvgDR, pprAvgDR;
+                            BuildColumnInformation(_CurrentMousePos.X, index, out minDR, out maxDR, out pprAvgDR, out blkAvgDR);
+                            tipString += string.Format("\n{0}:\tMin {1}\tMax {2}\tBlkA {3,0:0}\tPprA {4,0:0}", _CurrentStreamData.ChanName(index), minDR, maxDR, 
                                 blkAvgDR, pprAvgDR);
                         }
                     }
