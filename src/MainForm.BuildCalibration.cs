@@ -31,19 +31,19 @@ namespace FentaRen
             // Reset happens before any stream is checked, so a restore is needed even when the
             // first stream is rejected.
             _AuroraNormData.Reset();
-            int ThisChannel = 0;
+            int ThisStream = 0;
             bool ThisImageCalibrationOk = true;
             // Streams are walked from index 0 until the first one with no channels allocated, or
             // until one head fails to calibrate.
-            while ( (_ScannerStreamData[ThisChannel].numChansAllocated > 0)
+            while ( (_ScannerStreamData[ThisStream].numChansAllocated > 0)
                     && (ThisImageCalibrationOk != false) )
             {
                 // Each stream must be 240 by 240 DPI and 2048 columns wide. The check runs per
                 // stream, so earlier heads may already have been written before a later one is
                 // rejected.
-                if ( (_ScannerStreamData[ThisChannel].ActualXDPI() != 240)
-                    || (_ScannerStreamData[ThisChannel].ActualYDPI() != 240)
-                    || (_ScannerStreamData[ThisChannel].Width != 2048) )
+                if ( (_ScannerStreamData[ThisStream].ActualXDPI() != 240)
+                    || (_ScannerStreamData[ThisStream].ActualYDPI() != 240)
+                    || (_ScannerStreamData[ThisStream].Width != 2048) )
                 {
                     //
                     //Restore norm data to what it was before we trashed it.
@@ -54,8 +54,8 @@ namespace FentaRen
                 }
                 
                 // HeadNum is 1-based and the norm arrays are indexed from 0.
-                ThisImageCalibrationOk =  BuildCalibration( _ScannerStreamData[ThisChannel],  (int)(_ScannerStreamData[ThisChannel].HeadNum - 1) );
-                ThisChannel++;
+                ThisImageCalibrationOk =  BuildCalibration( _ScannerStreamData[ThisStream],  (int)(_ScannerStreamData[ThisStream].HeadNum - 1) );
+                ThisStream++;
             }
 
             if (ThisImageCalibrationOk == false)
@@ -83,10 +83,10 @@ namespace FentaRen
             uint Top;
             double sum;
             double num;
-            double bot;
-            double top;
+            double blackSum;
+            double blackNum;
             double minOMR;
-            double maxTop;
+            double maxOffset;
             double maxOMR;
             double maxIMG;
             int chan = -1;              // initialize colorMode
@@ -129,9 +129,9 @@ namespace FentaRen
             {
                 // dataStartIdx ends as the highest line holding any nonzero value in the chosen
                 // channel. Lines from 0 up to, but not including, that line are the sample area.
-                for (int Pass = 0; Pass < Strm.Width; Pass++)
+                for (int Column = 0; Column < Strm.Width; Column++)
                 {
-                    Val = Strm.RawHeadData[Pass, Line, chan];
+                    Val = Strm.RawHeadData[Column, Line, chan];
                     if ( (Val > 0) && (dataStartIdx < Line) )
                         dataStartIdx = Line;
                 }
@@ -141,7 +141,7 @@ namespace FentaRen
                 // ChanDef values are 1-based, so one is subtracted to index the channel.
                 chan = Strm.ChanDef[i] - 1;
                 minOMR = 100000.0;
-                maxTop = 0.0;
+                maxOffset = 0.0;
                 maxOMR = 0.0;
                 maxIMG = 0.0;
                 OMRsum = 0;
@@ -182,8 +182,8 @@ namespace FentaRen
                     }
                     sum = 0;
                     num = 0;
-                    bot = 0;
-                    top = 0;
+                    blackSum = 0;
+                    blackNum = 0;
                     for (int line = 0; line < dataStartIdx; line++) //go through column
                     {
                         Val = Strm.RawHeadData[col, line, chan];
@@ -194,23 +194,23 @@ namespace FentaRen
                         }
                         if (Val < firstBlack) 
                         {
-                            bot += Val;
-                            top++;
+                            blackSum += Val;
+                            blackNum++;
                         }
                     }
                     // A column needs more than 25 black pixels. Otherwise its offset is 0 and its
                     // gains are left as they are.
-                    if (top > 25) 
+                    if (blackNum > 25) 
                     {
-                        // After this, bot is the mean black level and sum is the mean paper level.
-                        bot /= (int)top;
+                        // After this, blackSum is the mean black level and sum is the mean paper level.
+                        blackSum /= (int)blackNum;
                         sum /= (int)num;
-                        if (sum <= bot)
+                        if (sum <= blackSum)
                             MessageBox.Show("Can't tell paper from background even though there are light pixels present in column.");
                         // The offset is the column minimum, not the mean black level.
                         double Dn = Bot;
                         _AuroraNormData.ColumnOffset[HeadIdx, col, chan] = (int)Dn;
-                        if (Dn > maxTop) maxTop = Dn;
+                        if (Dn > maxOffset) maxOffset = Dn;
                         OFFsum += (_AuroraNormData.ColumnOffset[HeadIdx, col, chan]);
                         // sum now holds the paper level above the offset.
                         sum -= Dn;
@@ -303,9 +303,9 @@ namespace FentaRen
                 {
                     _AuroraNormData.GainMaxIMG = (int)maxIMG;
                 }
-                if (_AuroraNormData.OffsetMax < (int)maxTop)
+                if (_AuroraNormData.OffsetMax < (int)maxOffset)
                 {
-                    _AuroraNormData.OffsetMax = (int)maxTop;
+                    _AuroraNormData.OffsetMax = (int)maxOffset;
                 }
                 // Columns marked -1 take the channel average, truncated to int.
                 for (int col = 0; col < Strm.Width; col++)
