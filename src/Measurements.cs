@@ -57,19 +57,19 @@ namespace FentaRen
                 // Test 3 rows of pixels along the H line for an edge
                 ScanLine = (int)Math.Round(DPI * dHLine[ScanCntr]);
 
-                double PxlMax = (int)img.bitsMaxVal;
-                double PxlMin = 0;
+                double PxlMin = (int)img.bitsMaxVal;
+                double PxlMax = 0;
 
                 for (int PixelY = 0; PixelY < (img.Height - 1); PixelY++)
                 {
                     int pxlv = img.RawHeadData[ScanLine, PixelY, Channel];
-                    if (pxlv > PxlMin) PxlMin = pxlv;
-                    if (pxlv < PxlMax) PxlMax = pxlv;
+                    if (pxlv > PxlMax) PxlMax = pxlv;
+                    if (pxlv < PxlMin) PxlMin = pxlv;
                 }
 
-                // PxlMin ends as the brightest value and PxlMax as the darkest, so dSpread is the
+                // PxlMax ends as the brightest value and PxlMin as the darkest, so dSpread is the
                 // column's contrast.
-                dSpread = PxlMin - PxlMax;
+                dSpread = PxlMax - PxlMin;
 
                 // Too little contrast means no test pattern. The floor is 10% of full scale but at
                 // least 50, so 50 when bitsMaxVal is 255 and 409.5 when it is 4095.
@@ -77,7 +77,7 @@ namespace FentaRen
 
                 // Threshold halfway between dark and bright, so darkest 20 and brightest 220 give
                 // 120.
-                iNoise = (int)Math.Round(PxlMax + 0.5 * (dSpread));
+                iNoise = (int)Math.Round(PxlMin + 0.5 * (dSpread));
 
                 // Search for edge from top
                 FirstHLine = 0;
@@ -148,36 +148,36 @@ namespace FentaRen
                 // uses these values directly without multiplying by DPI.
                 dHLineV[ScanCntr] = ScanLine;
 
-                double PxlMax = (int)img.bitsMaxVal;
-                double PxlMin = 0;
+                double PxlMin = (int)img.bitsMaxVal;
+                double PxlMax = 0;
 
-                for (int PixelY = 0; PixelY < (img.Width - 1); PixelY++)
+                for (int PixelX = 0; PixelX < (img.Width - 1); PixelX++)
                 {
-                    int pxlv = img.RawHeadData[PixelY, ScanLine, Channel];
-                    if (pxlv > PxlMin) PxlMin = pxlv;
-                    if (pxlv < PxlMax) PxlMax = pxlv;
+                    int pxlv = img.RawHeadData[PixelX, ScanLine, Channel];
+                    if (pxlv > PxlMax) PxlMax = pxlv;
+                    if (pxlv < PxlMin) PxlMin = pxlv;
                 }
 
                 double dSpread;
 
-                dSpread = PxlMin - PxlMax;
+                dSpread = PxlMax - PxlMin;
 
                 if (dSpread < Math.Max((0.1 * img.bitsMaxVal), 50)) return false;
 
-                iNoise = (int)Math.Round(PxlMax + 0.5 * (dSpread));
+                iNoise = (int)Math.Round(PxlMin + 0.5 * (dSpread));
 
 
                 // Search for edge from left
                 FirstHLine = -1;
-                for (int PixelY = 0; PixelY < DPI; PixelY++)
+                for (int PixelX = 0; PixelX < DPI; PixelX++)
                 {
-                    iPxlyCur = img.RawHeadData[PixelY, ScanLine, Channel];
-                    iPxlyNext = img.RawHeadData[(PixelY + 1), ScanLine, Channel];
-                    iPxlyNNext = img.RawHeadData[(PixelY + 2), ScanLine, Channel];
+                    iPxlyCur = img.RawHeadData[PixelX, ScanLine, Channel];
+                    iPxlyNext = img.RawHeadData[(PixelX + 1), ScanLine, Channel];
+                    iPxlyNNext = img.RawHeadData[(PixelX + 2), ScanLine, Channel];
 
                     // Test 3 rows
                     if (iPxlyCur > iNoise && iPxlyNext > iNoise && iPxlyNNext > iNoise)
-                    { FirstHLine = PixelY; /* Done */ break; }
+                    { FirstHLine = PixelX; /* Done */ break; }
                 }
 
                 if (FirstHLine == -1) return false;
@@ -189,14 +189,14 @@ namespace FentaRen
                 ScanBoundIdx = (int)Math.Round(DPI * 0.25) + FirstHLine;
                 ScanBoundStop = (int)Math.Round(DPI * 1.25) + FirstHLine;
 
-                for (int PixelY = ScanBoundIdx; PixelY < ScanBoundStop; PixelY++)
+                for (int PixelX = ScanBoundIdx; PixelX < ScanBoundStop; PixelX++)
                 {
-                    iPxlyCur = img.RawHeadData[PixelY, ScanLine, Channel];
-                    iPxlyNext = img.RawHeadData[(PixelY + 1), ScanLine, Channel];
+                    iPxlyCur = img.RawHeadData[PixelX, ScanLine, Channel];
+                    iPxlyNext = img.RawHeadData[(PixelX + 1), ScanLine, Channel];
 
                     // Test two rows
                     if (iPxlyCur < iNoise && iPxlyNext < iNoise)
-                    { ScanBoundStart = PixelY; break; }
+                    { ScanBoundStart = PixelX; break; }
                 }
 
                 if (ScanBoundStart == 0) return false;
@@ -205,13 +205,13 @@ namespace FentaRen
                 ScanBoundStop = ScanBoundStart + DPI;
                 ScanBoundStart = 0;
 
-                for (int PixelY = ScanBoundIdx; PixelY < ScanBoundStop; PixelY++)
+                for (int PixelX = ScanBoundIdx; PixelX < ScanBoundStop; PixelX++)
                 {
-                    iPxlyCur = img.RawHeadData[PixelY, ScanLine, Channel];
-                    iPxlyNext = img.RawHeadData[(PixelY + 1), ScanLine, Channel];
+                    iPxlyCur = img.RawHeadData[PixelX, ScanLine, Channel];
+                    iPxlyNext = img.RawHeadData[(PixelX + 1), ScanLine, Channel];
                     // Test two rows
                     if (iPxlyCur >= iNoise && iPxlyNext >= iNoise)
-                    { ScanBoundStart = PixelY; break; }
+                    { ScanBoundStart = PixelX; break; }
                 }
 
                 if (ScanBoundStart == 0) return false;
@@ -300,11 +300,11 @@ namespace FentaRen
 
             MeasurementsText.Items.Add(string.Format("Sampled image is {0}x{1} pixels.  Sampled 12 groups of {2}x{3} rows.", _ScannerData.Width, _ScannerData.Height, Width, Height));
 
-            double Cnt2 = 0;
-            double Cnt3 = 0;
+            double ColCnt = 0;
+            double PxlCnt = 0;
             double RangeSum = 0;
             double ValSum = 0;
-            double tSSum = 0;
+            double tGroupCnt = 0;
             double tRSum = 0;
             double tVSum = 0;
 
@@ -315,8 +315,8 @@ namespace FentaRen
                 if (_ScannerData.ChanDef[cl] > 0)
                 {
                     Iterations = 0;
-                    Cnt2 = 0;
-                    Cnt3 = 0;
+                    ColCnt = 0;
+                    PxlCnt = 0;
                     RangeSum = 0;
                     tVSum = 0;
 
@@ -337,11 +337,11 @@ namespace FentaRen
                                 mn = val;
 
                             tVSum += val;
-                            Cnt3++;
+                            PxlCnt++;
                         }
 
                         RangeSum += (mx - mn);
-                        Cnt2++;
+                        ColCnt++;
 
                         // A group closes at every multiple of the group width and at the last
                         // column. 2400 columns give 12 groups of about 200, while 2405 give a
@@ -350,18 +350,18 @@ namespace FentaRen
                         {
                             string sData;
                             Iterations++;
-                            sData = string.Format("Element {0} Channel {1} Avg Range {2,0:0.0}, Avg Value {3,0:0.0}", Iterations, cl + 1, RangeSum / Cnt2, tVSum / Cnt3);
+                            sData = string.Format("Element {0} Channel {1} Avg Range {2,0:0.0}, Avg Value {3,0:0.0}", Iterations, cl + 1, RangeSum / ColCnt, tVSum / PxlCnt);
                             MeasurementsText.Items.Add(sData);
-                            tRSum += (RangeSum / Cnt2);
-                            tSSum++;
-                            ValSum += (tVSum / Cnt3);
+                            tRSum += (RangeSum / ColCnt);
+                            tGroupCnt++;
+                            ValSum += (tVSum / PxlCnt);
 
                             mn = 255;
                             mx = 0;
-                            Cnt2 = 0;
+                            ColCnt = 0;
                             RangeSum = 0;
                             tVSum = 0;
-                            Cnt3 = 0;
+                            PxlCnt = 0;
                         }
                     }
                 }
@@ -369,7 +369,7 @@ namespace FentaRen
 
             // Overall figures average every reported group of every channel. With no defined
             // channel both are 0/0 and show as NaN.
-            string sData2 = string.Format("Overall Avg Range {0,0:0.0}, overall Avg {1,0:0.0}", tRSum / tSSum, ValSum / tSSum);
+            string sData2 = string.Format("Overall Avg Range {0,0:0.0}, overall Avg {1,0:0.0}", tRSum / tGroupCnt, ValSum / tGroupCnt);
             MeasurementsText.Items.Add(sData2);
         }
 
@@ -406,7 +406,7 @@ namespace FentaRen
             MainForm.StreamData img;
             int iNoise = 0;
             int DPI;
-            int yDPI;
+            int xDPI;
 
             double[] dHLine = { 1.5 };
 
@@ -418,33 +418,33 @@ namespace FentaRen
             int Channel = 0;
 
             img = _ScannerData;
-            // DPI takes the Y resolution and steps along the rows, while yDPI takes the X
+            // DPI takes the Y resolution and steps along the rows, while xDPI takes the X
             // resolution and picks the column 1.5 inches across.
             DPI = img.ActualYDPI();
-            yDPI = img.ActualXDPI();
+            xDPI = img.ActualXDPI();
 
             for (int ScanCntr = 0; ScanCntr < dHLine.Count(); ScanCntr++)
             {
                 double dSpread;
       
                 // Test 3 rows of pixels along the H line for an edge
-                iXOffset = (int)Math.Round(yDPI * dHLine[ScanCntr]);
+                iXOffset = (int)Math.Round(xDPI * dHLine[ScanCntr]);
 
-                double PxlMax = (int)img.bitsMaxVal;
-                double PxlMin = 0;
+                double PxlMin = (int)img.bitsMaxVal;
+                double PxlMax = 0;
 
                 for (int PixelY = 0; PixelY < (img.Height - 1); PixelY++)
                 {
                     int pxlv = img.RawHeadData[iXOffset, PixelY, Channel];
-                    if (pxlv > PxlMin) PxlMin = pxlv;
-                    if (pxlv < PxlMax) PxlMax = pxlv;
+                    if (pxlv > PxlMax) PxlMax = pxlv;
+                    if (pxlv < PxlMin) PxlMin = pxlv;
                 }
 
-                dSpread = PxlMin - PxlMax;
+                dSpread = PxlMax - PxlMin;
 
                 if (dSpread < Math.Max((0.1 * img.bitsMaxVal), 50)) return false;
                 // Threshold at 75% of the spread, so darkest 20 and brightest 220 give 170.
-                iNoise = (int)Math.Round(PxlMax + (0.75 * (dSpread)));
+                iNoise = (int)Math.Round(PxlMin + (0.75 * (dSpread)));
 
                 // Search for edge from top
                 FirstHLine = 0;
