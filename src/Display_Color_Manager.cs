@@ -70,9 +70,9 @@ namespace FentaRen
 			float s1_b = ((float)trackBlue.Value / 100.0f) + 1.0f;
 			// Brightness is added as an offset from -1 to 1, on the same 0 to 1 scale as the
 			// channels.
-			float s2 = (float)trackBright.Value / 100.0f;
+			float sBright = (float)trackBright.Value / 100.0f;
 			// Contrast 0 gives a scale of 1, and the range is 0 to 2. For example, 50 gives 1.5.
-			float s3 = ((float)trackContrast.Value + 100) / 100.0f;
+			float sCont = ((float)trackContrast.Value + 100) / 100.0f;
 
 			// shifting
 			float[][] matrix1 = new float[5][];
@@ -115,9 +115,9 @@ namespace FentaRen
 				matrix1[3][2] = 0.0f;		// Alpha
 				matrix1[3][3] = 1.0f;		// Alpha
 				matrix1[3][4] = 0.0f;		// Alpha
-				matrix1[4][0] = s2;			// Offset 
-				matrix1[4][1] = s2;			// Offset
-				matrix1[4][2] = s2;			// Offset
+				matrix1[4][0] = sBright;	// Offset 
+				matrix1[4][1] = sBright;	// Offset
+				matrix1[4][2] = sBright;	// Offset
 				matrix1[4][3] = 1.0f;		// Offset
 				matrix1[4][4] = 1.0f;		// Offset
 
@@ -147,9 +147,9 @@ namespace FentaRen
 				matrix1[3][2] = 0.0f;		// Alpha
 				matrix1[3][3] = 1.0f;		// Alpha
 				matrix1[3][4] = 0.0f;		// Alpha
-				matrix1[4][0] = s2;			// Offset 
-				matrix1[4][1] = s2;			// Offset
-				matrix1[4][2] = s2;			// Offset
+				matrix1[4][0] = sBright;	// Offset 
+				matrix1[4][1] = sBright;	// Offset
+				matrix1[4][2] = sBright;	// Offset
 				matrix1[4][3] = 1.0f;		// Offset
 				matrix1[4][4] = 1.0f;		// Offset
 				
@@ -158,22 +158,22 @@ namespace FentaRen
 
 			#region Contrast Color Matrix
 
-			// This offset keeps mid-gray 0.5 fixed while contrast scales around it: 0.5 * s3 + 0.5
-			// * (1 - s3) = 0.5. With s3 = 1.5, T = -0.25.
-			float T = (0.5f * (1.0f - s3));
-			matrix2[0][0] = s3;		// Red
+			// This offset keeps mid-gray 0.5 fixed while contrast scales around it: 0.5 * sCont +
+			// 0.5 * (1 - sCont) = 0.5. With sCont = 1.5, T = -0.25.
+			float T = (0.5f * (1.0f - sCont));
+			matrix2[0][0] = sCont;	// Red
 			matrix2[0][1] = 0.0f;	// Red
 			matrix2[0][2] = 0.0f;	// Red
 			matrix2[0][3] = 0.0f;	// Red
 			matrix2[0][4] = 0.0f;	// Red
 			matrix2[1][0] = 0.0f;	// Green
-			matrix2[1][1] = s3;		// Green
+			matrix2[1][1] = sCont;	// Green
 			matrix2[1][2] = 0.0f;	// Green
 			matrix2[1][3] = 0.0f;	// Green
 			matrix2[1][4] = 0.0f;	// Green
 			matrix2[2][0] = 0.0f;	// Blue
 			matrix2[2][1] = 0.0f;	// Blue
-			matrix2[2][2] = s3;		// Blue
+			matrix2[2][2] = sCont;	// Blue
 			matrix2[2][3] = 0.0f;	// Blue
 			matrix2[2][4] = 0.0f;	// Blue
 			matrix2[3][0] = 0.0f;	// Alpha
