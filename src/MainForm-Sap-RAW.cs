@@ -324,10 +324,10 @@ partial class MainForm
             {
                 using (BinaryReader sr = new BinaryReader(File.Open(fileName, FileMode.Open)))
             {
-                byte blue = 3;
-                byte green = 2;
-                byte red = 1;
-                byte firstOmrChan = 4;
+                byte blue = _ImageChanBlue;
+                byte green = _ImageChanGreen;
+                byte red = _ImageChanRed;
+                byte firstOmrChan = _ImageChanIR;
                 Int16 nHeight, nWidth;
                 // This format has no header, so the size, the 8-bit depth and the channel
                 // definitions are fixed here.
@@ -752,9 +752,8 @@ partial class MainForm
         {
             int h = I.Height;
             int w = I.Width;
-            // The channel definitions 1, 2, 3 and 0 give three 8-bit colour channels and no fourth
-            // channel.
-            _CurrentStreamData.Allocate(1, 2, 3, 0, 8, (Int16)h, (Int16)w);
+            // Red, green, blue and none give three 8-bit colour channels and no fourth channel.
+            _CurrentStreamData.Allocate(_ImageChanRed, _ImageChanGreen, _ImageChanBlue, _ImageChanNone, 8, (Int16)h, (Int16)w);
             ResetStreamBasedControls();
 
             Bitmap bitmap = new Bitmap(I);
@@ -925,11 +924,11 @@ partial class MainForm
                     Color c = Color.Black;
                     switch (_CurrentStreamData.ChanDef[chan])
                     {
-                        case 1:     c = Color.Red;      break;
-                        case 2:     c = Color.Green;    break;
-                        case 3:     c = Color.Blue;     break;
-                        case 4:     c = Color.Orange;     break;
-                        case 5:     c = Color.Purple;     break;
+                        case _ImageChanRed:     c = Color.Red;      break;
+                        case _ImageChanGreen:   c = Color.Green;    break;
+                        case _ImageChanBlue:    c = Color.Blue;     break;
+                        case _ImageChanIR:      c = Color.Orange;     break;
+                        case _ImageChanWhite:   c = Color.Purple;     break;
                         default:                        break;
                     }
 

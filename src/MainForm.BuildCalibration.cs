@@ -97,8 +97,8 @@ namespace FentaRen
             double OMRcnt;
             for (i = 0; i < Strm.numChansAllocated; i++)
             {
-                // Prefers a channel whose ChanDef is 4. The last match wins.
-                if (Strm.ChanDef[i] == 4)	chan = i;
+                // Prefers an IR channel. The last match wins.
+                if (Strm.ChanDef[i] == _ImageChanIR)	chan = i;
             }
             //
             //Default is not to take into account black at beginning of image
@@ -113,7 +113,7 @@ namespace FentaRen
             {
                 for (i = 0; i < Strm.numChansAllocated; i++)
                 {
-                    if (Strm.ChanDef[i] == 1)	chan = i;
+                    if (Strm.ChanDef[i] == _ImageChanRed)	chan = i;
                 }
             }
             //

@@ -36,7 +36,7 @@ namespace FentaRen
 
             // ChanDef 0 marks an unused channel. Returning here leaves both its processed data and
             // its histogram columns untouched.
-            if (_CurrentStreamData.ChanDef[iCh] == 0 ||mainForm._StopProcessing)
+            if (_CurrentStreamData.ChanDef[iCh] == _ImageChanNone ||mainForm._StopProcessing)
                 return;
 
 
@@ -140,7 +140,7 @@ namespace FentaRen
 
         /// <summary>
         /// Returns the first channel whose ChanDef equals iColor, or -1 if none does. The display
-        /// handlers pass 1, 2, 3 for red, green and blue, and 4 for IR.
+        /// handlers pass the _ImageChan codes for red, green, blue and IR.
         /// </summary>
         int FindColorInCurrentStream(int iColor)
         {
@@ -585,9 +585,9 @@ namespace FentaRen
             // Only checking the box acts; unchecking leaves the current channel picks as they are.
             if (chkRGBDisplay.Checked == false)
                 return;
-            int iRed = FindColorInCurrentStream(1);
-            int iGreen = FindColorInCurrentStream(2);
-            int iBlue = FindColorInCurrentStream(3);
+            int iRed = FindColorInCurrentStream(_ImageChanRed);
+            int iGreen = FindColorInCurrentStream(_ImageChanGreen);
+            int iBlue = FindColorInCurrentStream(_ImageChanBlue);
             if (iRed == -1 || iGreen == -1 || iBlue == -1)
             {
                 // Unchecking fires this handler again, which returns at once because the box is no
@@ -612,7 +612,7 @@ namespace FentaRen
         {
             if (chkIRDisplay.Checked == false)
                 return;
-            int iIR = FindColorInCurrentStream(4);
+            int iIR = FindColorInCurrentStream(_ImageChanIR);
             if (iIR == -1)
             {
                 chkIRDisplay.Checked = false;
@@ -634,7 +634,7 @@ namespace FentaRen
         {
             if (chkRedDisplay.Checked == false)
                 return;
-            int iRed = FindColorInCurrentStream(1);
+            int iRed = FindColorInCurrentStream(_ImageChanRed);
             if (iRed == -1)
             {
                 chkRedDisplay.Checked = false;

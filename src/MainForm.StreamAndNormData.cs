@@ -197,17 +197,17 @@ namespace FentaRen
                 // These numbers must match head/firmware designation
                 switch (ChanDef[iChan])
                 {
-                    case 1:
+                    case _ImageChanRed:
                         return "Red";
-                    case 2:
+                    case _ImageChanGreen:
                         return "Green";
-                    case 3:
+                    case _ImageChanBlue:
                         return "Blue";
-                    case 4:
+                    case _ImageChanIR:
                         return "IR";
-                    case 5:
+                    case _ImageChanWhite:
                         return "White";
-                    case 0:
+                    case _ImageChanNone:
                         return "None";
                     default:
                         return "Unknown";
@@ -693,27 +693,27 @@ namespace FentaRen
                     // Blue, 4 White.
                     switch (Img.ChanDef[c])
                     {
-                        case 4:    // IR
+                        case _ImageChanIR:
                             
                             ChanDesc[c] = 0;
                             ChannelCount++;
                             break;
-                        case 1:     // Red
+                        case _ImageChanRed:
                         
                             ChanDesc[c] = 1;
                             ChannelCount++;
                             break;
-                        case 2:   // Green
+                        case _ImageChanGreen:
                             
                             ChanDesc[c] = 2;
                             ChannelCount++;
                             break;
-                        case 3:    // Blue
+                        case _ImageChanBlue:
                             
                             ChanDesc[c] = 3;
                             ChannelCount++;
                             break;
-                        case 5:    // White
+                        case _ImageChanWhite:
 
                             ChanDesc[c] = 4;
                             ChannelCount++;
