@@ -196,7 +196,7 @@ partial class MainForm
                                 {
                                     for (int iW = 0; iW < _CurrentStreamData.Width; iW++)
                                     {
-                                        sw.Write((UInt16)(_CurrentStreamData.RawHeadData[iW, idHeight, idChan]));
+                                        sw.Write(_CurrentStreamData.RawHeadData[iW, idHeight, idChan]);
                                     }
                                 }
                                 else
@@ -302,7 +302,7 @@ partial class MainForm
                                 {
                                     for (int iW = 0; iW < _ScannerStreamData[0].Width; iW++)
                                     {
-                                        _ScannerStreamData[0].RawHeadData[iW, idHeight, idChan] = (UInt16)sr.ReadByte();
+                                        _ScannerStreamData[0].RawHeadData[iW, idHeight, idChan] = sr.ReadByte();
                                     }
                                 }
                             }
@@ -350,12 +350,12 @@ partial class MainForm
                         // that stay in the buffer.
                         for (int idChan = 2; idChan >= 0; idChan--)
                         {
-                            _ScannerStreamData[0].RawHeadData[idCol, idHeight, idChan] = (UInt16)(sr.ReadByte());
+                            _ScannerStreamData[0].RawHeadData[idCol, idHeight, idChan] = sr.ReadByte();
                         }
                     }
                     for (int idCol = 0; idCol < _ScannerStreamData[0].Width; idCol++)
                     {
-                        _ScannerStreamData[0].RawHeadData[idCol, idHeight, 3] = (UInt16)(sr.ReadByte());
+                        _ScannerStreamData[0].RawHeadData[idCol, idHeight, 3] = sr.ReadByte();
                     }
                 }
             }
@@ -376,7 +376,7 @@ partial class MainForm
         /// </summary>
         public static void rgb2xyz(UInt16 Ri, UInt16 Bi, UInt16 Gi, short bitsSig, out double x, out double y, out double z)
         {
-            double ONE_MAX_VAL = (double)((1 << bitsSig) - 1);
+            double ONE_MAX_VAL = (1 << bitsSig) - 1;
             double rN = (double)Ri / ONE_MAX_VAL;
             double gN = (double)Gi / ONE_MAX_VAL;
             double bN = (double)Bi / ONE_MAX_VAL;
@@ -505,7 +505,7 @@ partial class MainForm
         public static void xyz2rgb(double X, double Y, double Z, out UInt16 rO, out UInt16 gO, out UInt16 bO, short bitsSig)
         {
             // conversion of 12-bit to 8-bit occurs by simply dividing max value
-            double ONE_MAX_VAL = (double)((1 << bitsSig) - 1);
+            double ONE_MAX_VAL = (1 << bitsSig) - 1;
 
             double x = X / 100;
             double y = Y / 100;
@@ -840,15 +840,12 @@ partial class MainForm
 
             if (numChansToShow == 1)
             {
-                img = new Bitmap((int)_CurrentStreamData.Width, (int)_CurrentStreamData.Height, System.Drawing.Imaging.PixelFormat.Format8bppIndexed);
+                img = new Bitmap(_CurrentStreamData.Width, _CurrentStreamData.Height, System.Drawing.Imaging.PixelFormat.Format8bppIndexed);
                 System.Drawing.Imaging.ColorPalette pal = img.Palette;
                 System.Drawing.Color[] entries = pal.Entries;
                 for (int i = 0; i < 256; i++)
                 {
-                    Color b;
-                    b = new System.Drawing.Color();
-                    b = System.Drawing.Color.FromArgb((byte)i, (byte)i, (byte)i);
-                    entries[i] = b;
+                    entries[i] = System.Drawing.Color.FromArgb(i, i, i);
                 }
                 // Palette returns a copy, so the edited palette must be assigned back or the
                 // bitmap keeps its default colours. Index i maps to grey level i, which lets
@@ -857,7 +854,7 @@ partial class MainForm
             }
             else
             {
-                img = new Bitmap((int)_CurrentStreamData.Width, (int)_CurrentStreamData.Height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+                img = new Bitmap(_CurrentStreamData.Width, _CurrentStreamData.Height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
             }
 
             int widthInBytes = _CurrentStreamData.Width * numChansToShow;

@@ -54,7 +54,7 @@ namespace FentaRen
                 }
                 
                 // HeadNum is 1-based and the norm arrays are indexed from 0.
-                ThisImageCalibrationOk =  BuildCalibration( _ScannerStreamData[ThisStream],  (int)(_ScannerStreamData[ThisStream].HeadNum - 1) );
+                ThisImageCalibrationOk =  BuildCalibration( _ScannerStreamData[ThisStream],  _ScannerStreamData[ThisStream].HeadNum - 1 );
                 ThisStream++;
             }
 

@@ -555,7 +555,7 @@ namespace FentaRen
                 return;
             }
 
-            AlterSize_Form AlterSizeForm = new AlterSize_Form(new Size((int)_CurrentStreamData.Width, (int)_CurrentStreamData.Height));
+            AlterSize_Form AlterSizeForm = new AlterSize_Form(new Size(_CurrentStreamData.Width, _CurrentStreamData.Height));
 
             bool fNeedsRepost = false;
             StreamData TempStreamData = null;
@@ -571,7 +571,7 @@ namespace FentaRen
                     ClearWaitText();
                 }
 
-                bool fNeedsTransform = (AlterSizeForm._NewImgSz != new Size((int)_CurrentStreamData.Width, (int)_CurrentStreamData.Height)) || (AlterSizeForm._Skew != 0) || (AlterSizeForm._Mirror) || (AlterSizeForm._Flip) || (AlterSizeForm._Offset != 0);
+                bool fNeedsTransform = (AlterSizeForm._NewImgSz != new Size(_CurrentStreamData.Width, _CurrentStreamData.Height)) || (AlterSizeForm._Skew != 0) || (AlterSizeForm._Mirror) || (AlterSizeForm._Flip) || (AlterSizeForm._Offset != 0);
 
                 #region Freeze Cal?
                 

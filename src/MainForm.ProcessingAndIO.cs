@@ -19,7 +19,7 @@ namespace FentaRen
             double dmulVal = (100.0 + dContrast) / 100.0;
             dmulVal *= dmulVal;
             double dGain = (double)mainForm._Gain[iCh] / 100.0;
-            double dShift = (double)mainForm._Shift[iCh];
+            double dShift = mainForm._Shift[iCh];
             double dGamma = (double)mainForm._Gamma[iCh] / 100.0;
             ushort pixel;
             byte pixel8;
@@ -27,7 +27,7 @@ namespace FentaRen
             // This is the full-scale value for the sensor's significant bits. For example, 12 bits
             // gives 4095 and 16 bits gives 65535, which still fits a ushort.
             ushort usMaxData = (ushort)(((1 << _CurrentStreamData.bitsSig) - 1));
-            double dmaxRange = (double)usMaxData;
+            double dmaxRange = usMaxData;
 
             double pixelp;
 
@@ -75,7 +75,7 @@ namespace FentaRen
             ushort[] usGammaTable = new ushort[(usMaxData + 1)];
             for (int i = 0; i <= usMaxData; i++)
             {
-                pixelp = (double)i;
+                pixelp = i;
                 pixelp = dmaxRange * Math.Pow((pixelp / dmaxRange), (1.0 / dGamma));
                 pixelp /= dmaxRange;
                 pixelp -= 0.5;
@@ -112,7 +112,7 @@ namespace FentaRen
                         if (mainForm._HistoData[pixel8, iCh + 4] > mainForm._HistoData[256, iCh + 4])
                             mainForm._HistoData[256, iCh + 4] = mainForm._HistoData[pixel8, iCh + 4];
                     }
-                    pixelp = (double)pixel;
+                    pixelp = pixel;
                     // The order matters: shift and column offset are added first, then both gains
                     // scale the sum. Moving the gain before the offset would scale the offset as
                     // well.

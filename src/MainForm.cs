@@ -789,7 +789,7 @@ namespace FentaRen
 
 
                 //Update Scale Information
-                s = string.Format("Stream Data Range: {0} - {1} ({2} bit)", (int)(0), (int)((1 << _CurrentStreamData.bitsSig) - 1), _CurrentStreamData.bitsSig);
+                s = string.Format("Stream Data Range: {0} - {1} ({2} bit)", 0, (1 << _CurrentStreamData.bitsSig) - 1, _CurrentStreamData.bitsSig);
                 txtScale.Text = s;
 
                 if (_AuroraNormData.IsCalIdentity() && _PhxNormData.IsCalIdentity())
@@ -849,8 +849,8 @@ namespace FentaRen
             }
             // Integer division: a 200-pixel-wide zoom box at factor 20 shows 10 image pixels
             // across, centred on the mouse by the half-width offsets below.
-            double tgx =  (double)(picZoom.Width / (int)_ZoomWinScaleFactor);
-            double tgy =  (double)(picZoom.Height / (int)_ZoomWinScaleFactor);
+            double tgx =  picZoom.Width / (int)_ZoomWinScaleFactor;
+            double tgy =  picZoom.Height / (int)_ZoomWinScaleFactor;
             
             Bitmap bm = new Bitmap(picZoom.Width, picZoom.Height, PixelFormat.Format24bppRgb);
             
