@@ -634,8 +634,8 @@ partial class MainForm
             int i, x, y;
             double ycoord;
             UInt16 yc1, yc2;
-            double top;
-            double temp;
+            double frac;
+            double interp;
 
             // make a copy of the orignial RAW data so we're not messing
             // things up in real time...
@@ -667,9 +667,9 @@ partial class MainForm
                         // both indices land on the same row, so the nearest row is repeated.
                         yc1 = _TempStreamData.RawHeadData[x, (Int16)(Math.Floor(ycoord)), i];
                         yc2 = _TempStreamData.RawHeadData[x, (Int16)(Math.Ceiling(ycoord)), i];
-                        top = ycoord - Math.Floor(ycoord);
-                        temp = Math.Round(((1 - top) * yc1) + (top * yc2));
-                        _CurrentStreamData.RawHeadData[x, y, i] = (UInt16)temp;
+                        frac = ycoord - Math.Floor(ycoord);
+                        interp = Math.Round(((1 - frac) * yc1) + (frac * yc2));
+                        _CurrentStreamData.RawHeadData[x, y, i] = (UInt16)interp;
                     }
 
 

@@ -45,9 +45,9 @@ namespace FentaRen
                 columnOffsets[i] = 0;
                 columnGains[i] = 1;
             }
-            // ChanDef values are 1-based here, so subtracting 1 gives the head index into the
+            // ChanDef values are 1-based here, so subtracting 1 gives the channel index into the
             // calibration tables.
-            int iAuroraHead = _CurrentStreamData.ChanDef[iCh] - 1;
+            int iAuroraChan = _CurrentStreamData.ChanDef[iCh] - 1;
             // Column calibration is used only for 2048-wide streams with a non-identity table. Any
             // other width keeps offset 0 and gain 1 from the loop above.
             if (mainForm.chkDynamicCal.Checked == true && _CurrentStreamData.Width == 2048 && _AuroraNormData.IsCalIdentity() == false)
@@ -58,10 +58,10 @@ namespace FentaRen
                     // The stored column offset is negated here so that adding it in the pixel loop
                     // subtracts it. HeadNum and ChanDef are both 1-based, hence the -1 on each
                     // index.
-                    columnOffsets[idx] = -_AuroraNormData.ColumnOffset[(_CurrentStreamData.HeadNum - 1), j, iAuroraHead];
+                    columnOffsets[idx] = -_AuroraNormData.ColumnOffset[(_CurrentStreamData.HeadNum - 1), j, iAuroraChan];
                     // Column gains are stored in thousandths: 1000 becomes 1.0 and 1250 becomes
                     // 1.25.
-                    columnGains[idx] = ((double)_AuroraNormData.ColumnGainOMR[(_CurrentStreamData.HeadNum - 1), j, iAuroraHead]) / 1000.0;
+                    columnGains[idx] = ((double)_AuroraNormData.ColumnGainOMR[(_CurrentStreamData.HeadNum - 1), j, iAuroraChan]) / 1000.0;
                     idx++;
                 }
             }

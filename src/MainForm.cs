@@ -349,8 +349,8 @@ namespace FentaRen
 
             try
             {
-                int Height = 100;
-                int Bottom = picImage.Height - BottomOffset;
+                int HistoHeight = 100;
+                int HistoBottom = picImage.Height - BottomOffset;
                
                 _ChanPens[0] = new Pen(Color.Red);
                 _ChanPens[1] = new Pen(Color.Green);
@@ -360,14 +360,14 @@ namespace FentaRen
  
                 // Each box is 260 x 104 px. The two histograms start at x 20 and 300, so they do
                 // not overlap (20 + 260 = 280).
-                Rectangle r = new Rectangle(LeftOffset, Bottom - (Height + 4), 256+4, Height + 4);
+                Rectangle r = new Rectangle(LeftOffset, HistoBottom - (HistoHeight + 4), 256+4, HistoHeight + 4);
 
                 bm.FillRectangle(Brushes.WhiteSmoke, r);
 
-                bm.DrawLine(_ChanPens[3], LeftOffset + 1, Bottom - (Height + 1), LeftOffset + 1, Bottom - 1);
-                bm.DrawLine(_ChanPens[3], LeftOffset + 1, Bottom - 1, LeftOffset + 256+1, Bottom - 1);
+                bm.DrawLine(_ChanPens[3], LeftOffset + 1, HistoBottom - (HistoHeight + 1), LeftOffset + 1, HistoBottom - 1);
+                bm.DrawLine(_ChanPens[3], LeftOffset + 1, HistoBottom - 1, LeftOffset + 256+1, HistoBottom - 1);
 
-                bm.DrawString(sDescrip, lFont, Brushes.Black, new Point(LeftOffset+100, Bottom - Height));
+                bm.DrawString(sDescrip, lFont, Brushes.Black, new Point(LeftOffset+100, HistoBottom - HistoHeight));
 
                 for (int ii = 0; ii < 5; ii++)
                 {
@@ -381,7 +381,7 @@ namespace FentaRen
                         {
                             // ChanDef codes 1 to 5 index pens 0 to 4, so IR is drawn black and
                             // White in PapayaWhip. Each segment joins bin jj to bin jj + 1.
-                            bm.DrawLine(_ChanPens[_CurrentStreamData.ChanDef[ii] - 1], jj + 2 + LeftOffset, Bottom - 2 - (int)((double)_HistoData[jj, ii+HistoOffset] / max * 100), jj + LeftOffset + 3, Bottom - 2 - (int)((double)_HistoData[jj + 1, ii+HistoOffset] / max * 100));
+                            bm.DrawLine(_ChanPens[_CurrentStreamData.ChanDef[ii] - 1], jj + 2 + LeftOffset, HistoBottom - 2 - (int)((double)_HistoData[jj, ii+HistoOffset] / max * 100), jj + LeftOffset + 3, HistoBottom - 2 - (int)((double)_HistoData[jj + 1, ii+HistoOffset] / max * 100));
                         }
                     }
                 }
