@@ -1123,8 +1123,8 @@ namespace FentaRen
                         // file, and indexing past them throws into the catch below.
                         tempBytes = reader.ReadBytes(5);
 
-                        for (int found = 0; found < 5; found++)
-                            if (tempBytes[found] != Header[found])
+                        for (int i = 0; i < 5; i++)
+                            if (tempBytes[i] != Header[i])
                                 throw (new Exception("Bad header in normalization file."));
 
                         // Read the 56 modes worth of normalization data
@@ -1258,28 +1258,28 @@ namespace FentaRen
                 // and offsets - as well as the channel assignments for the actual colors being measured.
                 for (int Head = 0; Head < 2; Head++)
                 {
-                    // iDstChanIdx picks the channel read from iSrc, and SrcChanIdx the channel
+                    // iSrcChanIdx picks the channel read from iSrc, and DstChanIdx the channel
                     // written in iDst. Channels are paired by type, not by position.
-                    for (int iDstChanIdx = iMinChan; iDstChanIdx <= iMaxChan; iDstChanIdx++)
+                    for (int iSrcChanIdx = iMinChan; iSrcChanIdx <= iMaxChan; iSrcChanIdx++)
                     {
                         int ChanType = -1;
-                        ColumnChanDesc(iSrc, iDstChanIdx, ref ChanType);
-                        for (int SrcChanIdx = 0; SrcChanIdx < 4; SrcChanIdx++)
+                        ColumnChanDesc(iSrc, iSrcChanIdx, ref ChanType);
+                        for (int DstChanIdx = 0; DstChanIdx < 4; DstChanIdx++)
                         {
                             int ChanType2 = -1;
-                            ColumnChanDesc(iDst, SrcChanIdx, ref ChanType2);
+                            ColumnChanDesc(iDst, DstChanIdx, ref ChanType2);
                             Boolean actionToCopy = false;
                             // Channel 0 pairs only with channel 0 and copies when both modes use
                             // the same OMR light. Image channels 1..3 pair with any image channel
                             // of the same type, and None never matches. Example: Green in channel
                             // 2 of the source goes to whichever destination channel is Green.
-                            if (iDstChanIdx == 0 && SrcChanIdx == 0)
+                            if (iSrcChanIdx == 0 && DstChanIdx == 0)
                             {
                                 if (ChanType2 == ChanType)
                                 {
                                     actionToCopy = true;
                                 }
-                            } else if (iDstChanIdx > 0 && SrcChanIdx > 0)
+                            } else if (iSrcChanIdx > 0 && DstChanIdx > 0)
                             {
                                 if (ChanType2 == ChanType && ChanType > -1)
                                 {
@@ -1292,8 +1292,8 @@ namespace FentaRen
                                 // TableSize[iSrc] equals TableSize[iDst] here, as checked above.
                                 for (int TapSizeIndex = 0; TapSizeIndex < TableSize[iSrc]; TapSizeIndex++)
                                 {
-                                    ColumnOffset[iDst, Head, TapSizeIndex, SrcChanIdx] = ColumnOffset[iSrc, Head, TapSizeIndex, iDstChanIdx];
-                                    ColumnGain[iDst, Head, TapSizeIndex, SrcChanIdx] = ColumnGain[iSrc, Head, TapSizeIndex, iDstChanIdx];
+                                    ColumnOffset[iDst, Head, TapSizeIndex, DstChanIdx] = ColumnOffset[iSrc, Head, TapSizeIndex, iSrcChanIdx];
+                                    ColumnGain[iDst, Head, TapSizeIndex, DstChanIdx] = ColumnGain[iSrc, Head, TapSizeIndex, iSrcChanIdx];
                                 }
                             }
                         }
