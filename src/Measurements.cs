@@ -290,15 +290,15 @@ namespace FentaRen
                 return;
             }
 
-            int Height, Width, Iterations;
+            int SampleRows, GroupWidth, Iterations;
 
             // Samples at most 200 rows starting at row 301, so a 501-row image gives exactly rows
             // 301 to 500.
-            Height = Math.Min(_ScannerData.Height - 301, 200);
-            Width = _ScannerData.Width / 12;
+            SampleRows = Math.Min(_ScannerData.Height - 301, 200);
+            GroupWidth = _ScannerData.Width / 12;
             Iterations = 0;
 
-            MeasurementsText.Items.Add(string.Format("Sampled image is {0}x{1} pixels.  Sampled 12 groups of {2}x{3} rows.", _ScannerData.Width, _ScannerData.Height, Width, Height));
+            MeasurementsText.Items.Add(string.Format("Sampled image is {0}x{1} pixels.  Sampled 12 groups of {2}x{3} rows.", _ScannerData.Width, _ScannerData.Height, GroupWidth, SampleRows));
 
             double ColCnt = 0;
             double PxlCnt = 0;
@@ -324,7 +324,7 @@ namespace FentaRen
                     {
                         mn = 255;
                         mx = 0;
-                        for (int cy = 301; cy < 301 + Height; ++cy)
+                        for (int cy = 301; cy < 301 + SampleRows; ++cy)
                         {
                             val = _ScannerData.RawHeadData[cx, cy, cl];
                             // Values are compared in 8-bit space, so ranges read the same at any
@@ -346,7 +346,7 @@ namespace FentaRen
                         // A group closes at every multiple of the group width and at the last
                         // column. 2400 columns give 12 groups of about 200, while 2405 give a
                         // short 13th.
-                        if (((cx > 0) && ((cx % Width) == 0)) || (cx == (_ScannerData.Width - 1)))
+                        if (((cx > 0) && ((cx % GroupWidth) == 0)) || (cx == (_ScannerData.Width - 1)))
                         {
                             string sData;
                             Iterations++;
