@@ -190,8 +190,7 @@ namespace FentaRen
 			#endregion
 
 			matrix3 = MultiplyMatrix(matrix1, matrix2);
-			ColorMatrix temp = new ColorMatrix(matrix3);
-			_MainForm.SetMatrix(temp, AreSettingsModified());
+			_MainForm.SetMatrix(new ColorMatrix(matrix3), AreSettingsModified());
 		}
 
 		/// <summary>
