@@ -131,7 +131,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void M09_DisplayColourManagerChangesOnlyTheShownImage()
+        public void DisplayColourManagerChangesOnlyTheShownImage()
         {
             using (var mf = Start())
             {
@@ -168,7 +168,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void M10_GeometryHalvesWidthAndMirrors()
+        public void GeometryHalvesWidthAndMirrors()
         {
             using (var mf = Start())
             {
@@ -195,7 +195,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void M11_LoadApplySaveAndClearCalibration()
+        public void LoadApplySaveAndClearCalibration()
         {
             string dir = Path.Combine(Path.GetTempPath(), "fentaren-m11");
             Directory.CreateDirectory(dir);
@@ -255,7 +255,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void M12_EditNormDataCancelKeepsAndOkCommits()
+        public void EditNormDataCancelKeepsAndOkCommits()
         {
             using (var mf = Start())
             {
@@ -323,7 +323,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void M13_BuildCalibrationFromAuroraSheet()
+        public void BuildCalibrationFromAuroraSheet()
         {
             using (var mf = Start())
             {
@@ -362,7 +362,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void M14_MeasurementsHeadCopyClose()
+        public void MeasurementsHeadCopyClose()
         {
             using (var mf = Start())
             {

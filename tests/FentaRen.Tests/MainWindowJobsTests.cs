@@ -120,7 +120,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void M2_LoadImageShowsIt()
+        public void LoadImageShowsIt()
         {
             string png = Path.Combine(dir, "a.png");
             using (var b = new Bitmap(4, 2))
@@ -140,7 +140,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void M3_RawFilesLoadAndSaveBackTheSame()
+        public void RawFilesLoadAndSaveBackTheSame()
         {
             // Sapera/Dalsa: no header, 2048 x 2700, each row 2048 interleaved B,G,R bytes and then 2048 IR bytes.
             string sap = Path.Combine(dir, "s.raw"), phx = Path.Combine(dir, "p.RAW");
@@ -163,7 +163,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void M4_SaveImageWritesTheProcessedTiff()
+        public void SaveImageWritesTheProcessedTiff()
         {
             Transfer(Stream("s", 1, 2, 3, 4, 8, 3, 2, (x, y, c) => 60 * (c + 1)));
             Get<TrackBar>("trackShift1").Value = 20;
@@ -180,7 +180,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void M5_StreamSetSavesLoadsAndPicks()
+        public void StreamSetSavesLoadsAndPicks()
         {
             Transfer(Stream("A", 1, 2, 3, 0, 8, 3, 2, (x, y, c) => 100), Stream("B", 4, 0, 0, 0, 16, 5, 4, (x, y, c) => 9000 * x));
             string set = Path.Combine(dir, "s.PHXStream");
@@ -198,7 +198,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void M6_ProcessingAndSettingsFile()
+        public void ProcessingAndSettingsFile()
         {
             Transfer(Stream("s", 1, 2, 3, 0, 8, 2, 2, (x, y, c) => new[] { 255, 57, 96 }[c]));
             Get<TextBox>("txtboxShift1").Text = "-100";
@@ -224,7 +224,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void M7_ChannelPicksAndPresets()
+        public void ChannelPicksAndPresets()
         {
             Transfer(Stream("s", 1, 2, 3, 4, 8, 2, 2, (x, y, c) => 60 * (c + 1)));
             Assert.Equal(Rgb(60, 120, 180), Shown(1, 1));
@@ -240,7 +240,7 @@ namespace FentaRen.Tests
         }
 
         [Fact]
-        public void M8_ZoomScrollReadoutAndHistograms()
+        public void ZoomScrollReadoutAndHistograms()
         {
             Transfer(Stream("s", 1, 2, 3, 0, 8, 400, 300, (x, y, c) => c == 1 ? 255 : 0));
             Get<CheckBox>("ScaleWindow").Checked = false;
