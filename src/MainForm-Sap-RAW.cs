@@ -196,7 +196,7 @@ partial class MainForm
                                 {
                                     for (int iW = 0; iW < _CurrentStreamData.Width; iW++)
                                     {
-                                        sw.Write((UInt16)(_CurrentStreamData.RawHeadData[iW, idHeight, idChan]));
+                                        sw.Write(_CurrentStreamData.RawHeadData[iW, idHeight, idChan]);
                                     }
                                 }
                                 else
@@ -225,13 +225,13 @@ partial class MainForm
         {
             try
             {
-                using (BinaryReader sw = new BinaryReader(File.Open(fileName, FileMode.Open)))
+                using (BinaryReader sr = new BinaryReader(File.Open(fileName, FileMode.Open)))
                 {
                     // read header
                     byte[] fileMarker = new byte[3];
                     // A file shorter than four bytes returns a short array, and indexing it throws
                     // into the catch below.
-                    fileMarker = sw.ReadBytes(4);                    
+                    fileMarker = sr.ReadBytes(4);                    
                     if (fileMarker[0] != (byte)'P' ||
                         fileMarker[1] != (byte)'H' ||
                         fileMarker[2] != (byte)'X' ||
@@ -242,18 +242,18 @@ partial class MainForm
                         return;
                     }
 
-                    byte red = sw.ReadByte();
-                    byte green = sw.ReadByte();
-                    byte blue = sw.ReadByte();
-                    byte firstOmrChan = sw.ReadByte();    // unused
-                    if (sw.ReadByte() > 0)
+                    byte red = sr.ReadByte();
+                    byte green = sr.ReadByte();
+                    byte blue = sr.ReadByte();
+                    byte firstOmrChan = sr.ReadByte();    // unused
+                    if (sr.ReadByte() > 0)
                     {
                         MessageBox.Show("The specified file has a header indicating a secondary (OMR) stream.  This is not supported.");
                         return;
                     }
 
                     byte bitsPerPixel;
-                    if ((sw.ReadByte() & 1) == 1)
+                    if ((sr.ReadByte() & 1) == 1)
                     {
                         bitsPerPixel = 16;  // packedbit == 1 means 16 bpp are used
                     }
@@ -261,10 +261,10 @@ partial class MainForm
                     {
                         bitsPerPixel = 8;   // packedbit == 0 means 8 bpp are used
                     }
-                    Int16 width = sw.ReadInt16();
-                    Int16 height = sw.ReadInt16();
-                    sw.ReadInt16();    // unused
-                    sw.ReadInt16();    // unused
+                    Int16 width = sr.ReadInt16();
+                    Int16 height = sr.ReadInt16();
+                    sr.ReadInt16();    // unused
+                    sr.ReadInt16();    // unused
 
                     // The buffer is allocated and the controls are reset before any pixels are
                     // read, so the loops size themselves from the new stream.
@@ -286,7 +286,7 @@ partial class MainForm
                                     {
                                         // The bits are read as Int16 and reinterpreted as UInt16,
                                         // so stored values up to 65535 come back unchanged.
-                                        _ScannerStreamData[0].RawHeadData[iW, idHeight, idChan] = (UInt16)sw.ReadInt16();
+                                        _ScannerStreamData[0].RawHeadData[iW, idHeight, idChan] = (UInt16)sr.ReadInt16();
                                     }
                                 }
                             }
@@ -302,7 +302,7 @@ partial class MainForm
                                 {
                                     for (int iW = 0; iW < _ScannerStreamData[0].Width; iW++)
                                     {
-                                        _ScannerStreamData[0].RawHeadData[iW, idHeight, idChan] = (UInt16)sw.ReadByte();
+                                        _ScannerStreamData[0].RawHeadData[iW, idHeight, idChan] = sr.ReadByte();
                                     }
                                 }
                             }
@@ -322,12 +322,12 @@ partial class MainForm
         {
             try
             {
-                using (BinaryReader sw = new BinaryReader(File.Open(fileName, FileMode.Open)))
+                using (BinaryReader sr = new BinaryReader(File.Open(fileName, FileMode.Open)))
             {
-                byte blue = 3;
-                byte green = 2;
-                byte red = 1;
-                byte firstOmrChan = 4;
+                byte blue = _ImageChanBlue;
+                byte green = _ImageChanGreen;
+                byte red = _ImageChanRed;
+                byte firstOmrChan = _ImageChanIR;
                 Int16 nHeight, nWidth;
                 // This format has no header, so the size, the 8-bit depth and the channel
                 // definitions are fixed here.
@@ -350,12 +350,12 @@ partial class MainForm
                         // that stay in the buffer.
                         for (int idChan = 2; idChan >= 0; idChan--)
                         {
-                            _ScannerStreamData[0].RawHeadData[idCol, idHeight, idChan] = (UInt16)(sw.ReadByte());
+                            _ScannerStreamData[0].RawHeadData[idCol, idHeight, idChan] = sr.ReadByte();
                         }
                     }
                     for (int idCol = 0; idCol < _ScannerStreamData[0].Width; idCol++)
                     {
-                        _ScannerStreamData[0].RawHeadData[idCol, idHeight, 3] = (UInt16)(sw.ReadByte());
+                        _ScannerStreamData[0].RawHeadData[idCol, idHeight, 3] = sr.ReadByte();
                     }
                 }
             }
@@ -376,7 +376,7 @@ partial class MainForm
         /// </summary>
         public static void rgb2xyz(UInt16 Ri, UInt16 Bi, UInt16 Gi, short bitsSig, out double x, out double y, out double z)
         {
-            double ONE_MAX_VAL = (double)((1 << bitsSig) - 1);
+            double ONE_MAX_VAL = (1 << bitsSig) - 1;
             double rN = (double)Ri / ONE_MAX_VAL;
             double gN = (double)Gi / ONE_MAX_VAL;
             double bN = (double)Bi / ONE_MAX_VAL;
@@ -468,44 +468,44 @@ partial class MainForm
             double xRef = 95.047;
             double yRef = 100;
             double zRef = 108.883;
-            double foo0, foo1, foo2;
-            foo0 = (l + 16) / 116;
-            foo1 = a / 500 + foo0;
-            foo2 = foo0 - b / 200;
+            double fy, fx, fz;
+            fy = (l + 16) / 116;
+            fx = a / 500 + fy;
+            fz = fy - b / 200;
 
-            if (Math.Pow(foo0, 3) > 0.008856)
+            if (Math.Pow(fy, 3) > 0.008856)
             {
-                foo0 = Math.Pow(foo0, 3);
+                fy = Math.Pow(fy, 3);
             }
             else
             {
-                foo0 = (foo0 - 16.0 / 116) / 7.787;
+                fy = (fy - 16.0 / 116) / 7.787;
             }
-            if (Math.Pow(foo1, 3) > 0.008856)
+            if (Math.Pow(fx, 3) > 0.008856)
             {
-                foo1 = Math.Pow(foo1, 3);
+                fx = Math.Pow(fx, 3);
             }
             else
             {
-                foo1 = (foo1 - 16.0 / 116) / 7.787;
+                fx = (fx - 16.0 / 116) / 7.787;
             }
-            if (Math.Pow(foo2, 3) > 0.008856)
+            if (Math.Pow(fz, 3) > 0.008856)
             {
-                foo2 = Math.Pow(foo2, 3);
+                fz = Math.Pow(fz, 3);
             }
             else
             {
-                foo2 = (foo2 - 16.0 / 116) / 7.787;
+                fz = (fz - 16.0 / 116) / 7.787;
             }
-            xO = foo1 * xRef;
-            yO = foo0 * yRef;
-            zO = foo2 * zRef;
+            xO = fx * xRef;
+            yO = fy * yRef;
+            zO = fz * zRef;
         }
 
         public static void xyz2rgb(double X, double Y, double Z, out UInt16 rO, out UInt16 gO, out UInt16 bO, short bitsSig)
         {
             // conversion of 12-bit to 8-bit occurs by simply dividing max value
-            double ONE_MAX_VAL = (double)((1 << bitsSig) - 1);
+            double ONE_MAX_VAL = (1 << bitsSig) - 1;
 
             double x = X / 100;
             double y = Y / 100;
@@ -634,8 +634,8 @@ partial class MainForm
             int i, x, y;
             double ycoord;
             UInt16 yc1, yc2;
-            double top;
-            double temp;
+            double frac;
+            double interp;
 
             // make a copy of the orignial RAW data so we're not messing
             // things up in real time...
@@ -667,9 +667,9 @@ partial class MainForm
                         // both indices land on the same row, so the nearest row is repeated.
                         yc1 = _TempStreamData.RawHeadData[x, (Int16)(Math.Floor(ycoord)), i];
                         yc2 = _TempStreamData.RawHeadData[x, (Int16)(Math.Ceiling(ycoord)), i];
-                        top = ycoord - Math.Floor(ycoord);
-                        temp = Math.Round(((1 - top) * yc1) + (top * yc2));
-                        _CurrentStreamData.RawHeadData[x, y, i] = (UInt16)temp;
+                        frac = ycoord - Math.Floor(ycoord);
+                        interp = Math.Round(((1 - frac) * yc1) + (frac * yc2));
+                        _CurrentStreamData.RawHeadData[x, y, i] = (UInt16)interp;
                     }
 
 
@@ -752,9 +752,8 @@ partial class MainForm
         {
             int h = I.Height;
             int w = I.Width;
-            // The channel definitions 1, 2, 3 and 0 give three 8-bit colour channels and no fourth
-            // channel.
-            _CurrentStreamData.Allocate(1, 2, 3, 0, 8, (Int16)h, (Int16)w);
+            // Red, green, blue and none give three 8-bit colour channels and no fourth channel.
+            _CurrentStreamData.Allocate(_ImageChanRed, _ImageChanGreen, _ImageChanBlue, _ImageChanNone, 8, (Int16)h, (Int16)w);
             ResetStreamBasedControls();
 
             Bitmap bitmap = new Bitmap(I);
@@ -841,15 +840,12 @@ partial class MainForm
 
             if (numChansToShow == 1)
             {
-                img = new Bitmap((int)_CurrentStreamData.Width, (int)_CurrentStreamData.Height, System.Drawing.Imaging.PixelFormat.Format8bppIndexed);
+                img = new Bitmap(_CurrentStreamData.Width, _CurrentStreamData.Height, System.Drawing.Imaging.PixelFormat.Format8bppIndexed);
                 System.Drawing.Imaging.ColorPalette pal = img.Palette;
                 System.Drawing.Color[] entries = pal.Entries;
                 for (int i = 0; i < 256; i++)
                 {
-                    Color b;
-                    b = new System.Drawing.Color();
-                    b = System.Drawing.Color.FromArgb((byte)i, (byte)i, (byte)i);
-                    entries[i] = b;
+                    entries[i] = System.Drawing.Color.FromArgb(i, i, i);
                 }
                 // Palette returns a copy, so the edited palette must be assigned back or the
                 // bitmap keeps its default colours. Index i maps to grey level i, which lets
@@ -858,7 +854,7 @@ partial class MainForm
             }
             else
             {
-                img = new Bitmap((int)_CurrentStreamData.Width, (int)_CurrentStreamData.Height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+                img = new Bitmap(_CurrentStreamData.Width, _CurrentStreamData.Height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
             }
 
             int widthInBytes = _CurrentStreamData.Width * numChansToShow;
@@ -925,11 +921,11 @@ partial class MainForm
                     Color c = Color.Black;
                     switch (_CurrentStreamData.ChanDef[chan])
                     {
-                        case 1:     c = Color.Red;      break;
-                        case 2:     c = Color.Green;    break;
-                        case 3:     c = Color.Blue;     break;
-                        case 4:     c = Color.Orange;     break;
-                        case 5:     c = Color.Purple;     break;
+                        case _ImageChanRed:     c = Color.Red;      break;
+                        case _ImageChanGreen:   c = Color.Green;    break;
+                        case _ImageChanBlue:    c = Color.Blue;     break;
+                        case _ImageChanIR:      c = Color.Orange;     break;
+                        case _ImageChanWhite:   c = Color.Purple;     break;
                         default:                        break;
                     }
 

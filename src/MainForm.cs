@@ -349,8 +349,8 @@ namespace FentaRen
 
             try
             {
-                int Height = 100;
-                int Bottom = picImage.Height - BottomOffset;
+                int HistoHeight = 100;
+                int HistoBottom = picImage.Height - BottomOffset;
                
                 _ChanPens[0] = new Pen(Color.Red);
                 _ChanPens[1] = new Pen(Color.Green);
@@ -360,14 +360,14 @@ namespace FentaRen
  
                 // Each box is 260 x 104 px. The two histograms start at x 20 and 300, so they do
                 // not overlap (20 + 260 = 280).
-                Rectangle r = new Rectangle(LeftOffset, Bottom - (Height + 4), 256+4, Height + 4);
+                Rectangle r = new Rectangle(LeftOffset, HistoBottom - (HistoHeight + 4), 256+4, HistoHeight + 4);
 
                 bm.FillRectangle(Brushes.WhiteSmoke, r);
 
-                bm.DrawLine(_ChanPens[3], LeftOffset + 1, Bottom - (Height + 1), LeftOffset + 1, Bottom - 1);
-                bm.DrawLine(_ChanPens[3], LeftOffset + 1, Bottom - 1, LeftOffset + 256+1, Bottom - 1);
+                bm.DrawLine(_ChanPens[3], LeftOffset + 1, HistoBottom - (HistoHeight + 1), LeftOffset + 1, HistoBottom - 1);
+                bm.DrawLine(_ChanPens[3], LeftOffset + 1, HistoBottom - 1, LeftOffset + 256+1, HistoBottom - 1);
 
-                bm.DrawString(sDescrip, lFont, Brushes.Black, new Point(LeftOffset+100, Bottom - Height));
+                bm.DrawString(sDescrip, lFont, Brushes.Black, new Point(LeftOffset+100, HistoBottom - HistoHeight));
 
                 for (int ii = 0; ii < 5; ii++)
                 {
@@ -381,7 +381,7 @@ namespace FentaRen
                         {
                             // ChanDef codes 1 to 5 index pens 0 to 4, so IR is drawn black and
                             // White in PapayaWhip. Each segment joins bin jj to bin jj + 1.
-                            bm.DrawLine(_ChanPens[_CurrentStreamData.ChanDef[ii] - 1], jj + 2 + LeftOffset, Bottom - 2 - (int)((double)_HistoData[jj, ii+HistoOffset] / max * 100), jj + LeftOffset + 3, Bottom - 2 - (int)((double)_HistoData[jj + 1, ii+HistoOffset] / max * 100));
+                            bm.DrawLine(_ChanPens[_CurrentStreamData.ChanDef[ii] - 1], jj + 2 + LeftOffset, HistoBottom - 2 - (int)((double)_HistoData[jj, ii+HistoOffset] / max * 100), jj + LeftOffset + 3, HistoBottom - 2 - (int)((double)_HistoData[jj + 1, ii+HistoOffset] / max * 100));
                         }
                     }
                 }
@@ -693,7 +693,7 @@ namespace FentaRen
                     p.X = ((p.X + 25) / 20) * 20;
                     p.Y = ((p.Y + 25) / 20) * 20;
 
-                    double elbowGrease = (1 << _CurrentStreamData.bitsSig) - 1;
+                    double fullScale = (1 << _CurrentStreamData.bitsSig) - 1;
 
                     String tipString = ""; 
                     // The native-depth line is added only for data that is not 8-bit; the 8-bit
@@ -704,9 +704,9 @@ namespace FentaRen
                     }
 
                     tipString += string.Format("R {0}\tG {1}\tB {2}\t\t8bit\nX {3,0:0.00}\tY {4,0:0.00}\tZ {5,0:0.00}\nL {6,0:0.00}\tA {7,0:0.00}\tB {8,0:0.00}\t\t(CIE D65)",
-                            MapTo8BitSpace(r, _CurrentStreamData.bitsSig, elbowGrease),
-                            MapTo8BitSpace(g, _CurrentStreamData.bitsSig, elbowGrease),
-                            MapTo8BitSpace(b, _CurrentStreamData.bitsSig, elbowGrease), X, Y, Z, L, A, B);
+                            MapTo8BitSpace(r, _CurrentStreamData.bitsSig, fullScale),
+                            MapTo8BitSpace(g, _CurrentStreamData.bitsSig, fullScale),
+                            MapTo8BitSpace(b, _CurrentStreamData.bitsSig, fullScale), X, Y, Z, L, A, B);
 
                     // Per-column calibration is only shown for 2048-pixel-wide images. HeadNum is
                     // 1-based, hence the -1.
@@ -732,9 +732,9 @@ namespace FentaRen
                     {
                         if (_CurrentStreamData.ChanDef[index] > 0)
                         {
-                            int minMax, maxDR, blkAvgDR, pprAvgDR;
-                            BuildColumnInformation(_CurrentMousePos.X, index, out minMax, out maxDR, out pprAvgDR, out blkAvgDR);
-                            tipString += string.Format("\n{0}:\tMin {1}\tMax {2}\tBlkA {3,0:0}\tPprA {4,0:0}", _CurrentStreamData.ChanName(index), minMax, maxDR, 
+                            int minDR, maxDR, blkAvgDR, pprAvgDR;
+                            BuildColumnInformation(_CurrentMousePos.X, index, out minDR, out maxDR, out pprAvgDR, out blkAvgDR);
+                            tipString += string.Format("\n{0}:\tMin {1}\tMax {2}\tBlkA {3,0:0}\tPprA {4,0:0}", _CurrentStreamData.ChanName(index), minDR, maxDR, 
                                 blkAvgDR, pprAvgDR);
                         }
                     }
@@ -789,7 +789,7 @@ namespace FentaRen
 
 
                 //Update Scale Information
-                s = string.Format("Stream Data Range: {0} - {1} ({2} bit)", (int)(0), (int)((1 << _CurrentStreamData.bitsSig) - 1), _CurrentStreamData.bitsSig);
+                s = string.Format("Stream Data Range: {0} - {1} ({2} bit)", 0, (1 << _CurrentStreamData.bitsSig) - 1, _CurrentStreamData.bitsSig);
                 txtScale.Text = s;
 
                 if (_AuroraNormData.IsCalIdentity() && _PhxNormData.IsCalIdentity())
@@ -849,8 +849,8 @@ namespace FentaRen
             }
             // Integer division: a 200-pixel-wide zoom box at factor 20 shows 10 image pixels
             // across, centred on the mouse by the half-width offsets below.
-            double tgx =  (double)(picZoom.Width / (int)_ZoomWinScaleFactor);
-            double tgy =  (double)(picZoom.Height / (int)_ZoomWinScaleFactor);
+            double tgx =  picZoom.Width / (int)_ZoomWinScaleFactor;
+            double tgy =  picZoom.Height / (int)_ZoomWinScaleFactor;
             
             Bitmap bm = new Bitmap(picZoom.Width, picZoom.Height, PixelFormat.Format24bppRgb);
             

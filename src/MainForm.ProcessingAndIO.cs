@@ -19,7 +19,7 @@ namespace FentaRen
             double dmulVal = (100.0 + dContrast) / 100.0;
             dmulVal *= dmulVal;
             double dGain = (double)mainForm._Gain[iCh] / 100.0;
-            double dShift = (double)mainForm._Shift[iCh];
+            double dShift = mainForm._Shift[iCh];
             double dGamma = (double)mainForm._Gamma[iCh] / 100.0;
             ushort pixel;
             byte pixel8;
@@ -27,27 +27,27 @@ namespace FentaRen
             // This is the full-scale value for the sensor's significant bits. For example, 12 bits
             // gives 4095 and 16 bits gives 65535, which still fits a ushort.
             ushort usMaxData = (ushort)(((1 << _CurrentStreamData.bitsSig) - 1));
-            double dmaxRange = (double)usMaxData;
+            double dmaxRange = usMaxData;
 
             double pixelp;
 
-            double[] columnOffest = new double[_CurrentStreamData.Width];
+            double[] columnOffsets = new double[_CurrentStreamData.Width];
             double[] columnGains = new double[_CurrentStreamData.Width];
 
             // ChanDef 0 marks an unused channel. Returning here leaves both its processed data and
             // its histogram columns untouched.
-            if (_CurrentStreamData.ChanDef[iCh] == 0 ||mainForm._StopProcessing)
+            if (_CurrentStreamData.ChanDef[iCh] == _ImageChanNone ||mainForm._StopProcessing)
                 return;
 
 
             for (int i = 0; i < _CurrentStreamData.Width; i++)
             {
-                columnOffest[i] = 0;
+                columnOffsets[i] = 0;
                 columnGains[i] = 1;
             }
-            // ChanDef values are 1-based here, so subtracting 1 gives the head index into the
+            // ChanDef values are 1-based here, so subtracting 1 gives the channel index into the
             // calibration tables.
-            int iAuroraHead = _CurrentStreamData.ChanDef[iCh] - 1;
+            int iAuroraChan = _CurrentStreamData.ChanDef[iCh] - 1;
             // Column calibration is used only for 2048-wide streams with a non-identity table. Any
             // other width keeps offset 0 and gain 1 from the loop above.
             if (mainForm.chkDynamicCal.Checked == true && _CurrentStreamData.Width == 2048 && _AuroraNormData.IsCalIdentity() == false)
@@ -58,10 +58,10 @@ namespace FentaRen
                     // The stored column offset is negated here so that adding it in the pixel loop
                     // subtracts it. HeadNum and ChanDef are both 1-based, hence the -1 on each
                     // index.
-                    columnOffest[idx] = -_AuroraNormData.ColumnOffset[(_CurrentStreamData.HeadNum - 1), j, iAuroraHead];
+                    columnOffsets[idx] = -_AuroraNormData.ColumnOffset[(_CurrentStreamData.HeadNum - 1), j, iAuroraChan];
                     // Column gains are stored in thousandths: 1000 becomes 1.0 and 1250 becomes
                     // 1.25.
-                    columnGains[idx] = ((double)_AuroraNormData.ColumnGainOMR[(_CurrentStreamData.HeadNum - 1), j, iAuroraHead]) / 1000.0;
+                    columnGains[idx] = ((double)_AuroraNormData.ColumnGainOMR[(_CurrentStreamData.HeadNum - 1), j, iAuroraChan]) / 1000.0;
                     idx++;
                 }
             }
@@ -75,7 +75,7 @@ namespace FentaRen
             ushort[] usGammaTable = new ushort[(usMaxData + 1)];
             for (int i = 0; i <= usMaxData; i++)
             {
-                pixelp = (double)i;
+                pixelp = i;
                 pixelp = dmaxRange * Math.Pow((pixelp / dmaxRange), (1.0 / dGamma));
                 pixelp /= dmaxRange;
                 pixelp -= 0.5;
@@ -112,11 +112,11 @@ namespace FentaRen
                         if (mainForm._HistoData[pixel8, iCh + 4] > mainForm._HistoData[256, iCh + 4])
                             mainForm._HistoData[256, iCh + 4] = mainForm._HistoData[pixel8, iCh + 4];
                     }
-                    pixelp = (double)pixel;
+                    pixelp = pixel;
                     // The order matters: shift and column offset are added first, then both gains
                     // scale the sum. Moving the gain before the offset would scale the offset as
                     // well.
-                    pixelp += dShift + columnOffest[col];
+                    pixelp += dShift + columnOffsets[col];
                     pixelp *= columnGains[col];
                     pixelp *= dGain;
                     // Clamping here keeps the gamma-table index within 0..usMaxData. Negative
@@ -140,7 +140,7 @@ namespace FentaRen
 
         /// <summary>
         /// Returns the first channel whose ChanDef equals iColor, or -1 if none does. The display
-        /// handlers pass 1, 2, 3 for red, green and blue, and 4 for IR.
+        /// handlers pass the _ImageChan codes for red, green, blue and IR.
         /// </summary>
         int FindColorInCurrentStream(int iColor)
         {
@@ -211,7 +211,7 @@ namespace FentaRen
             // The handlers stay suppressed while the lists are rebuilt and reselected. The flag is
             // put back to its earlier value rather than false, so a caller that already set it
             // keeps it set.
-            bool orgFR = _fDoNotUpdateData;
+            bool orgDoNotUpdate = _fDoNotUpdateData;
             _fDoNotUpdateData = true;
             this.Channel1Pick.Items.Clear();
             for (int i = 0; i < _CurrentStreamData.numChansAllocated; i++)
@@ -272,7 +272,7 @@ namespace FentaRen
             this.trackShift4.Minimum = -(int)dMaxVal;
             this.trackShift4.Maximum = (int)dMaxVal;
 
-            _fDoNotUpdateData = orgFR;
+            _fDoNotUpdateData = orgDoNotUpdate;
 
         }
 
@@ -585,9 +585,9 @@ namespace FentaRen
             // Only checking the box acts; unchecking leaves the current channel picks as they are.
             if (chkRGBDisplay.Checked == false)
                 return;
-            int iRed = FindColorInCurrentStream(1);
-            int iGreen = FindColorInCurrentStream(2);
-            int iBlue = FindColorInCurrentStream(3);
+            int iRed = FindColorInCurrentStream(_ImageChanRed);
+            int iGreen = FindColorInCurrentStream(_ImageChanGreen);
+            int iBlue = FindColorInCurrentStream(_ImageChanBlue);
             if (iRed == -1 || iGreen == -1 || iBlue == -1)
             {
                 // Unchecking fires this handler again, which returns at once because the box is no
@@ -612,7 +612,7 @@ namespace FentaRen
         {
             if (chkIRDisplay.Checked == false)
                 return;
-            int iIR = FindColorInCurrentStream(4);
+            int iIR = FindColorInCurrentStream(_ImageChanIR);
             if (iIR == -1)
             {
                 chkIRDisplay.Checked = false;
@@ -634,7 +634,7 @@ namespace FentaRen
         {
             if (chkRedDisplay.Checked == false)
                 return;
-            int iRed = FindColorInCurrentStream(1);
+            int iRed = FindColorInCurrentStream(_ImageChanRed);
             if (iRed == -1)
             {
                 chkRedDisplay.Checked = false;

@@ -555,7 +555,7 @@ namespace FentaRen
                 return;
             }
 
-            AlterSize_Form AlterSizeForm = new AlterSize_Form(new Size((int)_CurrentStreamData.Width, (int)_CurrentStreamData.Height));
+            AlterSize_Form AlterSizeForm = new AlterSize_Form(new Size(_CurrentStreamData.Width, _CurrentStreamData.Height));
 
             bool fNeedsRepost = false;
             StreamData TempStreamData = null;
@@ -571,7 +571,7 @@ namespace FentaRen
                     ClearWaitText();
                 }
 
-                bool fNeedsTransform = (AlterSizeForm._NewImgSz != new Size((int)_CurrentStreamData.Width, (int)_CurrentStreamData.Height)) || (AlterSizeForm._Skew != 0) || (AlterSizeForm._Mirror) || (AlterSizeForm._Flip) || (AlterSizeForm._Offset != 0);
+                bool fNeedsTransform = (AlterSizeForm._NewImgSz != new Size(_CurrentStreamData.Width, _CurrentStreamData.Height)) || (AlterSizeForm._Skew != 0) || (AlterSizeForm._Mirror) || (AlterSizeForm._Flip) || (AlterSizeForm._Offset != 0);
 
                 #region Freeze Cal?
                 
@@ -836,13 +836,13 @@ namespace FentaRen
                 _ScannerStreamData[i] = ScannedStreams[i];
             }
 
-            int temp = comboStreamList.SelectedIndex;
+            int streamIdx = comboStreamList.SelectedIndex;
 
             ResetStreamDroplist();
 
-            if (temp < comboStreamList.Items.Count)
+            if (streamIdx < comboStreamList.Items.Count)
             {
-                comboStreamList.SelectedIndex = temp;
+                comboStreamList.SelectedIndex = streamIdx;
             }
             else
             {
@@ -879,19 +879,19 @@ namespace FentaRen
 
         private void ReplaceCurrentStream(ref StreamData newData)
         {
-            int temp = comboStreamList.SelectedIndex;
+            int streamIdx = comboStreamList.SelectedIndex;
 
-            _ScannerStreamData[temp].Clear();
+            _ScannerStreamData[streamIdx].Clear();
 
-            _ScannerStreamData[temp] = newData;
+            _ScannerStreamData[streamIdx] = newData;
 
-            _CurrentStreamData = _ScannerStreamData[temp];
+            _CurrentStreamData = _ScannerStreamData[streamIdx];
 
             _fDoNotUpdateData = true;
             ResetStreamDroplist();
             _fDoNotUpdateData = false;
 
-            comboStreamList.SelectedIndex = temp;
+            comboStreamList.SelectedIndex = streamIdx;
         }
 
         private void ResetStreamDroplist()
@@ -931,11 +931,11 @@ namespace FentaRen
                 return;
             }
 
-            int temp = comboStreamList.SelectedIndex;
+            int streamIdx = comboStreamList.SelectedIndex;
 
-            if (_ScannerStreamData[temp].Height > 0)
+            if (_ScannerStreamData[streamIdx].Height > 0)
             {
-                _CurrentStreamData = _ScannerStreamData[temp];
+                _CurrentStreamData = _ScannerStreamData[streamIdx];
             }
             else if (_CurrentStreamData.Height == 0)
             {
