@@ -257,10 +257,13 @@ namespace FentaRen
             else if (TopStatus == CBitFlowImaging.ImagingStatus.SheetComplete && BottomStatus == CBitFlowImaging.ImagingStatus.SheetComplete)
             {
                 // The sheet must be taken before StopAcquire, which clears the page buffers; then
-                // the grabbers are armed for the next sheet.
+                // the grabbers are armed for the next sheet, unless Stop was pressed during the hand-over.
                 TransferSheet();
-                StopScan();
-                StartScan();
+                if (_bScanning)
+                {
+                    StopScan();
+                    StartScan();
+                }
             }
         }
 

@@ -320,6 +320,31 @@ namespace FentaRen.Tests
             });
         }
 
+        [Fact]
+        public void StopPressedDuringAHandOverStopsTheScan()
+        {
+            string sheet = Sheet("grey", 100, (c, l) => Color.Gray);
+            WithDialog(sheet + Path.PathSeparator + sheet + Path.PathSeparator + sheet, null, (dlg, main) =>
+            {
+                // Queued as the main window resets its channel lists for the first sheet, the Stop click
+                // runs in the hand-over's message pumping.
+                ComboBox channelList = Field<ComboBox>(main, "Channel1Pick");
+                EventHandler queueStop = null;
+                queueStop = (s, e) =>
+                {
+                    channelList.SelectedIndexChanged -= queueStop;
+                    dlg.BeginInvoke((Action)(() => Click(dlg, "btnScan_Click")));
+                };
+                channelList.SelectedIndexChanged += queueStop;
+                Click(dlg, "btnScan_Click");
+                Stopwatch sw = Stopwatch.StartNew();
+                while (sw.ElapsedMilliseconds < 3000) Application.DoEvents();
+
+                Assert.Single(Status(dlg).Split('\n'), s => s.Contains("Sheet scanned"));
+                Assert.False(Field<Timer>(dlg, "tmrPoll").Enabled);
+            });
+        }
+
         static void ScanUntil(AuroraScannerDlg dlg, int sheets)
         {
             Click(dlg, "btnScan_Click");
